@@ -1,0 +1,7 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class PrefabConfigList : MonoBehaviour
+{
+	public List<PrefabConfig> PrefabConfigs;
+}
