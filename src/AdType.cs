@@ -1,0 +1,9 @@
+public enum AdType
+{
+    UnityAds,
+    AdMobAds,
+    AdMobInterstitial,
+    AdMobMediationInterstitial,
+    FacebookInterstitial,
+    ZenmerexHouseAds,
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class AuthResponse
+{
+    public List<BonusResponse> bonuses = new List<BonusResponse>();
+}

@@ -1,0 +1,9 @@
+public class AuthorizationInfo
+{
+    public PartnerKind partnerKind;
+
+    public PartnerKind GetPartnerKind()
+    {
+        return partnerKind;
+    }
+}

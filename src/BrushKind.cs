@@ -1,0 +1,22 @@
+public enum BrushKind
+{
+    None,
+    Default,
+    Candy,
+    Jelly,
+    Changeling,
+    Collector,
+    Wall,
+    HorizontalWall,
+    Cage,
+    Empty,
+    Available,
+    Pasable,
+    Gravity,
+    GeneratorOn,
+    GeneratorOff,
+    InputGate,
+    OutputGate,
+    Copy,
+    Paste,
+}

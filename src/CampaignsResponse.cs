@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class CampaignsResponse
+{
+    public Dictionary<Campaign, CampaignInfo> levels;
+}

@@ -1,0 +1,11 @@
+using System;
+
+public class ErrorException : Exception
+{
+    public string error;
+
+    public ErrorException(string error) : base(error)
+    {
+        this.error = error;
+    }
+}

@@ -1,0 +1,6 @@
+public class FriendInfoResponse
+{
+    public bool online;
+    public int rating;
+    public CampaignsResponse campaigns;
+}

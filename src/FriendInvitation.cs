@@ -1,0 +1,10 @@
+using System;
+
+namespace Core
+{
+    [Serializable]
+    public class FriendInvitation
+    {
+        public long invitedOn;
+    }
+}

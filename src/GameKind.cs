@@ -1,0 +1,7 @@
+public enum GameKind
+{
+    None,
+    Campaign,
+    Editor,
+    Platformer,
+}

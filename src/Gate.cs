@@ -1,0 +1,62 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class Gate
+{
+    public GateSide side;
+    public int coord;
+    public int section;
+
+    public void GetShiftedCoords(int columns, int rows, int addX, int addY, out int x, out int y)
+    {
+        switch (side)
+        {
+            case GateSide.Up:
+                x = coord;
+                y = -1;
+                break;
+            case GateSide.Down:
+                x = coord;
+                y = rows;
+                break;
+            case GateSide.Left:
+                x = -1;
+                y = coord;
+                break;
+            default:
+                x = columns;
+                y = coord;
+                break;
+        }
+        x += addX;
+        y += addY;
+    }
+
+    public bool FitCoords(int columns, int rows, int x, int y)
+    {
+        int gx, gy;
+        GetShiftedCoords(columns, rows, 0, 0, out gx, out gy);
+        return gx == x && gy == y;
+    }
+
+    public Quaternion GetRotation()
+    {
+        switch (side)
+        {
+            case GateSide.Down:
+                return Quaternion.Euler(0, 0, 180);
+            case GateSide.Left:
+                return Quaternion.Euler(0, 0, 90);
+            case GateSide.Right:
+                return Quaternion.Euler(0, 0, -90);
+            default:
+                return Quaternion.identity;
+        }
+    }
+
+    public override string ToString()
+    {
+        return side + " " + coord + " section " + section;
+    }
+}

@@ -1,0 +1,7 @@
+public enum GateSide
+{
+    Down,
+    Left,
+    Up,
+    Right,
+}

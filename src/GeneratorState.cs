@@ -1,0 +1,6 @@
+public enum GeneratorState
+{
+    Default,
+    ForceEnabled,
+    ForceDisabled,
+}

@@ -1,0 +1,7 @@
+public class GetStarsRequest : AbstractRequest
+{
+    public static GetStarsRequest GetGetStarsRequest()
+    {
+        return new GetStarsRequest();
+    }
+}

@@ -1,0 +1,4 @@
+public class GiftResponse
+{
+    public string id;
+}

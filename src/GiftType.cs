@@ -1,0 +1,6 @@
+public enum GiftType
+{
+    LIFE,
+    GIFT,
+    UNLOCK,
+}

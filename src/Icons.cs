@@ -1,0 +1,7 @@
+public enum Icons
+{
+    Ruby,
+    Life,
+    VIP,
+    Warning,
+}

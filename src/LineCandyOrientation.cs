@@ -1,0 +1,5 @@
+public enum LineCandyOrientation
+{
+    Horizontal,
+    Vertical,
+}

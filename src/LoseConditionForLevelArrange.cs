@@ -1,0 +1,6 @@
+public enum LoseConditionForLevelArrange
+{
+    None,
+    MoveLimit,
+    TimeLimit,
+}

@@ -1,0 +1,8 @@
+public enum LostCondition
+{
+    MovesOut,
+    TimeOut,
+    NoPossibleMoves,
+    NoPossibleHarvest,
+    ManualLost,
+}

@@ -1,0 +1,9 @@
+public enum MapScrollType
+{
+    None,
+    Horizontal,
+    Vertical,
+    Both,
+    BothVertical,
+    Fill,
+}

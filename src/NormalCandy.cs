@@ -1,0 +1,4 @@
+// Board: the plain coloured candy.
+public class NormalCandy : ColorCandy
+{
+}

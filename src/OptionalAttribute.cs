@@ -1,0 +1,11 @@
+using System;
+
+public class OptionalAttribute : Attribute
+{
+    public string reason;
+
+    public OptionalAttribute(string reason = "")
+    {
+        this.reason = reason;
+    }
+}

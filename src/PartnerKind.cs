@@ -1,0 +1,8 @@
+public enum PartnerKind
+{
+    Cheats,
+    Facebook,
+    GooglePlus,
+    Kakao,
+    Amazon,
+}

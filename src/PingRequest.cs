@@ -1,0 +1,7 @@
+public class PingRequest : AbstractRequest
+{
+    public static PingRequest GetPingRequest()
+    {
+        return new PingRequest();
+    }
+}

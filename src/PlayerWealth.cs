@@ -1,0 +1,5 @@
+public class PlayerWealth
+{
+    public pint rubies;
+    public pint lives;
+}

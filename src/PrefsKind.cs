@@ -1,0 +1,6 @@
+public enum PrefsKind
+{
+    EnableNotifications,
+    levelsVersion,
+    levelsPatch,
+}

@@ -1,0 +1,7 @@
+public class PurchaseConfig
+{
+    public float price;
+    public int value;
+    public int baseValue;
+    public bool givesNoAds;
+}

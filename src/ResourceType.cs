@@ -1,0 +1,8 @@
+public enum ResourceType
+{
+    Ruby,
+    Star,
+    Mail,
+    Friends,
+    Campaigns,
+}

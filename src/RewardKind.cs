@@ -1,0 +1,6 @@
+public enum RewardKind
+{
+    Ruby,
+    Life,
+    Booster,
+}

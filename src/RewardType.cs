@@ -1,0 +1,10 @@
+public enum RewardType
+{
+    RUBIES,
+    GOLD,
+    LIFE,
+    UNLIMITED_LIVES,
+    STARS,
+    BOOSTER,
+    ITEM,
+}

@@ -1,0 +1,7 @@
+public enum ScrollState
+{
+    None,
+    Default,
+    InitialOverview,
+    WaterDemo,
+}

@@ -1,0 +1,4 @@
+public static class ServerLevels
+{
+    public static bool admin;
+}

@@ -1,0 +1,5 @@
+public enum ShareActionTypes
+{
+    Win,
+    Bonus,
+}

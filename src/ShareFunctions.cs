@@ -1,0 +1,9 @@
+using System;
+
+public static class ShareFunctions
+{
+    public static string GetImageFolder()
+    {
+        throw new NotImplementedException("online");
+    }
+}

@@ -1,0 +1,10 @@
+public enum ShopFocusType
+{
+    Ruby,
+    Gold,
+    Life,
+    Star,
+    PremiumAccount,
+    PremiumAccountSell,
+    RemoveAds,
+}

@@ -1,0 +1,19 @@
+public class SpecialEvent
+{
+    public int id;
+    public SpecialEventType eventType;
+    public long startFrom;
+    public long startTo;
+    public string place;
+
+    public bool Active()
+    {
+        long now = Utils.UnixTimeMillis();
+        return startFrom <= now && now < startTo;
+    }
+
+    public bool Expired()
+    {
+        return startTo <= Utils.UnixTimeMillis();
+    }
+}

@@ -1,0 +1,7 @@
+public enum SpecialEventType
+{
+    FAST_REFILL,
+    ITEM_BONUS,
+    SALE_POPUP,
+    VIDEO_AD,
+}

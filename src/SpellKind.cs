@@ -1,0 +1,12 @@
+public enum SpellKind
+{
+    None,
+    Shuffle,
+    BestHint,
+    Killer,
+    Mega,
+    Joker,
+    AddMoves,
+    AddTime,
+    TimeFreeze,
+}

@@ -1,0 +1,5 @@
+public enum StatisticsKind
+{
+    PHP,
+    Firebase,
+}

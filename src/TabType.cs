@@ -1,0 +1,7 @@
+public enum TabType
+{
+    Ruby,
+    Gold,
+    Lives,
+    Stars,
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class TestCell
+{
+    public ItemKind expectedItem;
+    public ColorKind expectedColor;
+}

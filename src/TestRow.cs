@@ -1,0 +1,8 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class TestRow
+{
+    public List<TestCell> cells = new List<TestCell>();
+}

@@ -1,0 +1,9 @@
+public enum TransactionType
+{
+    BonusIncome,
+    Cheats,
+    ConvertRubies,
+    ConvertRubiesWithBonus,
+    PurchaseStars,
+    SpendLife,
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class TutorialCell
+{
+    public bool isVisible;
+    public bool canMove;
+}

@@ -1,0 +1,5 @@
+public enum TutorialKind
+{
+    None,
+    BoosterTutorial,
+}

@@ -1,0 +1,5 @@
+public enum UpdateKind
+{
+    Complete,
+    Patch,
+}

@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+public class VideoAdButton : MonoBehaviour
+{
+    public static Action onChangeVideoButtonState;
+}

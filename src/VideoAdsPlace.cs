@@ -1,0 +1,7 @@
+public enum VideoAdsPlace
+{
+    WorldMapAndShop,
+    BeforeLose,
+    WinLevelAuto,
+    LoseLevelAuto,
+}

@@ -1,0 +1,16 @@
+using System;
+
+public class VipPopup : IngamePopup
+{
+    public static bool PopupExists()
+    {
+        return PopupManager.PopupExists(typeof(VipPopup));
+    }
+
+    public static void ShowPopup(Action onClose = null)
+    {
+        VipPopup popup = PrefabLibrary.GetPreloadedPopup(typeof(VipPopup)) as VipPopup;
+        popup.onClose = onClose;
+        popup.StartAnimation();
+    }
+}

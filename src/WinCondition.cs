@@ -1,0 +1,15 @@
+public enum WinCondition
+{
+    None,
+    Scores,
+    DestroyAllJelly,
+    DestroyAllMovingJelly,
+    DestroyAllChocolate,
+    DestroyAllCreme,
+    DestroyAllCakeCandy,
+    DestroyAllChangeling,
+    CollectTargetItems,
+    DestroyTargetItems,
+    ShowTargetItems,
+    WaterReachFinish,
+}
