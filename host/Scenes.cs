@@ -15,7 +15,7 @@ public static class Scenes
     {
         { 1, new[] { "GuiBase", "ConfigPanel", "MainMenuLogic" } },
         { 2, new[] { "GuiBase", "ConfigPanel", "GamePrefabs", "GameLogic", "GameGui", "BoosterPanel" } },
-        { 3, new[] { "GuiBase", "ConfigPanel", "WorldMapLogic" } },
+        { 3, new[] { "GuiBase", "ConfigPanel", "CampaignMapUnity", "WorldMapLogic", "VideoAdButton" } },
         { 4, new[] { "GuiBase", "ConfigPanel", "GamePrefabs", "EditorGuiCod" } },
     };
 
@@ -50,13 +50,13 @@ public static class Scenes
                 Debug.LogWarning("host: no scene object type " + name);
                 continue;
             }
-            GameObject go = new GameObject(name);
+            GameObject go = Shipped(t, null, name, false) ?? new GameObject(name);
             go.SetActive(false);
             if (keep)
             {
                 Object.DontDestroyOnLoad(go);
             }
-            made.Add(go.AddComponent(t));
+            made.Add(go.GetComponent(t) ?? go.AddComponent(t));
         }
         built.AddRange(made);
         foreach (Component c in made)
@@ -136,8 +136,8 @@ public static class Scenes
             return null;
         }
         bool prefab = (name + owner.GetType().Name).IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
-        GameObject go = prefab ? Engine.NewPrefab(name) : Child(owner.transform, name);
-        Component comp = ct == null ? go.transform : go.AddComponent(ct);
+        GameObject go = Shipped(ct, owner.transform, name, prefab) ?? (prefab ? Engine.NewPrefab(name) : Child(owner.transform, name));
+        Component comp = ct == null ? go.transform : go.GetComponent(ct) ?? go.AddComponent(ct);
         if (ct != null)
         {
             Fill(comp, depth + 1);
@@ -155,6 +155,20 @@ public static class Scenes
         return subs.Length == 1 ? subs[0] : null;
     }
 
+    // A type whose prefab ships in Resources (TypeName.prefab.json) is built from it, the rest filled as above.
+    static GameObject Shipped(Type t, Transform parent, string name, bool asset)
+    {
+        GameObject art = t == null ? null : Resources.Load(t.Name, typeof(GameObject)) as GameObject;
+        if (art == null || asset)
+        {
+            return art;
+        }
+        GameObject go = Object.Instantiate(art);
+        go.name = name;
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
     static GameObject Child(Transform parent, string name)
     {
         GameObject go = new GameObject(name);
@@ -168,9 +182,9 @@ public static class Scenes
         List<Component> popups = new List<Component>();
         foreach (Type t in game.GetTypes().Where(t => elem.IsAssignableFrom(t) && !t.IsAbstract).OrderBy(t => t.Name))
         {
-            GameObject go = Child(holder, t.Name);
+            GameObject go = Shipped(t, holder, t.Name, false) ?? Child(holder, t.Name);
             go.SetActive(false);
-            Component p = go.AddComponent(t);
+            Component p = go.GetComponent(t) ?? go.AddComponent(t);
             Fill(p, depth + 1);
             popups.Add(p);
         }

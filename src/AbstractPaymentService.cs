@@ -36,17 +36,29 @@ public abstract class AbstractPaymentService : MonoBehaviour
 
     public virtual IEnumerator RequestAuthCoroutine(AuthRequest authRequest)
     {
-        throw new NotImplementedException("online");
+        AuthResponse response = null;
+        yield return StartCoroutine(Server.instance.SendPostRequestCoroutine(authRequest, request => response = WWWRequestEncoder.DecodeResponse<AuthResponse>(request, AuthResponse.Deserialize)));
+        if (response == null)
+        {
+            IntegrationCallbacks.OnConnectionFailed("Auth failed for " + authRequest.uid);
+            Auth.SetReady();
+            yield break;
+        }
+        Auth.SetAuthorized(response, authRequest.network);
     }
 
     public virtual void ProcessGift(GiftResponse gift)
     {
-        throw new NotImplementedException("online");
+        Debug.Log("Received " + gift);
+        GuiBase.UpdateResourceListeners(ResourceType.Mail, "ProcessGift");
     }
 
     public virtual void NotifyWhenLivesFull(bool onlyWhenEmpty)
     {
-        throw new NotImplementedException("map");
+        if (GlobalLogic.NotificationsEnabled() && !Wealth.IsLivesFull(true) && (!onlyWhenEmpty || Wealth.Get(WealthType.LIVES) == 0))
+        {
+            Notifications.ScheduleLocalNotification(Localization.Get("LivesFullTitle"), Localization.Get("LivesFullDescr"), Wealth.SecondsToFullLives());
+        }
     }
 
     public virtual bool EnabledLeaderboards()

@@ -1,7 +1,10 @@
 using System;
+using UnityEngine;
 
 public static class Auth
 {
+    const string NetworkKey = "AuthNetwork";
+
     public static AuthResponse currentAuth;
     public static AuthResponse loginData;
     public static bool isReady;
@@ -16,28 +19,41 @@ public static class Auth
         isReady = true;
     }
 
+    public static void SetAuthorized(AuthResponse response, string network)
+    {
+        currentAuth = response;
+        loginData = response;
+        PlayerPrefs.SetString(NetworkKey, network);
+        PlayerPrefs.Save();
+        SetReady();
+        Debug.Log("Authorized " + response.uid + " (" + network + "), bonuses: " + response.bonuses.Count);
+    }
+
     public static bool IsAuthEnabled()
     {
-        throw new NotImplementedException("online");
+        return !The.partnerSetup.currentPartnerConfig.multiplayerDisabled;
     }
 
     public static bool HasLogedInWithPartner()
     {
-        throw new NotImplementedException("online");
+        PartnerKind partnerKind;
+        return Enum.TryParse(PlayerPrefs.GetString(NetworkKey, string.Empty), out partnerKind) && partnerKind != PartnerKind.Cheats;
     }
 
     public static AuthorizationInfo GetAuthorizationInfo()
     {
-        throw new NotImplementedException("online");
+        AuthorizationInfo info = new AuthorizationInfo();
+        Enum.TryParse(PlayerPrefs.GetString(NetworkKey, string.Empty), out info.partnerKind);
+        return info;
     }
 
     public static bool CanGiftsBeSentNow()
     {
-        throw new NotImplementedException("online");
+        return IsAuthorized() && Friends.GetFriends().Count > 0;
     }
 
     public static bool CanLogin()
     {
-        throw new NotImplementedException("online");
+        return IsAuthEnabled() && The.partnerSetup.currentPartnerConfig.profilesEnabled && !HasLogedInWithPartner();
     }
 }

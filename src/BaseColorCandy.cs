@@ -1,7 +1,4 @@
 // Board: a candy that has a colour.
-using System;
-using UnityEngine;
-
 public class BaseColorCandy : CandyObject
 {
     public ColorKind color;
@@ -9,5 +6,15 @@ public class BaseColorCandy : CandyObject
     public ColorKind GetColor()
     {
         return color;
+    }
+
+    protected override bool Matches(ColorKind matchColor)
+    {
+        return matchColor == color;
+    }
+
+    public override bool SuitableForMovingJelly()
+    {
+        return true;
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -15,6 +14,13 @@ public class CampaignMapUnity : MonoBehaviour
     public MapVolume mapVolume;
     public MapScrollType mapScrollType;
     public GameObject FinalDot;
+    public float scrollSpeed = 20f;
+
+    Bounds mapBounds;
+    Vector3 dragStart;
+    Vector3 scrollStart;
+    bool dragging;
+    Vector3? target;
 
     public static CampaignMapUnity GetInstance()
     {
@@ -36,61 +42,135 @@ public class CampaignMapUnity : MonoBehaviour
 
     public List<LevelButtonNew> GetLevelButtonList()
     {
-        return new List<LevelButtonNew>(GetComponentsInChildren<LevelButtonNew>(true));
+        return new List<LevelButtonNew>(FindObjectsOfType<LevelButtonNew>());
     }
 
     public void OnMouseDown()
     {
-        throw new NotImplementedException("map");
+        target = null;
+        dragging = true;
+        dragStart = Input.mousePosition;
+        scrollStart = View.position;
+    }
+
+    void OnMouseUp()
+    {
+        dragging = false;
+    }
+
+    void Update()
+    {
+        if (dragging)
+        {
+            SetScrollAbsolute(scrollStart - (Input.mousePosition - dragStart) * (ViewSize.y / Screen.height), true);
+        }
+        else if (target.HasValue)
+        {
+            View.position = Vector3.MoveTowards(View.position, target.Value, scrollSpeed * Time.deltaTime);
+            if (View.position.Equals(target.Value))
+            {
+                target = null;
+            }
+            SyncScrollBars();
+        }
+    }
+
+    Transform View
+    {
+        get { return Camera.main.transform; }
+    }
+
+    Vector3 ViewSize
+    {
+        get { return new Vector3(UIUtils.GetCameraWidth(), Camera.main.orthographicSize * 2f, 0); }
     }
 
     public void SetCollider()
     {
-        throw new NotImplementedException("map");
+        mapBounds = new Bounds(transform.position, Vector3.zero);
+        foreach (Renderer r in GetComponentsInChildren<Renderer>())
+        {
+            mapBounds.Encapsulate(r.bounds);
+        }
     }
 
     public void Resize()
     {
-        throw new NotImplementedException("map");
+        SetScrollAbsolute(View.position, true);
     }
 
     public Vector2 GetScreenSizePercent()
     {
-        throw new NotImplementedException("map");
+        return new Vector2(Mathf.Clamp01(ViewSize.x / mapBounds.size.x), Mathf.Clamp01(ViewSize.y / mapBounds.size.y));
+    }
+
+    bool Scrolls(bool vertical)
+    {
+        return mapScrollType == MapScrollType.Both || mapScrollType == MapScrollType.BothVertical
+            || mapScrollType == (vertical ? MapScrollType.Vertical : MapScrollType.Horizontal);
+    }
+
+    static float Limit(float v, float lo, float hi)
+    {
+        return lo > hi ? (lo + hi) / 2f : Mathf.Clamp(v, lo, hi);
     }
 
     public void SetScrollAbsolute(Vector3 position, bool instant)
     {
-        throw new NotImplementedException("map");
+        Vector3 lo = mapBounds.min + ViewSize / 2f, hi = mapBounds.max - ViewSize / 2f, current = View.position;
+        Vector3 to = new Vector3(Scrolls(false) ? Limit(position.x, lo.x, hi.x) : current.x, Scrolls(true) ? Limit(position.y, lo.y, hi.y) : current.y, current.z);
+        target = instant ? (Vector3?)null : to;
+        if (instant)
+        {
+            View.position = to;
+            SyncScrollBars();
+        }
     }
 
     public void SetScrollPercent(float? x, float? y, bool instant)
     {
-        throw new NotImplementedException("map");
+        Vector3 lo = mapBounds.min + ViewSize / 2f, hi = mapBounds.max - ViewSize / 2f, position = View.position;
+        position.x = x.HasValue ? lo.x + (hi.x - lo.x) * x.Value : position.x;
+        position.y = y.HasValue ? lo.y + (hi.y - lo.y) * y.Value : position.y;
+        SetScrollAbsolute(position, instant);
+    }
+
+    void SyncScrollBars()
+    {
+        WorldMapLogic map = WorldMapLogic.GetInstance();
+        if (map == null)
+        {
+            return;
+        }
+        Vector3 lo = mapBounds.min + ViewSize / 2f, hi = mapBounds.max - ViewSize / 2f;
+        map.ignoreCallbacks = true;
+        WorldMapLogic.SetHorizontalScrollValue(hi.x > lo.x ? (View.position.x - lo.x) / (hi.x - lo.x) : 0f);
+        WorldMapLogic.SetVerticalScrollValue(hi.y > lo.y ? 1f - (View.position.y - lo.y) / (hi.y - lo.y) : 0f);
+        map.ignoreCallbacks = false;
     }
 
     public void ScrollToObject(GameObject target)
     {
-        throw new NotImplementedException("map");
+        SetScrollAbsolute(target.transform.position, false);
     }
 
     public float GetCurrentMapXOffset()
     {
-        throw new NotImplementedException("map");
+        return mapBounds.center.x - transform.position.x;
     }
 
     public float GetCurrentMapYOffset()
     {
-        throw new NotImplementedException("map");
+        return mapBounds.center.y - transform.position.y;
     }
 
     public float GetCurrentMapWidth()
     {
-        throw new NotImplementedException("map");
+        return mapBounds.size.x;
     }
 
     public float GetCurrentMapHeight()
     {
-        throw new NotImplementedException("map");
+        return mapBounds.size.y;
     }
 }

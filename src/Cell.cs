@@ -1,5 +1,4 @@
 // Board: one cell of the board, with its config, candy, content and walls.
-using System;
 using UnityEngine;
 
 public class Cell
@@ -53,32 +52,60 @@ public class Cell
 
     public void PostInitialize()
     {
-        throw new NotImplementedException("board");
+        cage = cellConfig.cage;
+        wall = cellConfig.wall;
+        wallHorizontal = cellConfig.wallHorizontal;
+        checkpoint = cellConfig.checkpoint;
+        if (!IsAvailable() || cellConfig.cellKind == CellKind.Normal)
+        {
+            return;
+        }
+        GameObject go = Spawn(cellConfig.cellKind.ToString(), localPosition);
+        if (cellConfig.cellKind == CellKind.MovingJelly)
+        {
+            movingJelly = go.AddComponent<MovingJelly>();
+            movingJelly.text = new GameObject("lives").AddComponent<TextLabel>();
+            movingJelly.text.transform.parent = go.transform;
+            movingJelly.ManualStart(this);
+        }
+        else
+        {
+            content = go.AddComponent<Jelly>();
+            content.ManualStart(this);
+        }
+    }
+
+    internal static GameObject Spawn(string name, Vector3 position)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = The.gameLogic.CandiesHolder;
+        go.transform.localPosition = position;
+        return go;
     }
 
     public bool CanFill()
     {
-        throw new NotImplementedException("board");
+        return IsAvailable();
     }
 
     public bool CanShuffle()
     {
-        throw new NotImplementedException("board");
+        return candy != null && candy.CanMove();
     }
 
     public bool CanMove()
     {
-        throw new NotImplementedException("board");
+        return IsAvailable() && !cage && movingJelly == null && (content == null || content.CanMove());
     }
 
     public bool CanExplode()
     {
-        throw new NotImplementedException("board");
+        return IsAvailable() && !cage;
     }
 
     public bool CanPassWater()
     {
-        throw new NotImplementedException("board");
+        return IsAvailable() && (candy == null || candy.CanPassWater());
     }
 
     public bool TeleportEnabled()
@@ -86,39 +113,131 @@ public class Cell
         return cellConfig.TeleportEnabled();
     }
 
+    internal static bool IsWallBetween(Cell from, Cell to, int dx, int dy)
+    {
+        return dy > 0 ? from.wallHorizontal : dy < 0 ? to.wallHorizontal : dx > 0 ? from.wall : to.wall;
+    }
+
+    public bool WillBeFilled()
+    {
+        if (IsGenerator)
+        {
+            return true;
+        }
+        int dx, dy;
+        cellConfig.gravity.GetOffset(out dx, out dy);
+        Cell below = this;
+        for (Cell above = The.gameLogic.GetCell(column - dx, row - dy); above != null && !IsWallBetween(above, below, dx, dy); above = The.gameLogic.GetCell(above.column - dx, above.row - dy))
+        {
+            below = above;
+            if (above.IsAvailable())
+            {
+                return above.candy != null ? above.candy.CanMove() : above.WillBeFilled();
+            }
+            if (!above.cellConfig.isPassable)
+            {
+                return false;
+            }
+        }
+        return false;
+    }
+
     public void FillCandy(int offsetX = 0, int offsetY = 0, ItemKind startItem = ItemKind.Normal, ColorKind? startColor = null,
         bool forceMaxSimpleColorIfNormal = false, CellConfig initialCellConfig = null)
     {
-        throw new NotImplementedException("board");
+        if (candy != null || startItem == ItemKind.None)
+        {
+            return;
+        }
+        GameLogic logic = The.gameLogic;
+        ItemKind kind = startItem;
+        if (kind == ItemKind.NormalWithChangeling || kind == ItemKind.AnyChangeling)
+        {
+            kind = ItemKind.Normal;
+        }
+        else if (kind == ItemKind.LineCandy)
+        {
+            kind = logic.RandomRange(0, 2) == 0 ? ItemKind.LineHorizontal : ItemKind.LineVertical;
+        }
+        else if (kind == ItemKind.BombDefused)
+        {
+            kind = ItemKind.Bomb;
+        }
+        ColorKind color = startColor ?? ColorKind.Random;
+        if (color == ColorKind.Random)
+        {
+            color = kind == ItemKind.Harvest ? logic.GetRandomHarvestColor() : forceMaxSimpleColorIfNormal && kind == ItemKind.Normal ? GetColorWithoutMatch() : logic.GetRandomColor();
+        }
+        CandyObject created = CandyObject.Create(kind, color, this, GetTargetPosition(column + offsetX, row + offsetY));
+        if (initialCellConfig != null && initialCellConfig.lives > 0)
+        {
+            created.lives = initialCellConfig.lives;
+        }
+        if (startItem == ItemKind.NormalWithChangeling || startItem == ItemKind.AnyChangeling || initialCellConfig != null && initialCellConfig.changeling)
+        {
+            logic.AddChangeling(created);
+        }
+    }
+
+    ColorKind GetColorWithoutMatch()
+    {
+        ColorKind color = The.gameLogic.GetRandomColor();
+        for (int i = 0; i < 20 && (SameColor(-1, 0, color) && SameColor(-2, 0, color) || SameColor(0, -1, color) && SameColor(0, -2, color)); i++)
+        {
+            color = The.gameLogic.GetRandomColor();
+        }
+        return color;
+    }
+
+    bool SameColor(int dx, int dy, ColorKind color)
+    {
+        CandyObject neighbour = GetNeighbour(dx, dy);
+        return neighbour is BaseColorCandy && neighbour.ColorOf() == color;
     }
 
     public void AddNormalCandy(Vector3? position = null)
     {
-        throw new NotImplementedException("board");
+        Vector3 from = position ?? localPosition;
+        CandyObject.Create(ItemKind.Normal, The.gameLogic.GetRandomColor(), this, from);
     }
 
     public void AddLineCandy(ColorKind? color, LineCandyOrientation orientation)
     {
-        throw new NotImplementedException("board");
+        FillCandy(startItem: orientation == LineCandyOrientation.Horizontal ? ItemKind.LineHorizontal : ItemKind.LineVertical, startColor: color);
     }
 
     public void AddMegaCandy()
     {
-        throw new NotImplementedException("board");
+        FillCandy(startItem: ItemKind.Mega);
     }
 
     public void AddJokerCandy()
     {
-        throw new NotImplementedException("board");
+        FillCandy(startItem: ItemKind.Joker);
+    }
+
+    public void Hit(int comboId)
+    {
+        if (candy != null)
+        {
+            candy.BurnCoroutine(true, false, comboId);
+        }
     }
 
     public void ActivateKiller()
     {
-        throw new NotImplementedException("board");
+        Hit(The.gameLogic.GenerateComboId());
     }
 
     public void OnNeighbourKilled(int comboId)
     {
-        throw new NotImplementedException("board");
+        if (candy != null)
+        {
+            candy.OnNeighbourKilled(comboId);
+        }
+        if (content != null)
+        {
+            content.OnNeighbourKilled(comboId);
+        }
     }
 }

@@ -1,14 +1,3 @@
-using System;
-
-public class CheatsPaymentService : AbstractPaymentService
+public class CheatsPaymentService : DefaultPaymentService
 {
-    public override void Init(string param)
-    {
-        throw new NotImplementedException("shop");
-    }
-
-    public override void Purchase(PurchaseKind purchaseKind)
-    {
-        throw new NotImplementedException("shop");
-    }
 }

@@ -1,28 +1,39 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public class DailyBonusButton : MonoBehaviour
 {
     public int day;
+    public UILabel rewardLabel;
+    public GameObject todayMark;
+    public GameObject takenMark;
 
     public void SetConfig(List<BonusResponse> config)
     {
-        throw new NotImplementedException("online");
+        if (rewardLabel != null && config != null && day < config.Count)
+        {
+            rewardLabel.text = RewardHelper.GetRewardName(config[day], true);
+        }
     }
 
     public void SetTodaysDesign()
     {
-        throw new NotImplementedException("online");
+        SetDesign(true, false);
     }
 
     public void SetPastDesign()
     {
-        throw new NotImplementedException("online");
+        SetDesign(false, true);
     }
 
     public void SetFutureDesign()
     {
-        throw new NotImplementedException("online");
+        SetDesign(false, false);
+    }
+
+    void SetDesign(bool today, bool taken)
+    {
+        NGUITools.SetActiveSelf(todayMark, today);
+        NGUITools.SetActiveSelf(takenMark, taken);
     }
 }

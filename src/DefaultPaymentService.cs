@@ -1,14 +1,12 @@
-using System;
-
 public class DefaultPaymentService : AbstractPaymentService
 {
     public override void Init(string param)
     {
-        throw new NotImplementedException("shop");
+        StartCoroutine(RequestAuthCoroutine(new AuthRequest(GlobalSetup.deviceID, "dua")));
     }
 
     public override void Purchase(PurchaseKind purchaseKind)
     {
-        throw new NotImplementedException("shop");
+        AppStore.Purchase(The.config.bundleID + "." + purchaseKind.ToString().ToLowerInvariant(), (productId, paid) => Payments.OnPurchaseResult(purchaseKind, paid));
     }
 }

@@ -7,6 +7,10 @@ public static class DeviceUniqueIdentifier
 
     public static string Get()
     {
+        if (The.setup.LegacyDeviceUniqueIdentifier)
+        {
+            return SystemInfo.deviceUniqueIdentifier;
+        }
         string id = PlayerPrefs.GetString(Key, string.Empty);
         if (string.IsNullOrEmpty(id))
         {

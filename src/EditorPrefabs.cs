@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class EditorPrefabs : MonoBehaviour
@@ -21,16 +20,35 @@ public class EditorPrefabs : MonoBehaviour
 
     public GameObject GetPrefab(ItemKind itemKind, ColorKind color, bool warnings = true)
     {
-        throw new NotImplementedException("editor");
+        if (itemKind == ItemKind.None)
+        {
+            return null;
+        }
+        return Child(CandyHelper.HasColor(itemKind) ? itemKind.ToString() + color : itemKind.ToString(), warnings);
     }
 
     public GameObject GetPrefab(CellKind cellKind, bool warnings = true)
     {
-        throw new NotImplementedException("editor");
+        return Child(GameLogic.GetSpriteCell(cellKind), warnings);
     }
 
     public GameObject GetGravity(GravityDirection direction, bool warnings = true)
     {
-        throw new NotImplementedException("editor");
+        GameObject prefab = (int)direction < gravityPrefabs.Length ? gravityPrefabs[(int)direction] : null;
+        if (prefab == null && warnings)
+        {
+            Debug.LogWarning("No gravity prefab for " + direction);
+        }
+        return prefab;
+    }
+
+    GameObject Child(string name, bool warnings)
+    {
+        Transform prefab = transform.Find(name);
+        if (prefab == null && warnings)
+        {
+            Debug.LogWarning("No editor prefab " + name);
+        }
+        return prefab == null ? null : prefab.gameObject;
     }
 }

@@ -1,13 +1,18 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class FriendInfo
 {
+    const float RequestPeriod = 24 * 3600f;
+
     public string uid;
     public string name;
     public string lastName;
     public bool online;
     public bool CanInvite;
+    public int stars;
+    public Dictionary<GiftType, long> sent = new Dictionary<GiftType, long>();
     public FriendInfoResponse friendInfoResponse;
 
     public string GetName()
@@ -27,32 +32,58 @@ public class FriendInfo
 
     public int GetTotalStars()
     {
-        throw new NotImplementedException("online");
+        return stars;
     }
 
     public void GetPhoto(GameObject loadingObject, GameObject photoObject, MonsterKind fallbackFace, int width, int height)
     {
-        throw new NotImplementedException("online");
+        if (loadingObject != null)
+        {
+            NGUITools.SetActive(loadingObject, false);
+        }
+        if (photoObject != null)
+        {
+            NGUITools.SetActive(photoObject, true);
+        }
     }
 
     public void GetAdditionalData(Action<FriendInfoResponse, FriendInfo> callback, bool forceRefresh = false, bool silent = false)
     {
-        throw new NotImplementedException("online");
-    }
-
-    public bool CanRequest(GiftType giftType)
-    {
-        throw new NotImplementedException("online");
+        if (friendInfoResponse != null && !forceRefresh)
+        {
+            callback(friendInfoResponse, this);
+            return;
+        }
+        Server.SendPostRequest(new FriendInfoRequest { uid = uid }, request =>
+        {
+            FriendInfoResponse response = WWWRequestEncoder.DecodeResponse(request, FriendInfoResponse.Deserialize);
+            if (response != null)
+            {
+                friendInfoResponse = response;
+                online = response.online;
+            }
+            else if (!silent)
+            {
+                Debug.LogWarning("No additional data for " + this);
+            }
+            callback(friendInfoResponse, this);
+        });
     }
 
     public float GetRequestTypeTimer(GiftType giftType)
     {
-        throw new NotImplementedException("online");
+        long at;
+        return sent.TryGetValue(giftType, out at) ? Mathf.Max(0f, RequestPeriod - (Utils.UnixTimeMillis() - at) / 1000f) : 0f;
+    }
+
+    public bool CanRequest(GiftType giftType)
+    {
+        return GetRequestTypeTimer(giftType) <= 0f;
     }
 
     public bool CanGiftBeReceived()
     {
-        throw new NotImplementedException("online");
+        return !CanInvite && CanRequest(GiftType.LIFE);
     }
 
     public override string ToString()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 public static class Friends
 {
@@ -24,22 +25,37 @@ public static class Friends
 
     public static void UpdateFriends(List<FriendInfo> newFriends)
     {
-        throw new NotImplementedException("online");
+        if (newFriends == null)
+        {
+            return;
+        }
+        friends = newFriends;
+        Debug.Log("Friends: " + friends.Count);
+        IntegrationCallbacks.OnFriendsReceived();
     }
 
     public static bool IsFriendsSupported()
     {
-        throw new NotImplementedException("online");
+        return Auth.IsAuthorized();
     }
 
     public static void StartFriendsRequest()
     {
-        throw new NotImplementedException("online");
+        if (!Auth.IsAuthorized())
+        {
+            return;
+        }
+        myInfo = new FriendInfo { uid = Auth.currentAuth.uid, name = Auth.currentAuth.name, online = true };
+        Server.SendPostRequest(new GetFriendsRequest(), request =>
+        {
+            GetFriendsResponse response = WWWRequestEncoder.DecodeResponse(request, GetFriendsResponse.Deserialize);
+            UpdateFriends(response != null ? response.friends : null);
+        });
     }
 
     public static bool CanInvite(string uid)
     {
-        throw new NotImplementedException("online");
+        return The.progress != null && The.progress.CanInvite(uid);
     }
 
     public static void AddGifts(List<GiftResponse> gifts)
@@ -67,11 +83,32 @@ public static class Friends
 
     public static void RequestGifts(List<FriendInfo> to, GiftType giftType, Action onSent, string message)
     {
-        throw new NotImplementedException("online");
+        Send(to, giftType, true, message, onSent);
     }
 
     public static void SendGifts(List<FriendInfo> to, string message, Action onSent)
     {
-        throw new NotImplementedException("online");
+        Send(to, GiftType.LIFE, false, message, onSent);
+    }
+
+    static void Send(List<FriendInfo> to, GiftType giftType, bool request, string message, Action onSent)
+    {
+        Server.SendPostRequest(new SendGiftRequest { to = to.ConvertAll(f => f.uid), giftType = giftType, request = request, message = message }, response =>
+        {
+            if (string.IsNullOrEmpty(response.ResponseText()))
+            {
+                return;
+            }
+            foreach (FriendInfo friend in to)
+            {
+                friend.sent[giftType] = Utils.UnixTimeMillis();
+            }
+            Debug.Log((request ? "Requested " : "Sent ") + giftType + " to " + string.Join(", ", to.ConvertAll(f => f.GetFullName()).ToArray()));
+            InviteEventButton.SyncAll();
+            if (onSent != null)
+            {
+                onSent();
+            }
+        });
     }
 }

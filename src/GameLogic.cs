@@ -1982,7 +1982,7 @@ public partial class GameLogic : GameLogicAbstract
         else
         {
             Debug.Log("BuySpellPopup.ShowPopup");
-            BuySpellPopup.ShowPopup(spell, false, onFinishGamePopup, false);
+            BuySpellPopup.ShowPopup(spell, false, onFinishGamePopup, false, onLose: true);
         }
     }
 

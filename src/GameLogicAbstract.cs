@@ -1,5 +1,7 @@
 // Board: the base of GameLogic, the state of the level being played (moves, time, score, pause, boosters).
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public abstract class GameLogicAbstract : MonoBehaviour
@@ -15,7 +17,7 @@ public abstract class GameLogicAbstract : MonoBehaviour
     internal pfloat TimeLimit;
     internal pfloat passedTime;
     internal int startingRubies;
-    private int usedBoosters;
+    private readonly Dictionary<SpellKind, int> usedBoosters = new Dictionary<SpellKind, int>();
 
     internal int LeftMoves
     {
@@ -30,8 +32,8 @@ public abstract class GameLogicAbstract : MonoBehaviour
     public virtual void Awake()
     {
         The.gameLogicAbstract = this;
-        MoveLimit = The.levelAbstract.MoveLimit;
-        TimeLimit = The.levelAbstract.TimeLimit;
+        MoveLimit = The.levelAbstract.GetMoveLimit();
+        TimeLimit = The.levelAbstract.GetTimeLimit();
         startingRubies = Wealth.Get(WealthType.RUBIES);
     }
 
@@ -63,17 +65,26 @@ public abstract class GameLogicAbstract : MonoBehaviour
 
     public virtual void Win()
     {
-        throw new NotImplementedException("board");
+        if (The.gameKind == GameKind.Campaign)
+        {
+            LevelConfigAbstract level = The.levelAbstract;
+            LevelParameters parameters = level.levelParameters;
+            Server.ReportLevelWin(parameters.campaign, parameters.index, level.version, level.patchVersion, score,
+                ProgressLogic.GetStars(parameters.campaign, parameters.index, score), LeftMoves,
+                ProgressLogic.GetLevelProgress(parameters.campaign, parameters.index).TimesFailed + 1, usedBoosters);
+        }
     }
 
     protected virtual void OnBoosterUsed(SpellKind spellKind)
     {
-        usedBoosters++;
+        int count;
+        usedBoosters.TryGetValue(spellKind, out count);
+        usedBoosters[spellKind] = count + 1;
     }
 
     public int UsedBoostersCount()
     {
-        return usedBoosters;
+        return usedBoosters.Values.Sum();
     }
 
     public bool CanCastNow(SpellKind spellKind)
@@ -83,6 +94,6 @@ public abstract class GameLogicAbstract : MonoBehaviour
 
     public void OnSpellBuy()
     {
-        throw new NotImplementedException("board");
+        SoundUtils.PlaySound(SoundFxManager.instance.SpellBought);
     }
 }

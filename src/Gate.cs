@@ -14,29 +14,27 @@ public class Gate
         {
             case GateSide.Up:
                 x = coord;
-                y = -1;
+                y = -addY;
                 break;
             case GateSide.Down:
                 x = coord;
-                y = rows;
+                y = rows - 1 + addY;
                 break;
             case GateSide.Left:
-                x = -1;
+                x = -addX;
                 y = coord;
                 break;
             default:
-                x = columns;
+                x = columns - 1 + addX;
                 y = coord;
                 break;
         }
-        x += addX;
-        y += addY;
     }
 
     public bool FitCoords(int columns, int rows, int x, int y)
     {
         int gx, gy;
-        GetShiftedCoords(columns, rows, 0, 0, out gx, out gy);
+        GetShiftedCoords(columns, rows, 1, 1, out gx, out gy);
         return gx == x && gy == y;
     }
 

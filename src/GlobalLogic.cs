@@ -74,7 +74,7 @@ public static class GlobalLogic
 
     private static void ApplyBonusIfPossible(BonusResponse bonusResponse)
     {
-        if (bonusResponse.rewardType == RewardKind.Ruby)
+        if (bonusResponse.rewardType == RewardType.RUBIES)
         {
             if (The.partnerSetup.currentPartnerConfig.localWealth)
             {

@@ -42,6 +42,7 @@ public static class GlobalSetup
         }
 
 		platform = Utils.GetPlatform();
+		cheats = Prefs.GetInt(PrefsKind.Cheats, 0) == 1;
     }
 
     public static void CheckProjectSettings()

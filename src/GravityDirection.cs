@@ -1,8 +1,8 @@
 public enum GravityDirection
 {
-    None,
     Down,
     Left,
     Up,
     Right,
+    None = Down,
 }

@@ -105,28 +105,70 @@ public class GuiBase : MonoBehaviour
         return IngamePopupGeneral.PopupsShown();
     }
 
+    static UILabel SpawnText(string name, string text, Vector3 position)
+    {
+        GameObject go = new GameObject(name);
+        if (instance != null)
+        {
+            go.transform.parent = instance.transform;
+        }
+        go.transform.position = position;
+        UILabel label = go.AddComponent<UILabel>();
+        label.text = text;
+        return label;
+    }
+
     public static void SpawnBigText(string text, Action onFinished, int kind)
     {
-        throw new NotImplementedException("board");
+        GameObject go = SpawnText("BigText" + kind, text, Vector3.zero).gameObject;
+        UIUtils.SetTimeout(() =>
+        {
+            Destroy(go);
+            if (onFinished != null)
+            {
+                onFinished();
+            }
+        }, 1000, "BigText", false);
     }
 
     public static void SpawnColoredText(Vector3 position, int scores, int color)
     {
-        throw new NotImplementedException("board");
+        Destroy(SpawnText("ColoredText" + color, scores.ToString(), position).gameObject, .5f);
     }
 
     public static void MessagePopup(FriendInfo friendInfo)
     {
-        throw new NotImplementedException("online");
+        SendGiftPopup.ShowPopup(friendInfo);
     }
 
     public static void GiftResponsePopups(GiftResponse gift, List<GiftResponse> gifts, Action onClose)
     {
-        throw new NotImplementedException("online");
+        shownGiftPopupsList.Add(gift);
+        The.progress.mailbox.receivedGifts.Add(gift.id);
+        Saves.SaveProgress();
+        string more = gifts.Count > 1 ? " " + string.Format(Localization.Get("MoreGifts"), gifts.Count - 1) : string.Empty;
+        if (gift.request)
+        {
+            FriendInfo from = Friends.GetFriendInfo(gift.from) ?? new FriendInfo { uid = gift.from, name = gift.fromName };
+            SmallItemPopup.ShowPopup(IconsHelper.Get(Icons.Life, IconSize.Normal), Localization.Get("GiftRequestTitle"), string.Format(Localization.Get("GiftRequestDescr"), gift.fromName) + more,
+                Localization.Get("SendLife"), () => Friends.SendGifts(new List<FriendInfo> { from }, null, null), null, null, onClose);
+            return;
+        }
+        RewardHelper.Process(RewardType.LIFE, 1, SpellKind.None, ArtifactKind.None, 0);
+        SmallItemPopup.ShowPopup(IconsHelper.Get(Icons.Life, IconSize.Normal), Localization.Get("GiftReceivedTitle"), string.Format(Localization.Get("GiftReceivedDescr"), gift.fromName) + more, null, null, null, null, onClose);
     }
 
-    public static void ShowBigHouseAds()
+    public static void ShowBigHouseAds(Action onClose = null)
     {
-        throw new NotImplementedException("ads");
+        IngamePopupGeneral ad = ZenmerexHelper.TakeFullScreenAd();
+        if (ad != null)
+        {
+            ad.onClose = onClose;
+            ad.StartAnimation();
+        }
+        else if (onClose != null)
+        {
+            onClose();
+        }
     }
 }

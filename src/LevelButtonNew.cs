@@ -46,6 +46,20 @@ public class LevelButtonNew : MonoBehaviour
 
     public void AddFriend(FriendButtonUnity prefab, FriendInfo friendInfo, bool add, bool me)
     {
-        throw new NotImplementedException("map");
+        friendsOnMap.RemoveAll(f => f == null);
+        FriendButtonUnity friend = friendsOnMap.Find(f => f.friendInfo != null && f.friendInfo.uid == friendInfo.uid);
+        if (friend == null)
+        {
+            if (!add || prefab == null)
+            {
+                return;
+            }
+            friend = Instantiate(prefab);
+            friendsOnMap.Add(friend);
+        }
+        friend.transform.SetParent(transform, false);
+        friend.slotNumber = me ? 0 : friendsOnMap.FindAll(f => f != friend && f.transform.parent == transform).Count + 1;
+        friend.transform.localPosition = new Vector3(0.4f * friend.slotNumber, 0.6f, -1f);
+        friend.Sync(friendInfo);
     }
 }

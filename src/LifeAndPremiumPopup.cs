@@ -2,6 +2,9 @@ using System;
 
 public class LifeAndPremiumPopup : IngamePopup
 {
+    public PriceButton buyButton;
+    public UILabel livesLabel;
+
     public static bool PopupExists()
     {
         return PopupManager.PopupExists(typeof(LifeAndPremiumPopup));
@@ -12,5 +15,11 @@ public class LifeAndPremiumPopup : IngamePopup
         LifeAndPremiumPopup popup = PrefabLibrary.GetPreloadedPopup(typeof(LifeAndPremiumPopup)) as LifeAndPremiumPopup;
         popup.onClose = onClose;
         popup.StartAnimation();
+    }
+
+    protected override void ManualStart()
+    {
+        buyButton.SetPurchase(PurchaseKind.PremiumAccount, this);
+        livesLabel.text = string.Format(Localization.Get("LivesLeft"), Wealth.Get(WealthType.LIVES));
     }
 }

@@ -2,9 +2,12 @@ using UnityEngine;
 
 public class MainMenuLogic : MonoBehaviour
 {
+    const int EditorScene = 4;
+
     static MainMenuLogic instance;
 
     public UIButton playButton;
+    public UIButton editorButton;
 
     void Awake()
     {
@@ -18,6 +21,11 @@ public class MainMenuLogic : MonoBehaviour
         {
             EventDelegate.Set(playButton.onClick, Play);
             AutoFocusButton.Set(playButton.gameObject);
+        }
+        if (editorButton != null)
+        {
+            NGUITools.SetActiveSelf(editorButton.gameObject, The.setup.editorEnabled);
+            EventDelegate.Set(editorButton.onClick, () => Application.LoadLevel(EditorScene));
         }
     }
 
@@ -40,15 +48,7 @@ public class MainMenuLogic : MonoBehaviour
         {
             return;
         }
-        Campaign campaign = The.scenesLogic.GetCurrentWorldmapCampaign();
-        if (CampaignSelectionScreen.PopupExists())
-        {
-            CampaignSelectionScreen.ShowPopup(campaign);
-        }
-        else
-        {
-            ProgressLogic.StartCampaign(campaign);
-        }
+        ProgressLogic.StartCampaign(The.scenesLogic.GetCurrentWorldmapCampaign());
     }
 
     public static void Pause()

@@ -2,6 +2,8 @@ using System;
 
 public class NoAdsPopup : IngamePopup
 {
+    public PriceButton buyButton;
+
     public static bool PopupExists()
     {
         return PopupManager.PopupExists(typeof(NoAdsPopup));
@@ -12,5 +14,10 @@ public class NoAdsPopup : IngamePopup
         NoAdsPopup popup = PrefabLibrary.GetPreloadedPopup(typeof(NoAdsPopup)) as NoAdsPopup;
         popup.onClose = onClose;
         popup.StartAnimation();
+    }
+
+    protected override void ManualStart()
+    {
+        buyButton.SetPurchase(PurchaseKind.NoAds, this);
     }
 }

@@ -1,4 +1,8 @@
 // Board: the plain coloured candy.
 public class NormalCandy : ColorCandy
 {
+    public override bool ReplaceOnShuffle()
+    {
+        return true;
+    }
 }

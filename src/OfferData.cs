@@ -1,3 +1,4 @@
 public class OfferData
 {
+    public int bonusPercent;
 }

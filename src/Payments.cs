@@ -1,16 +1,15 @@
-using System;
 using UnityEngine;
 
 public static class Payments
 {
     public static void CreatePaymentService(GameObject owner)
     {
-        throw new NotImplementedException("shop");
+        The.paymentService = owner.AddComponent<DefaultPaymentService>();
     }
 
     public static void InitPaymentService()
     {
-        throw new NotImplementedException("shop");
+        The.paymentService.Init(string.Empty);
     }
 
     public static bool PaymentServiceExists()
@@ -20,7 +19,29 @@ public static class Payments
 
     public static void Purchase(PurchaseKind purchaseKind)
     {
-        throw new NotImplementedException("shop");
+        Debug.Log("Purchase " + purchaseKind + " for " + GetItemPriceFloat(purchaseKind));
+        The.paymentService.Purchase(purchaseKind);
+    }
+
+    public static void OnPurchaseResult(PurchaseKind purchaseKind, bool paid)
+    {
+        Debug.Log("Purchase " + purchaseKind + (paid ? " paid" : " not paid"));
+        if (!paid)
+        {
+            return;
+        }
+        PurchaseConfig config = GetConfig(purchaseKind);
+        Wealth.AddPurchase(purchaseKind == PurchaseKind.PremiumAccount, config.givesNoAds);
+        int rubies = config.value;
+        OfferData offer = SpecialSaleManager.ActiveOffer();
+        if (offer != null)
+        {
+            rubies += rubies * offer.bonusPercent / 100;
+        }
+        if (rubies > 0)
+        {
+            Wealth.Add(WealthType.RUBIES, rubies, TransactionType.Purchase);
+        }
     }
 
     private static PurchaseConfig GetConfig(PurchaseKind purchaseKind)

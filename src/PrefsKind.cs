@@ -3,4 +3,5 @@ public enum PrefsKind
     EnableNotifications,
     levelsVersion,
     levelsPatch,
+    Cheats,
 }

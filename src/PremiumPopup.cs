@@ -2,6 +2,8 @@ using System;
 
 public class PremiumPopup : IngamePopup
 {
+    public PriceButton buyButton;
+
     public static bool PopupExists()
     {
         return PopupManager.PopupExists(typeof(PremiumPopup));
@@ -12,5 +14,10 @@ public class PremiumPopup : IngamePopup
         PremiumPopup popup = PrefabLibrary.GetPreloadedPopup(typeof(PremiumPopup)) as PremiumPopup;
         popup.onClose = onClose;
         popup.StartAnimation();
+    }
+
+    protected override void ManualStart()
+    {
+        buyButton.SetPurchase(PurchaseKind.PremiumAccount, this);
     }
 }

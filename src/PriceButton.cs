@@ -1,9 +1,11 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class PriceButton : MonoBehaviour
 {
     public UILabel textLabel;
+    public UILabel priceLabel;
     private Action action;
 
     public void SetAction(Action newAction)
@@ -13,7 +15,10 @@ public class PriceButton : MonoBehaviour
 
     public void SetPrice(int price, RewardType currency)
     {
-        throw new NotImplementedException("shop");
+        if (priceLabel != null)
+        {
+            priceLabel.text = price + " " + RewardHelper.GetFontIcon(currency);
+        }
     }
 
     public void SetText(string text)
@@ -22,5 +27,20 @@ public class PriceButton : MonoBehaviour
         {
             textLabel.text = text;
         }
+    }
+
+    public void SetPurchase(PurchaseKind purchaseKind, IngamePopup popup)
+    {
+        SetText(Payments.GetItemPriceFloat(purchaseKind).ToString("0.00", CultureInfo.InvariantCulture));
+        SetAction(() =>
+        {
+            Payments.Purchase(purchaseKind);
+            popup.Close();
+        });
+    }
+
+    void OnClick()
+    {
+        action();
     }
 }

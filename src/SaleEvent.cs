@@ -1,3 +1,4 @@
 public class SaleEvent : SpecialEvent
 {
+    public int bonusPercent;
 }

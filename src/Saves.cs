@@ -80,7 +80,7 @@ public static class Saves
         SaveProgress();
         if (The.progress != null && Auth.IsAuthorized())
         {
-            throw new NotImplementedException("map");
+            OnlineSaves.SaveToServer();
         }
     }
 }

@@ -4,8 +4,11 @@ public class ScenesLogic
 {
     const int MenuScene = 1;
     const int GameScene = 2;
+    const int EditorScene = 4;
 
     Campaign currentWorldmapCampaign;
+    LevelConfigAbstract loadedLevel;
+    LevelConfigAbstract playedLevel;
 
     public void SetCurrentWorldmapCampaign(Campaign campaign)
     {
@@ -33,7 +36,7 @@ public class ScenesLogic
 
     public void LoadWorldMapScene()
     {
-        Application.LoadLevel(GlobalLogic.GetWorldMapScene(GetCurrentWorldmapCampaign()));
+        Application.LoadLevel(The.gameKind == GameKind.Editor ? EditorScene : GlobalLogic.GetWorldMapScene(GetCurrentWorldmapCampaign()));
     }
 
     public void LoadLevel(LevelConfigAbstract level)
@@ -48,19 +51,28 @@ public class ScenesLogic
             PopupManager.OpenShop(ShopFocusType.Life);
             return;
         }
-        The.levelAbstract = level;
+        loadedLevel = level;
+        playedLevel = GlobalLogic.CreateLevelFromJson(level.Serialize());
+        The.levelAbstract = playedLevel;
         currentWorldmapCampaign = level.levelParameters.campaign;
+        UnityAdManager.OnGameStart();
+        UnityAdManager.TryPreloadAd(new System.Collections.Generic.List<VideoAdsPlace> { VideoAdsPlace.BeforeLose, VideoAdsPlace.WinLevelAuto, VideoAdsPlace.LoseLevelAuto });
         Application.LoadLevel(level.GetScene());
     }
 
     public void Replay()
     {
-        LoadLevel(The.levelAbstract);
+        LoadLevel(The.levelAbstract == playedLevel ? loadedLevel : The.levelAbstract);
     }
 
     public void LoadNextUnlockedLevel()
     {
         GlobalLogic.CheckGameKind();
+        if (ProgressLogic.IsGameCompleted())
+        {
+            CompletedGamePopup.ShowPopup();
+            return;
+        }
         LoadLevel(ProgressLogic.GetNextUnlockedLevel());
     }
 

@@ -10,6 +10,13 @@ public static class ScoresSetup
         public Action action;
     }
 
+    public static int candy = 20;
+    public static int jelly = 100;
+    public static int creme = 50;
+    public static int chocolate = 50;
+    public static int cake = 500;
+    public static int gold = 1000;
+    public static int harvest = 1000;
     public static int movingJellyKill = 500;
     public static List<ScoreAction> ScoreActions = new List<ScoreAction>();
 }

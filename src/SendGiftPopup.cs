@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 
 public class SendGiftPopup : IngamePopup
 {
+    public UILabel nameLabel;
+    public UIButton sendButton;
     private FriendInfo friendInfo;
 
     public static void ShowPopup(FriendInfo friendInfo, Action onClose = null)
@@ -10,5 +13,12 @@ public class SendGiftPopup : IngamePopup
         popup.onClose = onClose;
         popup.friendInfo = friendInfo;
         popup.StartAnimation();
+    }
+
+    protected override void ManualStart()
+    {
+        nameLabel.text = friendInfo.GetFullName();
+        UIUtils.SetEnabled(sendButton, friendInfo.CanGiftBeReceived());
+        EventDelegate.Set(sendButton.onClick, () => Friends.SendGifts(new List<FriendInfo> { friendInfo }, null, Close));
     }
 }

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 
 public class SendMassGiftPopup : IngamePopup
 {
+    public UILabel friendsLabel;
+    public UIButton sendButton;
     private GiftType giftType;
 
     public static void ShowPopup(GiftType giftType, Action onClose = null)
@@ -10,5 +13,23 @@ public class SendMassGiftPopup : IngamePopup
         popup.onClose = onClose;
         popup.giftType = giftType;
         popup.StartAnimation();
+    }
+
+    protected override void ManualStart()
+    {
+        List<FriendInfo> to = Friends.GetFriends().FindAll(f => !f.CanInvite && f.CanRequest(giftType));
+        friendsLabel.text = string.Join(", ", to.ConvertAll(f => f.GetFullName()).ToArray());
+        UIUtils.SetEnabled(sendButton, to.Count > 0);
+        EventDelegate.Set(sendButton.onClick, () =>
+        {
+            if (giftType == GiftType.LIFE)
+            {
+                Friends.SendGifts(to, null, Close);
+            }
+            else
+            {
+                Friends.RequestGifts(to, giftType, Close, string.Empty);
+            }
+        });
     }
 }

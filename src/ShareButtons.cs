@@ -3,8 +3,13 @@ using UnityEngine;
 
 public class ShareButtons : MonoBehaviour
 {
+    public UIButton shareButton;
+
     public void SyncShareButton(Action shareAction)
     {
-        throw new NotImplementedException("online");
+        if (shareButton != null)
+        {
+            EventDelegate.Set(shareButton.onClick, () => shareAction());
+        }
     }
 }

@@ -1,9 +1,7 @@
-using System;
-
 public static class ShareFunctions
 {
     public static string GetImageFolder()
     {
-        throw new NotImplementedException("online");
+        return The.setup.LobbyServerAddress + "share/" + The.config.codename + "/";
     }
 }

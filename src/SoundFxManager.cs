@@ -1,5 +1,4 @@
 // Board: the sound effects of a level.
-using System;
 using UnityEngine;
 
 public class SoundFxManager : MonoBehaviour
@@ -15,6 +14,10 @@ public class SoundFxManager : MonoBehaviour
     public AudioClip HarvestCollected;
     public AudioClip checkpoint;
     public AudioClip waterStartToFlow;
+    public AudioClip SpellBought;
+    public AudioClip Spawn;
+    public AudioClip[] LineBurn;
+    private int spawnFrame;
 
     void Awake()
     {
@@ -23,11 +26,18 @@ public class SoundFxManager : MonoBehaviour
 
     public void PlaySpawn()
     {
-        throw new NotImplementedException("board");
+        if (spawnFrame != Time.frameCount)
+        {
+            spawnFrame = Time.frameCount;
+            SoundUtils.PlaySound(Spawn, .5f);
+        }
     }
 
     public void PlayLineBurn(int comboCount)
     {
-        throw new NotImplementedException("board");
+        if (LineBurn != null && LineBurn.Length > 0)
+        {
+            SoundUtils.PlaySound(LineBurn[Mathf.Min(comboCount, LineBurn.Length - 1)]);
+        }
     }
 }

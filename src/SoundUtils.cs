@@ -1,27 +1,54 @@
 // Board: playing sound effects and loops.
-using System;
 using System.Collections;
 using UnityEngine;
 
 public static class SoundUtils
 {
+    const string VoicesKey = "VoicesMuted";
+    static AudioSource source;
+
     public static void PlaySound(AudioClip clip, float volume = 1f)
     {
-        throw new NotImplementedException("board");
+        if (clip == null)
+        {
+            return;
+        }
+        if (source == null)
+        {
+            GameObject go = new GameObject("SoundFx");
+            Object.DontDestroyOnLoad(go);
+            source = go.AddComponent<AudioSource>();
+        }
+        source.clip = clip;
+        source.volume = volume;
+        source.Play();
     }
 
     public static void PlaySoundLoop(AudioSource audioSource, AudioClip clip, float volume)
     {
-        throw new NotImplementedException("board");
+        audioSource.clip = clip;
+        audioSource.volume = volume;
+        audioSource.loop = true;
+        audioSource.Play();
     }
 
     public static IEnumerator FadeOutStopLoop(AudioSource audioSource, float time)
     {
-        throw new NotImplementedException("board");
+        float startVolume = audioSource.volume;
+        for (float t = 0; t < time && audioSource != null; t += Time.deltaTime)
+        {
+            audioSource.volume = startVolume * (1 - t / time);
+            yield return null;
+        }
+        if (audioSource != null)
+        {
+            audioSource.Stop();
+            audioSource.volume = startVolume;
+        }
     }
 
     public static bool IsVoicesMuted()
     {
-        throw new NotImplementedException("board");
+        return PlayerPrefs.GetInt(VoicesKey, 0) == 1;
     }
 }

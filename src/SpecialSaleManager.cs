@@ -1,5 +1,3 @@
-using System;
-
 public static class SpecialSaleManager
 {
     private static SaleEvent config;
@@ -11,6 +9,6 @@ public static class SpecialSaleManager
 
     public static OfferData ActiveOffer()
     {
-        throw new NotImplementedException("shop");
+        return config != null && config.Active() ? new OfferData { bonusPercent = config.bonusPercent } : null;
     }
 }

@@ -1,10 +1,11 @@
-using System;
 using UnityEngine;
 
 public class SpellPopupTutorial : MonoBehaviour
 {
     public void ShowTutorial(SpellKind spellKind)
     {
-        throw new NotImplementedException("shop");
+        string key = "SpellPopupTutorial" + spellKind;
+        NGUITools.SetActiveSelf(gameObject, PlayerPrefs.GetInt(key, 0) == 0);
+        PlayerPrefs.SetInt(key, 1);
     }
 }

@@ -1,12 +1,13 @@
-// Board: a number shown on a board object (lives of a moving jelly).
-using System;
+// Board: a number shown on a board object (lives of a moving jelly or a bomb).
 using UnityEngine;
 
 public class TextLabel : MonoBehaviour
 {
+    public string text;
+
     public void SetText(int value)
     {
-        throw new NotImplementedException("board");
+        text = value.ToString();
     }
 
     public void Disable()

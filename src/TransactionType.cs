@@ -5,5 +5,7 @@ public enum TransactionType
     ConvertRubies,
     ConvertRubiesWithBonus,
     PurchaseStars,
+    Purchase,
     SpendLife,
+    LivesRefill,
 }

@@ -1,9 +1,7 @@
-using System;
-
 public static class VideoAdRewardStat
 {
     public static void Report(VideoAdsPlace place, RewardType rewardType, int amount, string rewardName)
     {
-        throw new NotImplementedException("ads");
+        StatisticCollector.SendEventHit("VideoAdReward", place.ToString(), rewardType == RewardType.BOOSTER ? rewardName : rewardType.ToString(), amount);
     }
 }

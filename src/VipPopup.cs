@@ -2,6 +2,8 @@ using System;
 
 public class VipPopup : IngamePopup
 {
+    public PriceButton buyButton;
+
     public static bool PopupExists()
     {
         return PopupManager.PopupExists(typeof(VipPopup));
@@ -12,5 +14,10 @@ public class VipPopup : IngamePopup
         VipPopup popup = PrefabLibrary.GetPreloadedPopup(typeof(VipPopup)) as VipPopup;
         popup.onClose = onClose;
         popup.StartAnimation();
+    }
+
+    protected override void ManualStart()
+    {
+        buyButton.SetPurchase(PurchaseKind.PremiumAccount, this);
     }
 }

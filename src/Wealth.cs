@@ -1,17 +1,32 @@
 using System;
+using Newtonsoft.Json;
+using UnityEngine;
 
 public static class Wealth
 {
+    public const int MaxLives = 5;
+    const string PrefsKey = "wealth";
+
     public static PlayerWealth playerWealth;
 
     public static void Init()
     {
-        throw new NotImplementedException("shop");
+        string json = PlayerPrefs.GetString(PrefsKey, null);
+        playerWealth = string.IsNullOrEmpty(json)
+            ? new PlayerWealth { rubies = The.rubySetup.StartingRubies(), lives = MaxLives }
+            : JsonConvert.DeserializeObject<PlayerWealth>(json);
     }
 
     public static void OnAuthorized()
     {
-        throw new NotImplementedException("shop");
+        CheckAndGiveLives();
+        IntegrationCallbacks.OnRubiesChanged();
+    }
+
+    public static void Save()
+    {
+        PlayerPrefs.SetString(PrefsKey, JsonConvert.SerializeObject(playerWealth));
+        PlayerPrefs.Save();
     }
 
     public static int Get(WealthType wealthType)
@@ -30,41 +45,98 @@ public static class Wealth
 
     public static void AddLocally(WealthType wealthType, int amount, TransactionType transactionType, DateTime time)
     {
-        throw new NotImplementedException("shop");
+        if (wealthType == WealthType.RUBIES)
+        {
+            playerWealth.rubies = playerWealth.rubies + amount;
+        }
+        else
+        {
+            playerWealth.lives = playerWealth.lives + amount;
+        }
+        Save();
+        Debug.Log("Wealth " + transactionType + " " + wealthType + " " + amount + ": " + Get(wealthType));
+        if (wealthType == WealthType.RUBIES)
+        {
+            IntegrationCallbacks.OnRubiesChanged();
+        }
     }
 
     public static bool Consume(WealthType wealthType, int amount, TransactionType transactionType)
     {
-        throw new NotImplementedException("shop");
+        if (Get(wealthType) < amount)
+        {
+            return false;
+        }
+        AddLocally(wealthType, -amount, transactionType, DateTime.UtcNow);
+        return true;
+    }
+
+    public static void AddPurchase(bool premium, bool noAds)
+    {
+        playerWealth.premium |= premium;
+        playerWealth.noAds |= noAds;
+        Save();
     }
 
     public static bool IsPremiumAccount()
     {
-        throw new NotImplementedException("shop");
+        return playerWealth != null && playerWealth.premium;
     }
 
     public static bool IsNoAdsAccount()
     {
-        throw new NotImplementedException("shop");
+        return playerWealth != null && playerWealth.noAds;
     }
 
     public static bool HasUnlimitedLives()
     {
-        throw new NotImplementedException("map");
+        return IsPremiumAccount() || (playerWealth != null && playerWealth.unlimitedLivesUntil > DateTime.UtcNow);
+    }
+
+    public static void AddUnlimitedLives(int minutes)
+    {
+        DateTime now = DateTime.UtcNow;
+        playerWealth.unlimitedLivesUntil = (playerWealth.unlimitedLivesUntil > now ? playerWealth.unlimitedLivesUntil : now).AddMinutes(minutes);
+        Save();
     }
 
     public static bool IsLivesFull(bool countUnlimited)
     {
-        throw new NotImplementedException("map");
+        return (countUnlimited && HasUnlimitedLives()) || Get(WealthType.LIVES) >= MaxLives;
+    }
+
+    static TimeSpan LifeRefillTime()
+    {
+        return TimeSpan.FromMinutes(Integration.FastRefillActive() ? 5 : 30);
+    }
+
+    public static int SecondsToFullLives()
+    {
+        return IsLivesFull(false) ? 0 : (int)((playerWealth.livesRefillFrom + TimeSpan.FromTicks(LifeRefillTime().Ticks * (MaxLives - Get(WealthType.LIVES))) - DateTime.UtcNow).TotalSeconds);
     }
 
     public static void CheckAndGiveLives()
     {
-        throw new NotImplementedException("map");
+        if (playerWealth == null)
+        {
+            return;
+        }
+        DateTime now = DateTime.UtcNow;
+        if (IsLivesFull(false))
+        {
+            playerWealth.livesRefillFrom = now;
+            return;
+        }
+        long lives = (now - playerWealth.livesRefillFrom).Ticks / LifeRefillTime().Ticks;
+        if (lives > 0)
+        {
+            playerWealth.livesRefillFrom += TimeSpan.FromTicks(LifeRefillTime().Ticks * lives);
+            AddLocally(WealthType.LIVES, (int)Math.Min(lives, MaxLives - Get(WealthType.LIVES)), TransactionType.LivesRefill, now);
+        }
     }
 
     public static void CheckCurrentIncome()
     {
-        throw new NotImplementedException("map");
+        CheckAndGiveLives();
     }
 }

@@ -2,23 +2,47 @@ using System;
 
 public static class ZenmerexHelper
 {
+    static Type fullscreenAd;
+
     public static bool ShowAdsNow()
     {
-        throw new NotImplementedException("ads");
+        return !Wealth.IsPremiumAccount() && !Wealth.IsNoAdsAccount();
     }
 
     public static void CheckZenmerexOffers()
     {
-        throw new NotImplementedException("ads");
+        fullscreenAd = null;
+        if (ShowAdsNow())
+        {
+            PreloadFullScreenAd();
+        }
     }
 
     public static void PreloadFullScreenAd()
     {
-        throw new NotImplementedException("ads");
+        if (fullscreenAd == null)
+        {
+            fullscreenAd = PremiumPopup.PopupExists() ? typeof(PremiumPopup) : NoAdsPopup.PopupExists() ? typeof(NoAdsPopup) : null;
+        }
+    }
+
+    internal static IngamePopupGeneral TakeFullScreenAd()
+    {
+        if (!ShowAdsNow())
+        {
+            return null;
+        }
+        PreloadFullScreenAd();
+        return fullscreenAd == null ? null : PrefabLibrary.GetPreloadedPopup(fullscreenAd);
     }
 
     public static void ShowFullscreenAd(float delay, Action onClosed)
     {
-        throw new NotImplementedException("ads");
+        GuiBase.SetBlockedScreen();
+        UIUtils.SetTimeout(() =>
+        {
+            GuiBase.SetUnBlockedScreen();
+            GuiBase.ShowBigHouseAds(onClosed);
+        }, (int)(delay * 1000), "ZenmerexFullscreenAd", true, true);
     }
 }

@@ -57,7 +57,8 @@ public class RulesTests
         Assert.Equal((0, 1), (dx, dy));
         GravityDirection.Left.GetOffset(out dx, out dy);
         Assert.Equal((-1, 0), (dx, dy));
-        Assert.Throws<System.ArgumentOutOfRangeException>(() => GravityDirection.None.GetOffset(out dx, out dy));
+        GravityDirection.None.GetOffset(out dx, out dy);
+        Assert.Equal((0, 1), (dx, dy));
     }
 
     [Fact]

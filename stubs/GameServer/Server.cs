@@ -10,7 +10,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
-    public class Server
+    public partial class Server
     {
         // A request is the posted JSON object, or the posted array whose first object names the type.
         public delegate JToken Handler(JToken request);
@@ -60,8 +60,17 @@ namespace GameServer
                     body = reader.ReadToEnd();
                 }
                 string[] path = context.Request.Url.AbsolutePath.Split('/', StringSplitOptions.RemoveEmptyEntries);
+                if (body.Length == 0)
+                {
+                    JObject query = new JObject();
+                    foreach (string key in context.Request.QueryString.AllKeys)
+                    {
+                        query[key ?? ""] = context.Request.QueryString[key];
+                    }
+                    body = query.ToString();
+                }
                 JToken reply = Dispatch(body, path.Length > 0 ? path[path.Length - 1] : null);
-                byte[] bytes = Encoding.UTF8.GetBytes(reply.ToString(Formatting.None));
+                byte[] bytes = Encoding.UTF8.GetBytes(reply.Type == JTokenType.String ? (string)reply : reply.ToString(Formatting.None));
                 context.Response.ContentType = "application/json";
                 context.Response.ContentLength64 = bytes.Length;
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
@@ -94,6 +103,7 @@ namespace GameServer
                 {
                     return Error("UnknownRequest: " + type);
                 }
+                Console.WriteLine("GameServer: " + type);
                 try
                 {
                     return handler(request) ?? new JObject();

@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): never fills unless a test sets testFill.
+// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): never fills unless a test sets testFill (for the host: rewarded videos fill when ADS_TEST_FILL=1).
 using System;
 using System.Collections.Generic;
 
@@ -91,7 +91,7 @@ namespace GoogleMobileAds.Api
 
     public class RewardBasedVideoAd
     {
-        public static bool testFill;
+        public static bool testFill = Environment.GetEnvironmentVariable("ADS_TEST_FILL") == "1";
         public static readonly RewardBasedVideoAd Instance = new RewardBasedVideoAd();
         public RewardHandlers OnAdRewarded = new RewardHandlers();
         bool loaded;

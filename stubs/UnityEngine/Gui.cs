@@ -199,6 +199,11 @@ namespace UnityEngine
             return GUI.Button(Next(), text);
         }
 
+        public static string TextField(string text)
+        {
+            return GUI.TextField(Next(), text);
+        }
+
         public static int SelectionGrid(int selected, string[] texts, int xCount)
         {
             GUIContent[] contents = new GUIContent[texts.Length];

@@ -1,4 +1,4 @@
-// Stand-in for Unity's runtime services (Time, Debug, Application, Screen, QualitySettings, Input, PlayerPrefs, enums, attributes), for running the game's scripts outside Unity.
+// Stand-in for Unity's runtime services (Time, Debug, Application, SystemInfo, Screen, QualitySettings, Input, PlayerPrefs, enums, attributes), for running the game's scripts outside Unity.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -85,6 +85,12 @@ namespace UnityEngine
             }
         }
 
+        // The folder that holds Resources/, as Unity's Assets folder does in the editor.
+        public static string dataPath
+        {
+            get { return Path.GetDirectoryName(Resources.root); }
+        }
+
         public static void LoadLevel(int index)
         {
             Engine.pendingLevel = index;
@@ -163,6 +169,19 @@ namespace UnityEngine
     }
 
     public sealed class TextAreaAttribute : Attribute { }
+
+    // The device's own id, kept outside PlayerPrefs as a phone's is: UNITY_DEVICE_ID, else one made from the machine and user names.
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                string id = Environment.GetEnvironmentVariable("UNITY_DEVICE_ID");
+                return !string.IsNullOrEmpty(id) ? id : Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant();
+            }
+        }
+    }
 
     public static class PlayerPrefs
     {

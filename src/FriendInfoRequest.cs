@@ -1,0 +1,4 @@
+public class FriendInfoRequest : AbstractRequest
+{
+    public string uid;
+}

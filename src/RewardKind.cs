@@ -1,6 +1,0 @@
-public enum RewardKind
-{
-    Ruby,
-    Life,
-    Booster,
-}

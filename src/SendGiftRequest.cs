@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+public class SendGiftRequest : AbstractRequest
+{
+    public List<string> to;
+    public GiftType giftType;
+    public bool request;
+    public string message;
+}

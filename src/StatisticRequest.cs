@@ -1,0 +1,5 @@
+public class StatisticRequest : AbstractRequest
+{
+    public string kind;
+    public object data;
+}

@@ -1,0 +1,307 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+public class OnlineTests
+{
+    const string Map = "wait 1;click playButton;wait 4";
+
+    // The game's server for a test: held on the address the game knows (the host's own then fails to bind and the game talks to this one).
+    static T WithServer<T>(Func<GameServer.Server, T> run)
+    {
+        GameServer.Server server = null;
+        for (int i = 0; server == null; i++)
+        {
+            try
+            {
+                server = GameServer.Server.Start("http://127.0.0.1:8765/");
+            }
+            catch (HttpListenerException) when (i < 100)
+            {
+                Thread.Sleep(200);
+            }
+        }
+        try
+        {
+            return run(server);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    static string PlayAs(string device, string commands, string prefs = null)
+    {
+        Environment.SetEnvironmentVariable("UNITY_DEVICE_ID", device);
+        try
+        {
+            return HostRun.Play(commands, prefs);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_DEVICE_ID", null);
+        }
+    }
+
+    static string CheatsPrefs()
+    {
+        string prefs = HostRun.NewPrefsDir();
+        File.WriteAllText(Path.Combine(prefs, "prefs.json"), "{\"Cheats\":1}");
+        return prefs;
+    }
+
+    static JObject Call(GameServer.Server server, JToken request)
+    {
+        return (JObject)server.Dispatch(request.ToString());
+    }
+
+    static string Login(GameServer.Server server, string uid)
+    {
+        return (string)Call(server, new JObject { ["_t"] = "AuthRequest", ["uid"] = uid, ["network"] = "dua" })["sid"];
+    }
+
+    static string NewId(string what)
+    {
+        return what + Guid.NewGuid().ToString("N").Substring(0, 8);
+    }
+
+    [Fact]
+    public void TheSessionLogsAuthPingsEventsAndPrices()
+    {
+        string device = NewId("session");
+        string log = WithServer(server =>
+        {
+            server.statisticLevel = 10;
+            server.events.Add(new JObject { ["_t"] = "VideoAdEvent", ["id"] = 7, ["eventType"] = "VIDEO_AD", ["startFrom"] = 0, ["startTo"] = 4102444800000, ["place"] = "WorldMapAndShop", ["adType"] = "UnityAds" });
+            server.events.Add(new JObject { ["_t"] = "VideoAdEvent", ["id"] = 8, ["eventType"] = "VIDEO_AD", ["startTo"] = 1, ["place"] = "BeforeLose", ["adType"] = "UnityAds" });
+            server.prices.Add(new JObject { ["originProductId"] = "rubies1", ["targetProductId"] = "rubies1sale", ["startTo"] = 4102444800000 });
+            return PlayAs(device, Map + ";wait 62");
+        });
+        Assert.Contains("Authorized " + device + " (dua)", log);
+        Assert.Contains("Set new video ads config for WorldMapAndShop type:UnityAds", log);
+        Assert.DoesNotContain("config for BeforeLose", log);
+        Assert.Contains("Custom price added: rubies1 -> rubies1sale", log);
+        Assert.Contains("Friends: 0", log);
+        Assert.Matches(@"Request \{""_t"":""PingRequest"",""sid"":""\w+""\}", log);
+        Assert.Contains("Response {\"bonuses\":[],\"gifts\":[],\"sl\":10}", log);
+    }
+
+    [Fact]
+    public void TheFirstStartOfADayShowsTheDailyBonusAndGivesIt()
+    {
+        string device = NewId("daily");
+        string prefs = HostRun.NewPrefsDir();
+        string screen = WithServer(server =>
+        {
+            Login(server, device);
+            server.users[device].lastLogin = DateTime.Today.AddDays(-1);
+            server.users[device].bonusDay = 1;
+            return PlayAs(device, Map + ";show;click CloseButton;show", prefs);
+        });
+        string[] s = screen.Split("scene 3");
+        Assert.Contains("popup DailyBonusPopup", s[1]);
+        Assert.Contains("HeaderLabel: Daily bonus, day 3!", s[1]);
+        Assert.Contains("Day3/reward: 2 ", s[1]);
+        Assert.DoesNotContain("popup", s[2]);
+        JObject wealth = JObject.Parse((string)JObject.Parse(File.ReadAllText(Path.Combine(prefs, "prefs.json")))["wealth"]);
+        Assert.Equal(2, (int)wealth["rubies"]);
+    }
+
+    [Fact]
+    public void F10MakesFakeFriendsWhoStandOnTheMapAtTheirLevels()
+    {
+        JObject friends = null;
+        Dictionary<string, int> lastLevels = null;
+        string log = WithServer(server =>
+        {
+            string played = HostRun.Play(Map + ";key F10;wait 2;key F10;wait 4", CheatsPrefs());
+            friends = server.users["TEST_MASTER"].friends;
+            lastLevels = friends.Properties().ToDictionary(f => f.Name, f => ((JObject)server.users[f.Name].levels["FirstCampaign"]).Properties().Max(l => int.Parse(l.Name)));
+            return played;
+        });
+        Assert.InRange(friends.Count, 9, 10); // ten random TEST_ ids, two may meet
+        Assert.Contains("Friends: " + friends.Count, log);
+        foreach (JProperty friend in friends.Properties())
+        {
+            string name = (string)friend.Value["name"];
+            int last = lastLevels[friend.Name];
+            Assert.Matches("(?m)^Add Friend To Level:" + (last < 4 ? "FirstCampaign/" + (last + 1) : "SecondCampaign/1") + " -> " + name + "\r?$", log);
+            if (last < 4)
+            {
+                Assert.Matches("(?m)^Setting friend " + name + " to button", log);
+            }
+        }
+    }
+
+    [Fact]
+    public void AGiftSentToAFriendReachesThatFriendsNextPing()
+    {
+        string me = NewId("me"), friend = NewId("friend");
+        (string asked, string received) = WithServer(server =>
+        {
+            string friendSession = Login(server, friend);
+            Call(server, new JArray(new JObject { ["_t"] = "SyncFriendsRequest", ["sid"] = Login(server, me) }, new JObject { ["_t"] = "SyncFriend", ["uid"] = friend, ["name"] = "Bob" }));
+            Call(server, new JObject { ["_t"] = "SendGiftRequest", ["sid"] = friendSession, ["to"] = new JArray(me), ["giftType"] = "GIFT", ["request"] = true });
+            const string again = ";click Close;wait 1;click playButton;wait 2;show";
+            return (PlayAs(me, Map + again + ";click firstButton;wait 2"), PlayAs(friend, Map + again));
+        });
+        Assert.Contains("text: " + friend + " asks you for a life.", asked);
+        Assert.Contains("Sent LIFE to Bob", asked);
+        Assert.Contains("Received gift LIFE", received);
+        Assert.Contains("text: " + me + " sent you a life.", received);
+    }
+
+    [Fact]
+    public void ProgressSavedOnTheServerComesBackWithEmptyPlayerPrefs()
+    {
+        string device = NewId("saves"), prefs = CheatsPrefs();
+        string back = WithServer(server =>
+        {
+            PlayAs(device, Map + ";key F11;wait 2", prefs);
+            PlayAs(device, Map, prefs);
+            return PlayAs(device, Map + ";click Close;wait 1;click playButton;wait 2;show");
+        });
+        Assert.Contains("Save loaded from server", back);
+        Assert.Contains("LevelFirstCampaign4/star1", back.Substring(back.LastIndexOf("scene 3")));
+    }
+
+    [Fact]
+    public void ALevelUpdateAndAPatchOnTheServerChangeThatLevelWhoseStartIsReported()
+    {
+        AllLevels.InitializeLevels();
+        JObject update = JObject.Parse(AllLevels.instance.GetLevel(0).Serialize());
+        update["TargetScore"] = 900;
+        update["version"] = 1700000005;
+        string log = WithServer(server =>
+        {
+            server.levels.Add(update.ToString());
+            server.patches.Add(new JObject { ["campaign"] = "FirstCampaign", ["level"] = 1, ["moves"] = 7, ["time"] = 0, ["patchVersion"] = 3 });
+            string played = PlayAs(NewId("patch"), Map + ";click LevelFirstCampaign1;wait 3;show");
+            Assert.Contains(server.statistics, hit => (string)hit["kind"] == "LevelStart" && (int)hit["data"]["level"] == 1);
+            return played;
+        });
+        Assert.Contains("Updated FirstCampaign/1 Cod01 1700000005", log);
+        Assert.Contains("Patched level FirstCampaign-1 | Moves: 20 -> 7", log);
+        Assert.Contains("Patch: 0 -> 3", log);
+        Assert.Contains("label GameGui/movesLabel: 7", log);
+        Assert.Contains("label GameGui/targetLabel: Score 900 points", log);
+    }
+
+    [Fact]
+    public void JsonObjectMakesTheTypeItsUnderscoreTNames()
+    {
+        Assert.IsType<ChallengeEvent>(JsonObject.Deserialize("{\"_t\":\"ChallengeEvent\",\"id\":4,\"eventType\":\"ITEM_BONUS\"}"));
+        VideoAdEvent ad = (VideoAdEvent)JsonObject.Deserialize("{\"_t\":\"VideoAdEvent\",\"id\":3,\"eventType\":\"VIDEO_AD\",\"place\":\"WorldMapAndShop\",\"rewardType\":\"RUBIES\",\"rewardAmount\":5,\"adType\":\"UnityAds\",\"filter\":\"every\"}");
+        Assert.Equal((3, SpecialEventType.VIDEO_AD, "WorldMapAndShop", RewardType.RUBIES, 5), (ad.id, ad.eventType, ad.place, ad.rewardType, ad.rewardAmount));
+        Assert.ThrowsAny<TypeLoadException>(() => JsonObject.Deserialize("{\"_t\":\"NoSuchEvent\"}"));
+    }
+
+    [Fact]
+    public void RequestsCarryTheirTypeAndTheSessionOnlyWhenAuthorized()
+    {
+        Auth.currentAuth = null;
+        JObject anonymous = JObject.Parse(WWWRequestEncoder.Encode(new AuthRequest("dev", "dua")));
+        Assert.Equal("{\"_t\":\"AuthRequest\",\"uid\":\"dev\",\"network\":\"dua\"}", anonymous.ToString(Newtonsoft.Json.Formatting.None));
+        Auth.currentAuth = new AuthResponse { sid = "s1" };
+        try
+        {
+            JObject level = JObject.Parse(WWWRequestEncoder.Encode(new LevelLoseRequest { campaign = Campaign.SecondCampaign, level = 2, condition = LostCondition.ManualLost }));
+            Assert.Equal(("LevelLoseRequest", "s1", "SecondCampaign", "ManualLost"), ((string)level["_t"], (string)level["sid"], (string)level["campaign"], (string)level["condition"]));
+            JArray array = JArray.Parse(WWWRequestEncoder.EncodeArray(new SyncFriendsRequest(), new List<AbstractRequest> { new SyncFriend("u1", "Ann", "", "", null) }));
+            Assert.Equal(("SyncFriendsRequest", "s1"), ((string)array[0]["_t"], (string)array[0]["sid"]));
+            Assert.Equal(("SyncFriend", "Ann", null), ((string)array[1]["_t"], (string)array[1]["name"], array[1]["sid"]));
+        }
+        finally
+        {
+            Auth.currentAuth = null;
+        }
+    }
+
+    [Fact]
+    public void AnErrorAnswerThrowsItsErrorAndNoAnswerDecodesToNothing()
+    {
+        GameServer.Server server = GameServer.Server.Start("http://127.0.0.1:8791/");
+        try
+        {
+            server.handlers["PingRequest"] = r => GameServer.Server.Error("ServerOverloaded");
+            server.handlers["CustomPricesRequest"] = r => new JArray(new JObject { ["originProductId"] = "a", ["targetProductId"] = "b" });
+            Func<string, string, WWWRequest> post = (url, body) => new WWWRequest(null, new WWW(url, Encoding.UTF8.GetBytes(body)));
+            ErrorException error = Assert.Throws<ErrorException>(() => WWWRequestEncoder.DecodeResponse(post("http://127.0.0.1:8791/", "{\"_t\":\"PingRequest\"}"), P.Deserialize));
+            Assert.Equal("ServerOverloaded", error.error);
+            Assert.Equal("b", WWWRequestEncoder.DecodeResponseArray(post("http://127.0.0.1:8791/", "{\"_t\":\"CustomPricesRequest\"}"), CustomPrice.DeserializeJson).Single().targetProductId);
+            Assert.Null(WWWRequestEncoder.DecodeResponse(post("http://127.0.0.1:8792/", "{}"), P.Deserialize));
+            Assert.Null(WWWRequestEncoder.DecodeResponseArray<CustomPrice>(post("http://127.0.0.1:8792/", "{}"), null));
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void TheDailyBonusCountsConsecutiveDaysAndStartsAgainAfterAMissedDay()
+    {
+        GameServer.Server server = new GameServer.Server();
+        Func<JArray> login = () => (JArray)Call(server, new JObject { ["_t"] = "AuthRequest", ["uid"] = "u" })["bonuses"];
+        Assert.Empty(login());
+        GameServer.Server.User user = server.users["u"];
+        int[] days = new int[9];
+        for (int i = 0; i < days.Length; i++)
+        {
+            user.lastLogin = DateTime.Today.AddDays(-1);
+            JObject bonus = (JObject)login().Single();
+            days[i] = (int)bonus["day"];
+            Assert.Equal(bonus["config"][days[i] % 7]["rewardType"], bonus["rewardType"]);
+            Assert.Empty(login());
+        }
+        Assert.Equal(Enumerable.Range(1, 9), days);
+        user.lastLogin = DateTime.Today.AddDays(-2);
+        Assert.Equal(0, (int)login().Single()["day"]);
+        user.lastLogin = DateTime.Today.AddDays(-1);
+        JObject ping = Call(server, new JObject { ["_t"] = "PingRequest", ["sid"] = user.sid });
+        Assert.Equal(1, (int)ping["bonuses"].Single()["day"]);
+    }
+
+    [Fact]
+    public void TheBetterOfTheLocalAndTheServerSaveIsKept()
+    {
+        Func<int, ProgressAbstract> save = completed =>
+        {
+            ProgressAbstract progress = Progress.CreateDefaultSave();
+            for (int level = 1; level <= completed; level++)
+            {
+                progress.GetCampaignProgress(Campaign.FirstCampaign).GetLevelProgress(level).state = LevelStatus.Completed;
+            }
+            return progress;
+        };
+        ProgressAbstract one = save(1), two = save(2), otherOne = save(1);
+        Assert.Same(two, OnlineSaves.ChooseBetter(one, two));
+        Assert.Same(two, OnlineSaves.ChooseBetter(two, one));
+        Assert.Same(one, OnlineSaves.ChooseBetter(one, otherOne));
+        Assert.Same(one, OnlineSaves.ChooseBetter(one, null));
+        Assert.Same(one, OnlineSaves.ChooseBetter(null, one));
+    }
+
+    [Fact]
+    public void AFriendCanBeAskedAgainOnlyADayAfterTheLastGiftOfThatType()
+    {
+        FriendInfo friend = new FriendInfo();
+        Assert.True(friend.CanRequest(GiftType.LIFE) && friend.CanGiftBeReceived());
+        friend.sent[GiftType.LIFE] = Utils.UnixTimeMillis() - 3600 * 1000;
+        Assert.False(friend.CanRequest(GiftType.LIFE) || friend.CanGiftBeReceived());
+        Assert.InRange(friend.GetRequestTypeTimer(GiftType.LIFE), 23 * 3600 - 5, 23 * 3600);
+        Assert.True(friend.CanRequest(GiftType.GIFT));
+        friend.sent[GiftType.LIFE] = Utils.UnixTimeMillis() - 25 * 3600 * 1000L;
+        Assert.Equal(0f, friend.GetRequestTypeTimer(GiftType.LIFE));
+        friend.CanInvite = true;
+        Assert.False(friend.CanGiftBeReceived());
+    }
+}
