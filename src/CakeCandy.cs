@@ -34,7 +34,7 @@ public class CakeCandy : CandyObject
         OnNeighbourKilled(comboId);
     }
 
-    protected override int GetNeighbourEstimatedScore()
+    protected override int GetNeighbourEstimatedScore(bool above)
     {
         return 50;
     }

@@ -134,6 +134,11 @@ public class CandyObject : MonoBehaviour
         return true;
     }
 
+    protected virtual bool StopsIn(Cell cell)
+    {
+        return false;
+    }
+
     protected virtual bool Matches(ColorKind color)
     {
         return false;
@@ -261,7 +266,7 @@ public class CandyObject : MonoBehaviour
                 Cell cell = The.gameLogic.GetCell(candy.Cell.column + xy.x, candy.Cell.row + xy.y);
                 if (cell != null && cell.candy != null && !match.Contains(cell.candy))
                 {
-                    estimation += cell.candy.GetNeighbourEstimatedScore();
+                    estimation += cell.candy.GetNeighbourEstimatedScore(xy.y < 0);
                 }
                 if (cell != null && cell.content != null)
                 {
@@ -273,7 +278,7 @@ public class CandyObject : MonoBehaviour
         return estimation;
     }
 
-    protected virtual int GetNeighbourEstimatedScore()
+    protected virtual int GetNeighbourEstimatedScore(bool above)
     {
         return 0;
     }
@@ -594,7 +599,7 @@ public class CandyObject : MonoBehaviour
 
     bool FallStep()
     {
-        Cell target = CanMove() && !IsLocked() ? FallTarget() : null;
+        Cell target = CanMove() && !IsLocked() && !StopsIn(Cell) ? FallTarget() : null;
         if (target == null)
         {
             return false;

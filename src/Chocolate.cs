@@ -21,9 +21,9 @@ public class Chocolate : CandyObject
         OnNeighbourKilled(comboId);
     }
 
-    protected override int GetNeighbourEstimatedScore()
+    protected override int GetNeighbourEstimatedScore(bool above)
     {
-        return 50;
+        return 100;
     }
 
     public override void OnNeighbourKilled(int comboId)

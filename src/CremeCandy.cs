@@ -19,7 +19,7 @@ public class CremeCandy : CandyObject
         OnNeighbourKilled(comboId);
     }
 
-    protected override int GetNeighbourEstimatedScore()
+    protected override int GetNeighbourEstimatedScore(bool above)
     {
         return 50;
     }

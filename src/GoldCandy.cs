@@ -6,7 +6,7 @@ public class GoldCandy : CandyObject
         OnNeighbourKilled(comboId);
     }
 
-    protected override int GetNeighbourEstimatedScore()
+    protected override int GetNeighbourEstimatedScore(bool above)
     {
         return 50;
     }

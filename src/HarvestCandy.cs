@@ -11,18 +11,23 @@ public class HarvestCandy : BaseColorCandy
         return false;
     }
 
+    protected override bool StopsIn(Cell cell)
+    {
+        return cell.cellConfig.collector;
+    }
+
     public override void CheckBurn(bool afterSwap = false)
     {
-        if (IsUnlockedAndReadyInProgress() && Cell.cellConfig.collector)
+        if (IsUnlockedAndReadyInProgress() && StopsIn(Cell))
         {
             The.gameLogic.AddScoreNoMult(ScoresSetup.harvest, gameObject, color);
             Kill(false);
         }
     }
 
-    protected override int GetNeighbourEstimatedScore()
+    protected override int GetNeighbourEstimatedScore(bool above)
     {
-        return 100;
+        return above ? 100 : 0;
     }
 
     public override void BurnCoroutine(bool addScore, bool instant, int comboId)

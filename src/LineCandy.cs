@@ -43,6 +43,10 @@ public class LineCandy : ColorCandy
     static void HitLine(int column, int row, LineCandyOrientation orientation, ColorKind color, int comboId)
     {
         GameLogic logic = The.gameLogic;
+        if (logic.GetCell(column, row) == null)
+        {
+            return;
+        }
         if (logic.IsLineEffectAllowed(column, row, orientation))
         {
             GameObject beam = Cell.Spawn("Beam", Cell.GetTargetPosition(column, row));
