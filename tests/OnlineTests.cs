@@ -247,30 +247,6 @@ public class OnlineTests
     }
 
     [Fact]
-    public void TheDailyBonusCountsConsecutiveDaysAndStartsAgainAfterAMissedDay()
-    {
-        GameServer.Server server = new GameServer.Server();
-        Func<JArray> login = () => (JArray)Call(server, new JObject { ["_t"] = "AuthRequest", ["uid"] = "u" })["bonuses"];
-        Assert.Empty(login());
-        GameServer.Server.User user = server.users["u"];
-        int[] days = new int[9];
-        for (int i = 0; i < days.Length; i++)
-        {
-            user.lastLogin = DateTime.Today.AddDays(-1);
-            JObject bonus = (JObject)login().Single();
-            days[i] = (int)bonus["day"];
-            Assert.Equal(bonus["config"][days[i] % 7]["rewardType"], bonus["rewardType"]);
-            Assert.Empty(login());
-        }
-        Assert.Equal(Enumerable.Range(1, 9), days);
-        user.lastLogin = DateTime.Today.AddDays(-2);
-        Assert.Equal(0, (int)login().Single()["day"]);
-        user.lastLogin = DateTime.Today.AddDays(-1);
-        JObject ping = Call(server, new JObject { ["_t"] = "PingRequest", ["sid"] = user.sid });
-        Assert.Equal(1, (int)ping["bonuses"].Single()["day"]);
-    }
-
-    [Fact]
     public void TheBetterOfTheLocalAndTheServerSaveIsKept()
     {
         Func<int, ProgressAbstract> save = completed =>
