@@ -3,6 +3,4 @@ using System;
 [Serializable]
 public class TestCell
 {
-    public ItemKind expectedItem;
-    public ColorKind expectedColor;
 }

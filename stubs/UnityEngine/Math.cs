@@ -273,11 +273,6 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            rng = new System.Random(seed);
-        }
-
         public static int Range(int min, int max)
         {
             return max <= min ? min : (int)(min + (long)(rng.NextDouble() * ((long)max - min)));
