@@ -13,14 +13,13 @@ public class BuyScreenButton : MonoBehaviour
     public GameObject additionalBadge;
     public GameObject additionalBonus2;
     public float spacing = 160f;
-    private BuyScreenNew popup;
     private OfferData offer;
     private Action<PurchaseKind> action;
     private PurchaseKind purchaseKind;
 
     public void SetPopup(BuyScreenNew newPopup)
     {
-        popup = newPopup;
+        // The button answers through its action; it needs nothing of the popup.
     }
 
     public void SetOffer(OfferData newOffer)

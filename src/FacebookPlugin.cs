@@ -1,13 +1,9 @@
 // Stand-in for the FacebookPlugin partner plug-in (it derives from the game's AbstractPaymentService, so it lives in src); it never signs in.
 public class FacebookPlugin : AbstractPaymentService
 {
-    private ProgressAbstract localProgress;
-    private string localHash;
-
     public void SetProgress(ProgressAbstract progress, string hash)
     {
-        localProgress = progress;
-        localHash = hash;
+        // Partner sign-in never happens here, so there is no partner save to keep the progress for.
     }
 
     public override void Init(string param)

@@ -13,41 +13,18 @@ public class AdsTests
     // The game's server held by the test on the address the game knows; the host's own then fails to bind.
     static string Play(string commands, string prefs, Action<GameServer.Server> setup)
     {
-        GameServer.Server server = null;
-        for (int i = 0; server == null; i++)
-        {
-            try
-            {
-                server = GameServer.Server.Start("http://127.0.0.1:8765/");
-            }
-            catch (System.Net.HttpListenerException) when (i < 100)
-            {
-                System.Threading.Thread.Sleep(200);
-            }
-        }
-        try
+        return HostRun.WithServer(server =>
         {
             setup(server);
             return HostRun.Play(commands, prefs);
-        }
-        finally
-        {
-            server.Stop();
-        }
-    }
-
-    static string CheatsPrefs()
-    {
-        string prefs = HostRun.NewPrefsDir();
-        File.WriteAllText(Path.Combine(prefs, "prefs.json"), "{\"Cheats\":1}");
-        return prefs;
+        });
     }
 
     [Fact]
     public void OfflineEventsShowTheHouseAdAfterEverySecondFinishedLevelAndNoVideoButtonWithoutAnAd()
     {
         string log = Play("wait 1;click playButton;wait 4;show;" + ToLevel + "key F11 ctrl;wait 3;show;click RetryButton;wait 4;click MissionPopup(Clone)/PlayButton;wait 1;key F11 ctrl;wait 3;show",
-            CheatsPrefs(), server => server.handlers["AuthRequest"] = r => GameServer.Server.Error("Down"));
+            HostRun.CheatsPrefs(), server => server.handlers["AuthRequest"] = r => GameServer.Server.Error("Down"));
         string[] screens = log.Split("\nscene ");
         foreach (VideoAdsPlace place in Enum.GetValues(typeof(VideoAdsPlace)))
         {

@@ -34,8 +34,7 @@ public class MapTests
     [Fact]
     public void WinningLevelOneWithTheCheatGivesStarsUnlocksLevelTwoAndSurvivesARestart()
     {
-        string prefs = HostRun.NewPrefsDir();
-        File.WriteAllText(Path.Combine(prefs, "prefs.json"), "{\"Cheats\":1}");
+        string prefs = HostRun.CheatsPrefs();
         string[] won = Screens(HostRun.Play("wait 1;click playButton;wait 2;click LevelFirstCampaign1;wait 3;show;click PlayButton;wait 1;key F11;wait 15;click CloseButton;wait 2;show", prefs));
         string[] again = Screens(HostRun.Play("wait 1;click playButton;wait 2;show", prefs));
         Assert.StartsWith("2", won[1]);

@@ -13,31 +13,6 @@ public class OnlineTests
 {
     const string Map = "wait 1;click playButton;wait 4";
 
-    // The game's server for a test: held on the address the game knows (the host's own then fails to bind and the game talks to this one).
-    static T WithServer<T>(Func<GameServer.Server, T> run)
-    {
-        GameServer.Server server = null;
-        for (int i = 0; server == null; i++)
-        {
-            try
-            {
-                server = GameServer.Server.Start("http://127.0.0.1:8765/");
-            }
-            catch (HttpListenerException) when (i < 100)
-            {
-                Thread.Sleep(200);
-            }
-        }
-        try
-        {
-            return run(server);
-        }
-        finally
-        {
-            server.Stop();
-        }
-    }
-
     static string PlayAs(string device, string commands, string prefs = null)
     {
         Environment.SetEnvironmentVariable("UNITY_DEVICE_ID", device);
@@ -49,13 +24,6 @@ public class OnlineTests
         {
             Environment.SetEnvironmentVariable("UNITY_DEVICE_ID", null);
         }
-    }
-
-    static string CheatsPrefs()
-    {
-        string prefs = HostRun.NewPrefsDir();
-        File.WriteAllText(Path.Combine(prefs, "prefs.json"), "{\"Cheats\":1}");
-        return prefs;
     }
 
     static JObject Call(GameServer.Server server, JToken request)
@@ -77,7 +45,7 @@ public class OnlineTests
     public void TheSessionLogsAuthPingsEventsAndPrices()
     {
         string device = NewId("session");
-        string log = WithServer(server =>
+        string log = HostRun.WithServer(server =>
         {
             server.statisticLevel = 10;
             server.events.Add(new JObject { ["_t"] = "VideoAdEvent", ["id"] = 7, ["eventType"] = "VIDEO_AD", ["startFrom"] = 0, ["startTo"] = 4102444800000, ["place"] = "WorldMapAndShop", ["adType"] = "UnityAds" });
@@ -99,7 +67,7 @@ public class OnlineTests
     {
         string device = NewId("daily");
         string prefs = HostRun.NewPrefsDir();
-        string screen = WithServer(server =>
+        string screen = HostRun.WithServer(server =>
         {
             Login(server, device);
             server.users[device].lastLogin = DateTime.Today.AddDays(-1);
@@ -120,9 +88,9 @@ public class OnlineTests
     {
         JObject friends = null;
         Dictionary<string, int> lastLevels = null;
-        string log = WithServer(server =>
+        string log = HostRun.WithServer(server =>
         {
-            string played = HostRun.Play(Map + ";key F10;wait 2;key F10;wait 4", CheatsPrefs());
+            string played = HostRun.Play(Map + ";key F10;wait 2;key F10;wait 4", HostRun.CheatsPrefs());
             friends = server.users["TEST_MASTER"].friends;
             lastLevels = friends.Properties().ToDictionary(f => f.Name, f => ((JObject)server.users[f.Name].levels["FirstCampaign"]).Properties().Max(l => int.Parse(l.Name)));
             return played;
@@ -145,7 +113,7 @@ public class OnlineTests
     public void AGiftSentToAFriendReachesThatFriendsNextPing()
     {
         string me = NewId("me"), friend = NewId("friend");
-        (string asked, string received) = WithServer(server =>
+        (string asked, string received) = HostRun.WithServer(server =>
         {
             string friendSession = Login(server, friend);
             Call(server, new JArray(new JObject { ["_t"] = "SyncFriendsRequest", ["sid"] = Login(server, me) }, new JObject { ["_t"] = "SyncFriend", ["uid"] = friend, ["name"] = "Bob" }));
@@ -162,8 +130,8 @@ public class OnlineTests
     [Fact]
     public void ProgressSavedOnTheServerComesBackWithEmptyPlayerPrefs()
     {
-        string device = NewId("saves"), prefs = CheatsPrefs();
-        string back = WithServer(server =>
+        string device = NewId("saves"), prefs = HostRun.CheatsPrefs();
+        string back = HostRun.WithServer(server =>
         {
             PlayAs(device, Map + ";key F11;wait 2", prefs);
             PlayAs(device, Map, prefs);
@@ -180,7 +148,7 @@ public class OnlineTests
         JObject update = JObject.Parse(AllLevels.instance.GetLevel(0).Serialize());
         update["TargetScore"] = 900;
         update["version"] = 1700000005;
-        string log = WithServer(server =>
+        string log = HostRun.WithServer(server =>
         {
             server.levels.Add(update.ToString());
             server.patches.Add(new JObject { ["campaign"] = "FirstCampaign", ["level"] = 1, ["moves"] = 7, ["time"] = 0, ["patchVersion"] = 3 });
@@ -228,22 +196,18 @@ public class OnlineTests
     [Fact]
     public void AnErrorAnswerThrowsItsErrorAndNoAnswerDecodesToNothing()
     {
-        GameServer.Server server = GameServer.Server.Start("http://127.0.0.1:8791/");
-        try
+        Func<string, WWWRequest> post = body => new WWWRequest(null, new WWW(HostRun.Lobby, Encoding.UTF8.GetBytes(body)));
+        HostRun.WithServer(server =>
         {
             server.handlers["PingRequest"] = r => GameServer.Server.Error("ServerOverloaded");
             server.handlers["CustomPricesRequest"] = r => new JArray(new JObject { ["originProductId"] = "a", ["targetProductId"] = "b" });
-            Func<string, string, WWWRequest> post = (url, body) => new WWWRequest(null, new WWW(url, Encoding.UTF8.GetBytes(body)));
-            ErrorException error = Assert.Throws<ErrorException>(() => WWWRequestEncoder.DecodeResponse(post("http://127.0.0.1:8791/", "{\"_t\":\"PingRequest\"}"), P.Deserialize));
+            ErrorException error = Assert.Throws<ErrorException>(() => WWWRequestEncoder.DecodeResponse(post("{\"_t\":\"PingRequest\"}"), P.Deserialize));
             Assert.Equal("ServerOverloaded", error.error);
-            Assert.Equal("b", WWWRequestEncoder.DecodeResponseArray(post("http://127.0.0.1:8791/", "{\"_t\":\"CustomPricesRequest\"}"), CustomPrice.DeserializeJson).Single().targetProductId);
-            Assert.Null(WWWRequestEncoder.DecodeResponse(post("http://127.0.0.1:8792/", "{}"), P.Deserialize));
-            Assert.Null(WWWRequestEncoder.DecodeResponseArray<CustomPrice>(post("http://127.0.0.1:8792/", "{}"), null));
-        }
-        finally
-        {
-            server.Stop();
-        }
+            Assert.Equal("b", WWWRequestEncoder.DecodeResponseArray(post("{\"_t\":\"CustomPricesRequest\"}"), CustomPrice.DeserializeJson).Single().targetProductId);
+            return 0;
+        });
+        Assert.Null(WWWRequestEncoder.DecodeResponse(post("{}"), P.Deserialize));
+        Assert.Null(WWWRequestEncoder.DecodeResponseArray<CustomPrice>(post("{}"), null));
     }
 
     [Fact]
