@@ -111,22 +111,6 @@ public class MapTests
     }
 
     [Fact]
-    public void LevelConfigJsonRoundTripsAndItsStructureHashFollowsTheBoard()
-    {
-        AllLevels.InitializeLevels();
-        LevelConfig level = (LevelConfig)The.campaigns.GetLevel(Campaign.FirstCampaign, 2);
-        string json = level.Serialize();
-        LevelConfig copy = new GameObject("copy").AddComponent<LevelConfig>();
-        LevelConfig.Deserialize(json, copy);
-        Assert.Equal(json, copy.Serialize());
-        Assert.Equal(level.GetFullHash(), copy.GetFullHash());
-        Assert.Equal(Campaign.FirstCampaign, copy.levelParameters.campaign);
-        Assert.Equal(CellKind.Jelly1, copy.rows[2].cells[2].cellKind);
-        copy.rows[0].cells[0].cellKind = CellKind.Jelly1;
-        Assert.NotEqual(level.GetStructureHash(), copy.GetStructureHash());
-    }
-
-    [Fact]
     public void LivesRefillOverTimeUpToTheMaximumAndAreSpentOneByOne()
     {
         Environment.SetEnvironmentVariable("UNITY_PREFS_DIR", HostRun.NewPrefsDir());

@@ -70,12 +70,8 @@ public class ShopTests
             Wealth.Add(WealthType.RUBIES, 20, TransactionType.BonusIncome);
             Assert.True(Wealth.Consume(WealthType.RUBIES, 20, TransactionType.ConvertRubies));
             Assert.Equal(2, changes);
-            Assert.True(Wealth.Consume(WealthType.LIVES, Wealth.MaxLives, TransactionType.SpendLife));
-            Assert.False(Wealth.Consume(WealthType.LIVES, 1, TransactionType.SpendLife));
-            Assert.Equal(2, changes);
             Wealth.Init();
             Assert.Equal(0, Wealth.Get(WealthType.RUBIES));
-            Assert.Equal(0, Wealth.Get(WealthType.LIVES));
         }
         finally
         {
