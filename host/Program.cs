@@ -80,6 +80,9 @@ public static class Program
                 Engine.QueueGuiClickAt(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture), w.Length > 3 ? int.Parse(w[3]) : 0);
                 GuiFrame(rest);
                 break;
+            case "type":
+                TypeText(w);
+                break;
             case "show":
                 Show();
                 break;
@@ -104,6 +107,15 @@ public static class Program
         {
             Console.WriteLine("no gui control " + what);
         }
+    }
+
+    // type X Y TEXT types into the text field at that point; type LABEL TEXT into the one drawn right after that label.
+    static void TypeText(string[] w)
+    {
+        float x = 0f, y = 0f;
+        bool at = w.Length == 4 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
+        Engine.QueueGuiType(w[w.Length - 1], at ? null : string.Join(" ", w.Skip(1).Take(w.Length - 2)), x, y);
+        GuiFrame("text field " + string.Join(" ", w.Skip(1).Take(w.Length - 2)));
     }
 
     static void Key(string[] w)
@@ -206,7 +218,7 @@ public static class Program
                 {
                     Console.WriteLine("popup " + kind + " " + PathOf(go));
                 }
-                else if (kind == "UILabel" && !string.IsNullOrEmpty(Member(c, "text") as string))
+                else if ((kind == "UILabel" || kind == "TextLabel") && !string.IsNullOrEmpty(Member(c, "text") as string))
                 {
                     Console.WriteLine("label " + PathOf(go) + ": " + Member(c, "text"));
                 }

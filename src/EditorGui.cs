@@ -78,7 +78,7 @@ public abstract class EditorGui : MonoBehaviour
 
     void Start()
     {
-        LevelConfigAbstract saved = The.gameKind == GameKind.Editor ? ReadLevel() : null;
+        LevelConfigAbstract saved = ReadLevel();
         OnLevelChanged(saved != null ? saved : CreateNewLevel());
     }
 

@@ -64,6 +64,15 @@ public class LevelConfig : LevelConfigBoard
         }
     }
 
+    public override void CheckAndFix()
+    {
+        base.CheckAndFix();
+        foreach (TutorialStep step in tutorial)
+        {
+            FitToRows(step.rows, r => r.cells);
+        }
+    }
+
     public override int GetNeededScoreFor(int stars)
     {
         return TargetScore * Math.Max(1, stars);

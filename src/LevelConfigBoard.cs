@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 public abstract class LevelConfigBoard : LevelConfigAbstract
@@ -85,6 +86,36 @@ public abstract class LevelConfigBoard : LevelConfigAbstract
             while (row.cells.Count < numberOfColumns)
             {
                 row.cells.Add(GetDefaultCell());
+            }
+        }
+        FitToRows(test.rows, r => r.cells);
+    }
+
+    // Gives a layer of per-cell rows (the test's, a tutorial step's) the shape of the board's rows, once it has any.
+    protected void FitToRows<TRow, TCell>(List<TRow> layer, Func<TRow, List<TCell>> cellsOf) where TRow : new() where TCell : new()
+    {
+        if (layer.Count == 0)
+        {
+            return;
+        }
+        while (layer.Count > rows.Count)
+        {
+            layer.RemoveAt(layer.Count - 1);
+        }
+        while (layer.Count < rows.Count)
+        {
+            layer.Add(new TRow());
+        }
+        for (int y = 0; y < rows.Count; y++)
+        {
+            List<TCell> cells = cellsOf(layer[y]);
+            while (cells.Count > rows[y].cells.Count)
+            {
+                cells.RemoveAt(cells.Count - 1);
+            }
+            while (cells.Count < rows[y].cells.Count)
+            {
+                cells.Add(new TCell());
             }
         }
     }

@@ -4,4 +4,5 @@ public enum PrefsKind
     levelsVersion,
     levelsPatch,
     Cheats,
+    Admin,
 }

@@ -1,4 +1,4 @@
 public static class ServerLevels
 {
-    public static bool admin;
+    public static bool admin = Prefs.GetInt(PrefsKind.Admin, 0) == 1;
 }

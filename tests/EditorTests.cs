@@ -60,6 +60,7 @@ public class EditorTests : IDisposable
         editor.prefabs = (EditorPrefabs)Resources.Load("EditorPrefabs", typeof(EditorPrefabs));
         if (started)
         {
+            File.Delete(Path.Combine(Application.dataPath, "Resources", "EditorLevel.json"));
             Engine.RunFrame();
         }
         else
@@ -77,12 +78,16 @@ public class EditorTests : IDisposable
     [Fact]
     public void TheEditorOpensEditsSavesLoadsAndPlaysALevel()
     {
+        string prefs = HostRun.NewPrefsDir();
+        File.WriteAllText(Path.Combine(prefs, "prefs.json"), "{\"Admin\":1}");
         string screen = HostRun.Play("wait 1;click editorButton;wait 1;gui New;" +
             "gui [Wall];guiat 35 75;gui [NormalRandom];gui [NormalRed2];guiat 105 75;gui [Jelly1];guiat 175 75;gui [Block];" +
-            "gui [GravityLeft];guiat 245 75;gui [GeneratorOn];guiat 315 75;" +
+            "gui [GravityLeft];guiat 245 75;gui [GeneratorOn];guiat 315 75;gui [Bomb];guiat 35 145;gui Lives;type 5 115 3;gui Palette;" +
             "gui Row+;gui Row+;gui Row-;gui Col+;gui Col-;gui Col-;" +
             "gui Options;guiat 350 210;guiat 250 90;guiat 350 230;gui Save;gui New;gui Palette;show;gui Load;show;gui Options;show;" +
-            "gui Play;wait 3;show;click CloseButton;wait 1;click CloseButton;wait 1;show");
+            "gui Play;wait 3;show;click CloseButton;wait 1;click CloseButton;wait 1;show;gui Tutorial;gui +;show;gui Special;show", prefs);
+        string saved = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "EditorLevel.json"));
+        string next = HostRun.Play("wait 1;click editorButton;wait 1;gui [Cage];guiat 315 145;gui Load;show");
         string[] shows = screen.Split("scene ");
         Assert.StartsWith("4", shows[1]);
         Assert.DoesNotContain("[Wall]\" (x:0, y:40", shows[1]);
@@ -94,11 +99,22 @@ public class EditorTests : IDisposable
         Assert.DoesNotContain("(x:560, y:40", shows[2]);
         Assert.Contains("gui textfield \"51\" (x:100, y:200", shows[3]);
         Assert.Contains("gui textfield \"4\" (x:100, y:80", shows[3]);
+        Assert.Contains("gui label \"Move limit\"", shows[3]);
+        Assert.DoesNotContain("\"Editor", shows[3]);
         Assert.StartsWith("2", shows[4]);
         Assert.Contains("movesLabel: 51", shows[4]);
+        Assert.Contains("Bomb/lives: 3", shows[4]);
+        Assert.Equal(3, (int)Newtonsoft.Json.Linq.JToken.Parse(saved).SelectToken("rows[1].cells[0].lives"));
         Assert.Matches(@"board 8x10\r?\nNor\w+ +NorRed +NorRed", shows[4]);
         Assert.StartsWith("4", shows[5]);
         Assert.Contains("gui label \"[Wall]\" (x:0, y:40", shows[5]);
+        Assert.Contains("gui toggle \"visible\" (x:0, y:60", shows[6]);
+        Assert.Contains("gui toggle \"cage\" (x:0, y:55", shows[7]);
+        foreach (string cell in new[] { "[Wall]\" (x:0, y:40", "[Bomb]\" (x:0, y:110", "[Cage]\" (x:280, y:110" })
+        {
+            Assert.Contains("gui label \"" + cell, next);
+        }
+        Assert.DoesNotContain("[error]", screen + next);
     }
 
     [Fact]
@@ -174,6 +190,19 @@ public class EditorTests : IDisposable
         Click("-");
         Assert.Equal(8, level.numberOfRows);
         Assert.Equal(8, level.rows.Count);
+
+        editor.Mode = LevelEditorMode.Test;
+        Engine.RunFrame();
+        editor.Mode = LevelEditorMode.Options;
+        for (int i = 0; i < 4; i++)
+        {
+            Engine.QueueGuiClickAt(350, 70);
+            Engine.RunFrame();
+        }
+        editor.RemoveColumn(level.numberOfColumns - 1);
+        Assert.Equal(4, level.numberOfColumns);
+        Assert.Equal(level.rows.Count, level.test.rows.Count);
+        Assert.All(level.test.rows, r => Assert.Equal(4, r.cells.Count));
     }
 
     [Fact]
@@ -181,7 +210,6 @@ public class EditorTests : IDisposable
     {
         NewEditor(true);
         string path = Path.Combine(Application.dataPath, "Resources", "EditorLevel.json");
-        File.Delete(path);
         LevelConfig level = editor.level2;
         Click("Load");
         Assert.Same(level, editor.level2);

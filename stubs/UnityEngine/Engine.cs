@@ -188,6 +188,12 @@ namespace UnityEngine
             GUI.queued = new GuiRecord { rect = new Rect(x, y, 0f, 0f), button = button };
         }
 
+        // Types TEXT into the text field drawn right after the label LABEL, or (LABEL null) the one at x, y.
+        public static void QueueGuiType(string text, string label, float x = 0f, float y = 0f)
+        {
+            GUI.queuedTyping = new GuiRecord { typed = text, text = label, rect = new Rect(x, y, 0f, 0f) };
+        }
+
         public static Type FindType(string name)
         {
             Type t;

@@ -1,12 +1,13 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIContent, GUIStyle, Event) and UnityEngine.UI.Button: controls drawn in a frame
-// are recorded for the host, and a click the host queued makes the matching control return true once.
+// are recorded for the host, and a click the host queued makes the matching control return true once; a text the host queued for a
+// text field (at a point, or drawn right after a label) is what that field returns once.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class GuiRecord
     {
-        public string kind, text;
+        public string kind, text, typed;
         public Rect rect;
         public int button;
 
@@ -52,7 +53,7 @@ namespace UnityEngine
     {
         public static Color color = Color.white, backgroundColor = Color.white;
         internal static List<GuiRecord> drawn = new List<GuiRecord>(), last = new List<GuiRecord>();
-        internal static GuiRecord queued, click;
+        internal static GuiRecord queued, click, queuedTyping, typing;
         internal static bool lastClickUsed;
         static Stack<Vector2> offsets = new Stack<Vector2>();
 
@@ -62,6 +63,8 @@ namespace UnityEngine
             offsets.Clear();
             click = queued;
             queued = null;
+            typing = queuedTyping;
+            queuedTyping = null;
             lastClickUsed = false;
             Event.current.button = click != null ? click.button : 0;
         }
@@ -69,7 +72,7 @@ namespace UnityEngine
         internal static void EndPass()
         {
             last = drawn;
-            click = null;
+            click = typing = null;
         }
 
         internal static bool Hit(string kind, string text, Rect r)
@@ -113,7 +116,16 @@ namespace UnityEngine
 
         public static string TextField(Rect position, string text)
         {
+            GuiRecord before = drawn.Count > 0 ? drawn[drawn.Count - 1] : null;
             Hit("textfield", text, position);
+            GuiRecord field = drawn[drawn.Count - 1];
+            if (typing == null || (typing.text != null ? before == null || before.kind != "label" || before.text != typing.text : !field.rect.Contains(new Vector2(typing.rect.x, typing.rect.y))))
+            {
+                return text;
+            }
+            text = typing.typed;
+            typing = null;
+            lastClickUsed = true;
             return text;
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources (Unity engine). Files under <output>/Resources/: X.txt/.json/.bytes load as a TextAsset; a prefab is
 // X.prefab.json (or a .json holding "components"): {"name":"X","active":true,"components":[{"type":"Name","fields":{..}}],"children":[{..}]}.
 // Fields are filled like JsonUtility.FromJsonOverwrite; a string given for an Object-typed field is a Resources path, or "./a/b" a child of the prefab.
+// A texture field given as {"name":"N"} holds a blank texture named N (art that can't be had here).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -124,6 +125,10 @@ namespace UnityEngine
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
                 JToken token = JToken.Load(reader);
+                if (token.Type == JTokenType.Object && typeof(Texture2D).IsAssignableFrom(objectType))
+                {
+                    return new Texture2D(1, 1) { name = (string)token["name"] };
+                }
                 string path = token.Type == JTokenType.String ? (string)token : null;
                 if (path == null || !path.StartsWith("."))
                 {
