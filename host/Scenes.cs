@@ -14,9 +14,15 @@ public static class Scenes
     public static readonly Dictionary<int, string[]> Roots = new Dictionary<int, string[]>
     {
         { 1, new[] { "GuiBase", "ConfigPanel", "MainMenuLogic" } },
-        { 2, new[] { "GuiBase", "ConfigPanel", "GamePrefabs", "GameLogic", "GameGui", "BoosterPanel" } },
-        { 3, new[] { "GuiBase", "ConfigPanel", "CampaignMapUnity", "WorldMapLogic", "VideoAdButton" } },
+        { 2, new[] { "GuiBase", "ConfigPanel", "GamePrefabs", "GameLogic", "GameGui", "BoosterPanel", "ResourceListener" } },
+        { 3, new[] { "GuiBase", "ConfigPanel", "CampaignMapUnity", "WorldMapLogic", "VideoAdButton", "ResourceListener" } },
         { 4, new[] { "GuiBase", "ConfigPanel", "GamePrefabs", "EditorGuiCod" } },
+    };
+
+    // Buttons a scene holds with their onClick joined in the inspector to a method of a root object: root, button, method.
+    public static readonly Dictionary<int, string[]> Buttons = new Dictionary<int, string[]>
+    {
+        { 3, new[] { "WorldMapLogic", "shopButton", "OpenShopPopup" } },
     };
 
     const int MaxDepth = 3;
@@ -29,16 +35,17 @@ public static class Scenes
         foreach (KeyValuePair<int, string[]> scene in Roots)
         {
             string[] names = scene.Value;
-            Engine.Scenes[scene.Key] = () => Build(names, false);
+            int index = scene.Key;
+            Engine.Scenes[index] = () => Build(names, false, index);
         }
         Engine.Scenes[0] = Engine.Scenes[1];
         GameObject camera = new GameObject("Main Camera") { tag = "MainCamera" };
         camera.AddComponent<Camera>();
         Object.DontDestroyOnLoad(camera);
-        Build(Persistent, true);
+        Build(Persistent, true, -1);
     }
 
-    static void Build(string[] names, bool keep)
+    static void Build(string[] names, bool keep, int index)
     {
         built.RemoveAll(c => c == null);
         List<Component> made = new List<Component>();
@@ -62,6 +69,13 @@ public static class Scenes
         foreach (Component c in made)
         {
             Fill(c, 0);
+        }
+        string[] button;
+        Component owner = Buttons.TryGetValue(index, out button) ? made.FirstOrDefault(c => c.GetType().Name == button[0]) : null;
+        if (owner != null)
+        {
+            MethodInfo method = owner.GetType().GetMethod(button[2]);
+            EventDelegate.Set(Child(owner.transform, button[1]).AddComponent<UIButton>().onClick, () => method.Invoke(owner, null));
         }
         foreach (Component c in made)
         {

@@ -269,7 +269,7 @@ public class PopupManager : MonoBehaviour
 		else if (!Wealth.IsLivesFull(true))
 		{
 			if (The.config.HasFlag(Flag.VIP_ENABLED) && LifeAndPremiumPopup.PopupExists())
-				LifeAndPremiumPopup.ShowPopup();
+				LifeAndPremiumPopup.ShowPopup(onClose);
 			else
 				LifePopup.ShowPopup();
 		}

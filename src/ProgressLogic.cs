@@ -113,7 +113,7 @@ public static class ProgressLogic
             foreach (KeyValuePair<Campaign, CampaignProgress> kv in The.progress.ProgressByCampaign)
             {
                 int count = The.campaigns.GetLevelCount(kv.Key);
-                int index = Math.Min(kv.Value.maxUnlockedLevelIndex, count);
+                int index = IsCampaignCompleted(kv.Key) ? count + 1 : Math.Min(kv.Value.maxUnlockedLevelIndex, count);
                 if (index > 0 && (result == null || kv.Key > result.campaign))
                 {
                     result = new CampaignLevelIndex(kv.Key, index);

@@ -5,4 +5,5 @@ public enum ResourceType
     Mail,
     Friends,
     Campaigns,
+    Lives,
 }

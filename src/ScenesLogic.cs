@@ -48,7 +48,7 @@ public class ScenesLogic
         }
         if (The.gameKind == GameKind.Campaign && !Wealth.HasUnlimitedLives() && Wealth.Get(WealthType.LIVES) <= 0)
         {
-            PopupManager.OpenShop(ShopFocusType.Life);
+            PopupManager.OpenShop(ShopFocusType.Life, IsGameScene() ? (System.Action)LoadWorldMapScene : null);
             return;
         }
         loadedLevel = level;
@@ -58,6 +58,7 @@ public class ScenesLogic
         UnityAdManager.OnGameStart();
         UnityAdManager.TryPreloadAd(new System.Collections.Generic.List<VideoAdsPlace> { VideoAdsPlace.BeforeLose, VideoAdsPlace.WinLevelAuto, VideoAdsPlace.LoseLevelAuto });
         Application.LoadLevel(level.GetScene());
+        Music.Play(MusicTrackKind.Game, false);
     }
 
     public void Replay()

@@ -59,6 +59,10 @@ public static class Wealth
         {
             IntegrationCallbacks.OnRubiesChanged();
         }
+        else
+        {
+            GuiBase.UpdateResourceListeners(ResourceType.Lives, "Wealth " + transactionType);
+        }
     }
 
     public static bool Consume(WealthType wealthType, int amount, TransactionType transactionType)

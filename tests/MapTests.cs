@@ -31,19 +31,49 @@ public class MapTests
         Assert.DoesNotContain("popup", s[4]);
     }
 
+    // Cheats on and a save holding these rubies and lives (refilled just now).
+    static string WealthPrefs(int rubies, int lives)
+    {
+        string prefs = HostRun.NewPrefsDir();
+        string wealth = "{\"rubies\":" + rubies + ",\"lives\":" + lives + ",\"livesRefillFrom\":\"" + DateTime.UtcNow.ToString("o") + "\"}";
+        File.WriteAllText(Path.Combine(prefs, "prefs.json"), "{\"Cheats\":1,\"wealth\":" + Newtonsoft.Json.JsonConvert.ToString(wealth) + "}");
+        return prefs;
+    }
+
     [Fact]
     public void WinningLevelOneWithTheCheatGivesStarsUnlocksLevelTwoAndSurvivesARestart()
     {
-        string prefs = HostRun.CheatsPrefs();
-        string[] won = Screens(HostRun.Play("wait 1;click playButton;wait 2;click LevelFirstCampaign1;wait 3;show;click PlayButton;wait 1;key F11;wait 15;click CloseButton;wait 2;show", prefs));
-        string[] again = Screens(HostRun.Play("wait 1;click playButton;wait 2;show", prefs));
-        Assert.StartsWith("2", won[1]);
-        foreach (string map in new[] { won[2], again[1] })
+        string prefs = WealthPrefs(7, 3);
+        string output = HostRun.Play("wait 1;click playButton;wait 2;show;click shopButton;wait 1;show;click BuyScreenNew(Clone)/CloseButton;click LevelFirstCampaign1;wait 3;show;click PlayButton;wait 1;key F8;wait 1;show;key F11;wait 15;click CloseButton;wait 2;show", prefs);
+        string[] won = Screens(output);
+        string[] again = Screens(HostRun.Play("wait 1;click playButton;wait 2;show;key F11;wait 2;show", prefs));
+        Assert.Contains("ResourceListener/rubiesLabel: 7 [ruby]", won[1]);
+        Assert.Contains("ResourceListener/livesLabel: 3 [life]", won[1]);
+        Assert.Contains("popup BuyScreenNew", won[2]);
+        Assert.Contains("grid/Rubies1/rubies: 25 [ruby]", won[2]);
+        Assert.StartsWith("2", won[3]);
+        Assert.Contains("ResourceListener/livesLabel: 2 [life]", won[3]);
+        Assert.Contains("ResourceListener/rubiesLabel: 1007 [ruby]", won[4]);
+        Assert.Matches("(?s)plays Map.*scene 3.*plays Game.*scene 2.*plays Map.*scene 3", output);
+        foreach (string map in new[] { won[5], again[1] })
         {
             Assert.StartsWith("3", map);
             Assert.Contains(Buttons + "LevelFirstCampaign1/star1", map);
             Assert.DoesNotContain(Buttons + "LevelFirstCampaign2/locked", map);
             Assert.Contains(Buttons + "LevelFirstCampaign3/locked", map);
+        }
+        Assert.Contains("campaignMapLevelListener/levelLabel: 14", again[2]);
+    }
+
+    [Fact]
+    public void NextOrRetryWithoutLivesOpensTheLivesShopAndItsCloseLeadsToTheMap()
+    {
+        foreach (string end in new[] { "key F11;wait 15;click NextButton", "key F11 ctrl;wait 10;click RetryButton" })
+        {
+            string[] s = Screens(HostRun.Play("wait 1;click playButton;wait 2;click LevelFirstCampaign1;wait 3;click PlayButton;wait 1;" + end + ";wait 2;show;click LifeAndPremiumPopup(Clone)/CloseButton;wait 2;show", WealthPrefs(0, 1)));
+            Assert.Contains("popup LifeAndPremiumPopup", s[1]);
+            Assert.StartsWith("3", s[2]);
+            Assert.DoesNotContain("popup", s[2]);
         }
     }
 

@@ -122,6 +122,7 @@ namespace UnityEngine
     {
     }
 
+    // Says in the log which looped clip (the music) starts playing; one-shot effects stay quiet.
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
@@ -139,6 +140,10 @@ namespace UnityEngine
         {
             playing = clip != null;
             playedFrame = Time.frameCount;
+            if (playing && loop)
+            {
+                Debug.Log("AudioSource " + name + " plays " + clip.name);
+            }
         }
 
         public void Stop()

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources (Unity engine). Files under <output>/Resources/: X.txt/.json/.bytes load as a TextAsset; a prefab is
 // X.prefab.json (or a .json holding "components"): {"name":"X","active":true,"components":[{"type":"Name","fields":{..}}],"children":[{..}]}.
 // Fields are filled like JsonUtility.FromJsonOverwrite; a string given for an Object-typed field is a Resources path, or "./a/b" a child of the prefab.
+// X.ogg loads as an AudioClip named X (a blank file is a placeholder clip).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +20,7 @@ namespace UnityEngine
         public static Object Load(string path, Type type)
         {
             string file = null;
-            foreach (string ext in new[] { ".prefab.json", ".json", ".txt", ".bytes", "" })
+            foreach (string ext in new[] { ".prefab.json", ".json", ".txt", ".bytes", ".ogg", "" })
             {
                 string f = Path.Combine(root, path + ext);
                 if (file == null && File.Exists(f))
@@ -30,6 +31,10 @@ namespace UnityEngine
             if (file == null)
             {
                 return null;
+            }
+            if (file.EndsWith(".ogg"))
+            {
+                return type.IsAssignableFrom(typeof(AudioClip)) ? new AudioClip { name = Path.GetFileName(path) } : null;
             }
             GameObject go = null;
             if (type != typeof(TextAsset) && !prefabs.TryGetValue(file, out go) && file.EndsWith(".json"))
