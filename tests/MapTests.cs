@@ -35,7 +35,7 @@ public class MapTests
     public void WinningLevelOneWithTheCheatGivesStarsUnlocksLevelTwoAndSurvivesARestart()
     {
         string prefs = HostRun.CheatsPrefs();
-        string[] won = Screens(HostRun.Play("wait 1;click playButton;wait 2;click LevelFirstCampaign1;wait 3;show;click PlayButton;wait 1;key F11;wait 15;click CloseButton;wait 2;show", prefs));
+        string[] won = Screens(HostRun.Play("wait 1;click playButton;wait 2;click LevelFirstCampaign1;wait 3;show;click PlayButton;wait 1;key F11;wait 15;click WinLevelPopup(Clone)/CloseButton;wait 2;show", prefs)); // the cheat finishes the level twice, so the house ad is up too
         string[] again = Screens(HostRun.Play("wait 1;click playButton;wait 2;show", prefs));
         Assert.StartsWith("2", won[1]);
         foreach (string map in new[] { won[2], again[1] })

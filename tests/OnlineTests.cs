@@ -49,13 +49,14 @@ public class OnlineTests
         {
             server.statisticLevel = 10;
             server.events.Add(new JObject { ["_t"] = "VideoAdEvent", ["id"] = 7, ["eventType"] = "VIDEO_AD", ["startFrom"] = 0, ["startTo"] = 4102444800000, ["place"] = "WorldMapAndShop", ["adType"] = "UnityAds" });
-            server.events.Add(new JObject { ["_t"] = "VideoAdEvent", ["id"] = 8, ["eventType"] = "VIDEO_AD", ["startTo"] = 1, ["place"] = "BeforeLose", ["adType"] = "UnityAds" });
+            server.events.Add(new JObject { ["_t"] = "VideoAdEvent", ["id"] = 8, ["eventType"] = "VIDEO_AD", ["startTo"] = 1, ["place"] = "BeforeLose", ["adType"] = "AdMobAds" });
             server.prices.Add(new JObject { ["originProductId"] = "rubies1", ["targetProductId"] = "rubies1sale", ["startTo"] = 4102444800000 });
             return PlayAs(device, Map + ";wait 62");
         });
         Assert.Contains("Authorized " + device + " (dua)", log);
         Assert.Contains("Set new video ads config for WorldMapAndShop type:UnityAds", log);
-        Assert.DoesNotContain("config for BeforeLose", log);
+        Assert.Contains("Set new video ads config for BeforeLose type:UnityAds", log); // shipped with the server
+        Assert.DoesNotContain("config for BeforeLose type:AdMobAds", log);
         Assert.Contains("Custom price added: rubies1 -> rubies1sale", log);
         Assert.Contains("Friends: 0", log);
         Assert.Matches(@"Request \{""_t"":""PingRequest"",""sid"":""\w+""\}", log);

@@ -1,10 +1,13 @@
 // Stand-in for the game server's rules: users by device id or uid, sessions, saves, the daily bonus, friends, gifts, level progress,
-// special events, custom prices, statistics, level updates and patches; all in memory, none of the lists filled unless a caller adds to them.
+// special events, custom prices, statistics, level updates and patches; all in memory, the events, prices, patches and level updates
+// starting from the JSON files shipped beside the server (events.json, prices.json, patches.json, levels.json).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -48,6 +51,15 @@ namespace GameServer
             handlers["SendGiftRequest"] = r => SendGift(Session(r), (JObject)r);
             handlers["LevelConfigPatchRequest"] = r => Patches((int?)r["patchVersion"] ?? 0);
             handlers["levels"] = r => Levels((int?)r["version"] ?? 0);
+            events.Merge(Shipped("events.json"));
+            prices.Merge(Shipped("prices.json"));
+            patches.Merge(Shipped("patches.json"));
+            levels.AddRange(Shipped("levels.json").Select(l => l.ToString(Formatting.None)));
+        }
+
+        static JArray Shipped(string file)
+        {
+            return JArray.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServer", file)));
         }
 
         User Session(JToken request)
