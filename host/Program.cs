@@ -133,6 +133,17 @@ public static class Program
             Console.WriteLine("no active object " + name);
             return;
         }
+        if (!Clickable(go) && go.GetComponents<Component>().Any(c => c.GetType().GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null))
+        {
+            // A collider under Unity's mouse: pressed over it, then released without moving.
+            Engine.SetMouse(Camera.main.WorldToScreenPoint(go.transform.position), true);
+            Engine.Send(go, "OnMouseDown");
+            Engine.RunFrame();
+            Engine.SetMouse(Input.mousePosition, false);
+            Engine.Send(go, "OnMouseUp");
+            Engine.RunFrame();
+            return;
+        }
         UICamera.Click(go);
         Engine.RunFrame();
     }

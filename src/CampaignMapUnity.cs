@@ -60,6 +60,14 @@ public class CampaignMapUnity : MonoBehaviour
 
     void Update()
     {
+        if (dragging && !Input.GetMouseButton(0))
+        {
+            dragging = false;
+            if (Input.mousePosition.Equals(dragStart))
+            {
+                ClickFriendAt(Camera.main.ScreenToWorldPoint(Input.mousePosition));
+            }
+        }
         if (dragging)
         {
             SetScrollAbsolute(scrollStart - (Input.mousePosition - dragStart) * (ViewSize.y / Screen.height), true);
@@ -72,6 +80,27 @@ public class CampaignMapUnity : MonoBehaviour
                 target = null;
             }
             SyncScrollBars();
+        }
+    }
+
+    // A press and release without a drag clicks the friend whose face is under the pointer (the nearest one where faces overlap).
+    static void ClickFriendAt(Vector3 point)
+    {
+        FriendButtonUnity clicked = null;
+        float nearest = float.MaxValue;
+        foreach (FriendButtonUnity friend in FindObjectsOfType<FriendButtonUnity>())
+        {
+            Bounds face = friend.PhotoTexture.bounds;
+            point.z = face.center.z;
+            if (face.Contains(point) && (face.center - point).magnitude < nearest)
+            {
+                clicked = friend;
+                nearest = (face.center - point).magnitude;
+            }
+        }
+        if (clicked != null)
+        {
+            clicked.OnMouseDownCustom();
         }
     }
 

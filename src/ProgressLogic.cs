@@ -102,7 +102,7 @@ public static class ProgressLogic
             Integration.ReportCampaignCompleted(campaign);
         }
         GuiBase.UpdateResourceListeners(ResourceType.Star, "SetLevelCompleted");
-        Saves.SaveProgress();
+        Saves.SaveProgressToServer();
     }
 
     public static CampaignLevelIndex GetMaxUnlockedLevelAndCampaign()

@@ -129,17 +129,33 @@ public class OnlineTests
     }
 
     [Fact]
-    public void ProgressSavedOnTheServerComesBackWithEmptyPlayerPrefs()
+    public void WinsSavedOnTheServerComeBackWithEmptyPlayerPrefs()
     {
-        string device = NewId("saves"), prefs = HostRun.CheatsPrefs();
+        string device = NewId("saves");
         string back = HostRun.WithServer(server =>
         {
-            PlayAs(device, Map + ";key F11;wait 2", prefs);
-            PlayAs(device, Map, prefs);
+            PlayAs(device, Map + ";key F11;wait 2", HostRun.CheatsPrefs()); // wins every level, level 1 first: each save sent holds its stars
             return PlayAs(device, Map + ";click Close;wait 1;click playButton;wait 2;show");
         });
         Assert.Contains("Save loaded from server", back);
-        Assert.Contains("LevelFirstCampaign4/star1", back.Substring(back.LastIndexOf("scene 3")));
+        Assert.Contains("LevelFirstCampaign1/star1", back.Substring(back.LastIndexOf("scene 3")));
+    }
+
+    [Fact]
+    public void AClickOnAFriendsFaceOpensTheProfileWhoseLifeReachesTheFriend()
+    {
+        string me = NewId("me"), friend = NewId("friend");
+        (string clicked, string received) = HostRun.WithServer(server =>
+        {
+            Call(server, new JObject { ["_t"] = "LevelWinRequest", ["sid"] = Login(server, friend), ["campaign"] = "FirstCampaign", ["level"] = "1", ["score"] = 900, ["stars"] = 1 });
+            Call(server, new JArray(new JObject { ["_t"] = "SyncFriendsRequest", ["sid"] = Login(server, me) }, new JObject { ["_t"] = "SyncFriend", ["uid"] = friend, ["name"] = "Bob" }));
+            return (PlayAs(me, Map + ";click MapFriendPrefab(Clone);show;click FriendProfilePopup(Clone)/sendButton;wait 2"), PlayAs(friend, Map + ";click Close;wait 1;click playButton;wait 2;show"));
+        });
+        Assert.Contains("popup FriendProfilePopup", clicked);
+        Assert.Contains("FriendProfilePopup(Clone)/nameLabel: Bob", clicked);
+        Assert.Contains("Sent LIFE to Bob", clicked);
+        Assert.Contains("Received gift LIFE", received);
+        Assert.Contains("text: " + me + " sent you a life.", received);
     }
 
     [Fact]

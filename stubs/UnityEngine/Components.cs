@@ -101,6 +101,13 @@ namespace UnityEngine
             float unit = orthographicSize * 2f / Screen.height;
             return transform.position + new Vector3((p.x - Screen.width / 2f) * unit, (p.y - Screen.height / 2f) * unit, p.z);
         }
+
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            float unit = orthographicSize * 2f / Screen.height;
+            Vector3 d = p - transform.position;
+            return new Vector3(d.x / unit + Screen.width / 2f, d.y / unit + Screen.height / 2f, d.z);
+        }
     }
 
     public class Animator : Behaviour

@@ -168,6 +168,12 @@ namespace UnityEngine
             Input.Set(Input.keys, key, pressed, edge);
         }
 
+        public static void SetMouse(Vector3 position, bool pressed)
+        {
+            Input.mousePosition = position;
+            Input.mouseHeld = pressed;
+        }
+
         public static List<GuiRecord> GuiControls
         {
             get { return GUI.last; }

@@ -243,6 +243,12 @@ namespace UnityEngine
         public Vector3 min { get { return center - size / 2f; } }
         public Vector3 max { get { return center + size / 2f; } }
 
+        public bool Contains(Vector3 p)
+        {
+            Vector3 lo = min, hi = max;
+            return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
+        }
+
         public void Encapsulate(Bounds b)
         {
             Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;

@@ -118,6 +118,7 @@ namespace UnityEngine
     {
         internal static HashSet<KeyCode> keys = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         public static Vector3 mousePosition { get; internal set; }
+        internal static bool mouseHeld;
 
         internal static void Set(HashSet<KeyCode> held, KeyCode key, bool pressed, bool edge)
         {
@@ -139,6 +140,7 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
+        public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
     }
 
     public enum KeyCode
