@@ -56,7 +56,15 @@ public class FriendInfo
         }
         Server.SendPostRequest(new FriendInfoRequest { uid = uid }, request =>
         {
-            FriendInfoResponse response = WWWRequestEncoder.DecodeResponse(request, FriendInfoResponse.Deserialize);
+            FriendInfoResponse response = null;
+            try
+            {
+                response = WWWRequestEncoder.DecodeResponse(request, FriendInfoResponse.Deserialize);
+            }
+            catch (ErrorException e)
+            {
+                Debug.LogWarning("Friend info of " + this + " refused: " + e.error);
+            }
             if (response != null)
             {
                 friendInfoResponse = response;

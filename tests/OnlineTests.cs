@@ -89,13 +89,15 @@ public class OnlineTests
     {
         JObject friends = null;
         Dictionary<string, int> lastLevels = null;
+        string prefs = HostRun.CheatsPrefs();
         string log = HostRun.WithServer(server =>
         {
-            string played = HostRun.Play(Map + ";key F10;wait 2;key F10;wait 4", HostRun.CheatsPrefs());
+            string played = HostRun.Play(Map + ";key F10;wait 2", prefs) + HostRun.Play(Map + ";key F10;wait 4", prefs);
             friends = server.users["TEST_MASTER"].friends;
             lastLevels = friends.Properties().ToDictionary(f => f.Name, f => ((JObject)server.users[f.Name].levels["FirstCampaign"]).Properties().Max(l => int.Parse(l.Name)));
             return played;
         });
+        Assert.DoesNotContain("[error]", log);
         Assert.InRange(friends.Count, 9, 10); // ten random TEST_ ids, two may meet
         Assert.Contains("Friends: " + friends.Count, log);
         foreach (JProperty friend in friends.Properties())

@@ -113,6 +113,10 @@ namespace UnityEngine
                     stack.Push((IEnumerator)wait);
                     continue;
                 }
+                if (wait is Coroutine && ((Coroutine)wait).done)
+                {
+                    continue; // as Unity does, a coroutine that already ended is not waited for
+                }
                 if (wait is WaitForSeconds)
                 {
                     resumeAt = Time.time + ((WaitForSeconds)wait).seconds;
