@@ -9,11 +9,11 @@ public class SpecialEvent
     public bool Active()
     {
         long now = Utils.UnixTimeMillis();
-        return startFrom <= now && now < startTo;
+        return startFrom <= now && (startTo == 0 || now < startTo);
     }
 
     public bool Expired()
     {
-        return startTo <= Utils.UnixTimeMillis();
+        return startTo != 0 && startTo <= Utils.UnixTimeMillis();
     }
 }

@@ -21,10 +21,16 @@ public class AdsTests
     }
 
     [Fact]
-    public void OfflineEventsShowTheHouseAdAfterEverySecondFinishedLevelAndNoVideoButtonWithoutAnAd()
+    public void AFacebookInterstitialThatCannotFillRevertsToTheHouseAdAfterEverySecondFinishedLevelAndNoVideoFillsWithoutAnAd()
     {
         string log = Play("wait 1;click playButton;wait 4;show;" + ToLevel + "key F11 ctrl;wait 3;show;click RetryButton;wait 4;click MissionPopup(Clone)/PlayButton;wait 1;key F11 ctrl;wait 3;show",
-            HostRun.CheatsPrefs(), server => server.handlers["AuthRequest"] = r => GameServer.Server.Error("Down"));
+            HostRun.CheatsPrefs(), server =>
+            {
+                foreach (string place in new[] { "WinLevelAuto", "LoseLevelAuto" })
+                {
+                    server.events.Add(new JObject { ["_t"] = "VideoAdEvent", ["id"] = 50 + server.events.Count, ["eventType"] = "VIDEO_AD", ["startTo"] = 4102444800000, ["place"] = place, ["adType"] = "FacebookInterstitial" });
+                }
+            });
         string[] screens = log.Split("\nscene ");
         foreach (VideoAdsPlace place in Enum.GetValues(typeof(VideoAdsPlace)))
         {
@@ -32,10 +38,33 @@ public class AdsTests
         }
         Assert.StartsWith("3", screens[1]);
         Assert.DoesNotContain("button VideoAdButton", screens[1]);
+        Assert.Contains("Failed to load facebook ads, reverting to admob", log);
         Assert.Contains("popup LiveLostPopup", screens[2]);
         Assert.DoesNotContain("popup PremiumPopup", screens[2]);
         Assert.Contains("popup LiveLostPopup", screens[3]);
         Assert.Contains("popup PremiumPopup", screens[3]);
+    }
+
+    [Fact]
+    public void OfflineTheTestFillShowsTheMapAndBeforeLoseVideosAndGivesTheirRewards()
+    {
+        Environment.SetEnvironmentVariable("ADS_TEST_FILL", "1");
+        try
+        {
+            string log = Play("wait 1;click playButton;wait 4;click VideoAdButton/button;wait 1;show;key F11;wait 2;click LevelFirstCampaign4;wait 3;click MissionPopup(Clone)/PlayButton;wait 1;key F11 alt;wait 3;show;click videoAdButton;wait 2;show",
+                HostRun.CheatsPrefs(), server => server.handlers["AuthRequest"] = r => GameServer.Server.Error("Down"));
+            string[] screens = log.Split("\nscene ");
+            Assert.Contains("ServerAuthorizationFailed", screens[0]);
+            Assert.Contains("Wealth BonusIncome RUBIES 5", screens[0]);
+            Assert.Contains("You got 5 [ruby]", screens[1]);
+            Assert.Contains("BuySpellPopup(Clone)/videoAdButton", screens[2]);
+            Assert.Contains("Giving: AddTime 1", screens[2]);
+            Assert.Contains("label GameGui/timeLabel: 27", screens[3]);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("ADS_TEST_FILL", null);
+        }
     }
 
     [Fact]

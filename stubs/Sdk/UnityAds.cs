@@ -1,4 +1,4 @@
-// Stand-in for the Unity Ads SDK (UnityEngine.Advertisements): never fills unless a test sets testFill.
+// Stand-in for the Unity Ads SDK (UnityEngine.Advertisements): never fills unless a test sets testFill (for the host: when ADS_TEST_FILL=1).
 using System;
 
 namespace UnityEngine.Advertisements
@@ -12,7 +12,7 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public static bool testFill;
+        public static bool testFill = Environment.GetEnvironmentVariable("ADS_TEST_FILL") == "1";
         public static string gameId;
         public static bool testMode;
 
