@@ -44,7 +44,7 @@ public class MapTests
     public void WinningLevelOneWithTheCheatGivesStarsUnlocksLevelTwoAndSurvivesARestart()
     {
         string prefs = WealthPrefs(7, 3);
-        string output = HostRun.Play("wait 1;click playButton;wait 2;show;click shopButton;wait 1;show;click BuyScreenNew(Clone)/CloseButton;click LevelFirstCampaign1;wait 3;show;click PlayButton;wait 1;key F8;wait 1;show;key F11;wait 15;click CloseButton;wait 2;show", prefs);
+        string output = HostRun.Play("wait 1;click playButton;wait 2;show;click shopButton;wait 1;show;click BuyScreenNew(Clone)/CloseButton;click LevelFirstCampaign1;wait 3;show;click PlayButton;wait 1;key F8;wait 1;show;key F11;wait 25;click WinLevelPopup(Clone)/CloseButton;wait 2;show", prefs); // the cheat finishes the level twice, so the house ad is up too
         string[] won = Screens(output);
         string[] again = Screens(HostRun.Play("wait 1;click playButton;wait 2;show;key F11;wait 2;show", prefs));
         Assert.Contains("ResourceListener/rubiesLabel: 7 [ruby]", won[1]);

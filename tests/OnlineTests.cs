@@ -49,13 +49,14 @@ public class OnlineTests
         {
             server.statisticLevel = 10;
             server.events.Add(new JObject { ["_t"] = "VideoAdEvent", ["id"] = 7, ["eventType"] = "VIDEO_AD", ["startFrom"] = 0, ["startTo"] = 4102444800000, ["place"] = "WorldMapAndShop", ["adType"] = "UnityAds" });
-            server.events.Add(new JObject { ["_t"] = "VideoAdEvent", ["id"] = 8, ["eventType"] = "VIDEO_AD", ["startTo"] = 1, ["place"] = "BeforeLose", ["adType"] = "UnityAds" });
+            server.events.Add(new JObject { ["_t"] = "VideoAdEvent", ["id"] = 8, ["eventType"] = "VIDEO_AD", ["startTo"] = 1, ["place"] = "BeforeLose", ["adType"] = "AdMobAds" });
             server.prices.Add(new JObject { ["originProductId"] = "rubies1", ["targetProductId"] = "rubies1sale", ["startTo"] = 4102444800000 });
             return PlayAs(device, Map + ";wait 62");
         });
         Assert.Contains("Authorized " + device + " (dua)", log);
         Assert.Contains("Set new video ads config for WorldMapAndShop type:UnityAds", log);
-        Assert.DoesNotContain("config for BeforeLose", log);
+        Assert.Contains("Set new video ads config for BeforeLose type:UnityAds", log); // shipped with the server
+        Assert.DoesNotContain("config for BeforeLose type:AdMobAds", log);
         Assert.Contains("Custom price added: rubies1 -> rubies1sale", log);
         Assert.Contains("Friends: 0", log);
         Assert.Matches(@"Request \{""_t"":""PingRequest"",""sid"":""\w+""\}", log);
@@ -88,13 +89,15 @@ public class OnlineTests
     {
         JObject friends = null;
         Dictionary<string, int> lastLevels = null;
+        string prefs = HostRun.CheatsPrefs();
         string log = HostRun.WithServer(server =>
         {
-            string played = HostRun.Play(Map + ";key F10;wait 2;key F10;wait 4", HostRun.CheatsPrefs());
+            string played = HostRun.Play(Map + ";key F10;wait 2", prefs) + HostRun.Play(Map + ";key F10;wait 4", prefs);
             friends = server.users["TEST_MASTER"].friends;
             lastLevels = friends.Properties().ToDictionary(f => f.Name, f => ((JObject)server.users[f.Name].levels["FirstCampaign"]).Properties().Max(l => int.Parse(l.Name)));
             return played;
         });
+        Assert.DoesNotContain("[error]", log);
         Assert.InRange(friends.Count, 9, 10); // ten random TEST_ ids, two may meet
         Assert.Contains("Friends: " + friends.Count, log);
         foreach (JProperty friend in friends.Properties())
@@ -128,17 +131,33 @@ public class OnlineTests
     }
 
     [Fact]
-    public void ProgressSavedOnTheServerComesBackWithEmptyPlayerPrefs()
+    public void WinsSavedOnTheServerComeBackWithEmptyPlayerPrefs()
     {
-        string device = NewId("saves"), prefs = HostRun.CheatsPrefs();
+        string device = NewId("saves");
         string back = HostRun.WithServer(server =>
         {
-            PlayAs(device, Map + ";key F11;wait 2", prefs);
-            PlayAs(device, Map, prefs);
+            PlayAs(device, Map + ";key F11;wait 2", HostRun.CheatsPrefs()); // wins every level, level 1 first: each save sent holds its stars
             return PlayAs(device, Map + ";click Close;wait 1;click playButton;wait 2;show");
         });
         Assert.Contains("Save loaded from server", back);
-        Assert.Contains("LevelFirstCampaign4/star1", back.Substring(back.LastIndexOf("scene 3")));
+        Assert.Contains("LevelFirstCampaign1/star1", back.Substring(back.LastIndexOf("scene 3")));
+    }
+
+    [Fact]
+    public void AClickOnAFriendsFaceOpensTheProfileWhoseLifeReachesTheFriend()
+    {
+        string me = NewId("me"), friend = NewId("friend");
+        (string clicked, string received) = HostRun.WithServer(server =>
+        {
+            Call(server, new JObject { ["_t"] = "LevelWinRequest", ["sid"] = Login(server, friend), ["campaign"] = "FirstCampaign", ["level"] = "1", ["score"] = 900, ["stars"] = 1 });
+            Call(server, new JArray(new JObject { ["_t"] = "SyncFriendsRequest", ["sid"] = Login(server, me) }, new JObject { ["_t"] = "SyncFriend", ["uid"] = friend, ["name"] = "Bob" }));
+            return (PlayAs(me, Map + ";click MapFriendPrefab(Clone);show;click FriendProfilePopup(Clone)/sendButton;wait 2"), PlayAs(friend, Map + ";click Close;wait 1;click playButton;wait 2;show"));
+        });
+        Assert.Contains("popup FriendProfilePopup", clicked);
+        Assert.Contains("FriendProfilePopup(Clone)/nameLabel: Bob", clicked);
+        Assert.Contains("Sent LIFE to Bob", clicked);
+        Assert.Contains("Received gift LIFE", received);
+        Assert.Contains("text: " + me + " sent you a life.", received);
     }
 
     [Fact]
