@@ -238,6 +238,17 @@ public static class Program
             }
             Console.WriteLine(text.TrimEnd());
         }
+        for (int row = 0; row < cells.GetLength(0); row++)
+        {
+            for (int column = 0; column < cells.GetLength(1); column++)
+            {
+                Component candy = cells.GetValue(row, column) == null ? null : Candy(board, column, row);
+                if (candy != null && candy.GetComponent<Animator>().state == "Hint")
+                {
+                    Console.WriteLine("hint " + column + " " + row);
+                }
+            }
+        }
     }
 
     static string Short(object o)

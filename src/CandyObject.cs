@@ -26,6 +26,9 @@ public class CandyObject : MonoBehaviour
     private int locks;
     private int movement;
     private bool hinted;
+    static GameLogic idleLogic;
+    static int idleMoves;
+    static float idleSince;
 
     public Cell Cell { get; set; }
 
@@ -485,6 +488,7 @@ public class CandyObject : MonoBehaviour
     {
         killed = true;
         Ready = false;
+        hinted = false;
         if (changeling != null)
         {
             The.gameLogic.changelingCandies.Remove(this);
@@ -692,7 +696,14 @@ public class CandyObject : MonoBehaviour
     IEnumerator Hint(int id, float delay)
     {
         hinted = true;
-        yield return new WaitForSeconds(delay);
+        GameLogic logic = The.gameLogic;
+        if (idleLogic != logic || idleMoves != logic.moves)
+        {
+            idleLogic = logic;
+            idleMoves = logic.moves;
+            idleSince = Time.time;
+        }
+        yield return new WaitForSeconds(idleSince + delay - Time.time);
         if (hinted && id == movement)
         {
             TriggerAnimation("Hint");

@@ -23,8 +23,10 @@ public class BoardTests
             screen = host.Do("swap " + string.Join(" ", FindSwap(board, false)) + ";wait 1;show");
             Assert.Contains("movesLabel: 20", screen);
             Assert.Equal(Flat(board), Flat(ParseBoard(screen)));
+            Assert.Matches("(?m)^hint ", host.Do("wait 10;show"));
             screen = host.Do("swap " + string.Join(" ", FindSwap(board, true)) + ";wait 3;show");
             Assert.Contains("movesLabel: 19", screen);
+            Assert.DoesNotMatch("(?m)^hint ", screen);
             Assert.DoesNotContain("scoreLabel: 0\n", screen.Replace("\r", ""));
             Assert.NotEqual(Flat(board), Flat(ParseBoard(screen)));
             Assert.DoesNotContain(".", ParseBoard(screen).SelectMany(r => r));

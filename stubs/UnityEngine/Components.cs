@@ -106,6 +106,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public Dictionary<string, object> parameters = new Dictionary<string, object>();
+        public string state; // the state the last trigger took it to
 
         public void SetInteger(string name, int value)
         {
@@ -115,6 +116,7 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             parameters[name] = true;
+            state = name;
         }
     }
 
