@@ -49,6 +49,7 @@ public class CakeCandy : CandyObject
         The.gameLogic.OnBurned(Cell);
         if (--lives <= 0)
         {
+            The.gameLogic.TotalNoOfCakes--;
             The.gameLogic.AddScoreNoMult(ScoresSetup.cake, gameObject, ColorKind.Random);
             Kill(false);
         }
@@ -60,6 +61,9 @@ public class CakeCandy : CandyObject
 
     void OnDestroy()
     {
-        The.gameLogic.TotalNoOfCakes--;
+        if (lives > 0)
+        {
+            The.gameLogic.TotalNoOfCakes--;
+        }
     }
 }

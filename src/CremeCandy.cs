@@ -1,9 +1,12 @@
 // Board: creme of one to four layers, or a dummy block of one; a match or explosion next to it takes a layer.
 public class CremeCandy : CandyObject
 {
+    bool counted;
+
     protected override void Init()
     {
-        if (kind != ItemKind.Dummy)
+        counted = kind != ItemKind.Dummy;
+        if (counted)
         {
             The.gameLogic.TotalNoOfCreme++;
         }
@@ -32,7 +35,6 @@ public class CremeCandy : CandyObject
         }
         lastHit = comboId;
         The.gameLogic.OnBurned(Cell);
-        The.gameLogic.AddScoreNoMult(ScoresSetup.creme, gameObject, ColorKind.Random);
         if (kind > ItemKind.Creme1 && kind <= ItemKind.Creme4)
         {
             kind--;
@@ -40,14 +42,17 @@ public class CremeCandy : CandyObject
         }
         else
         {
+            OnDestroy();
             Kill(false);
         }
+        The.gameLogic.AddScoreNoMult(ScoresSetup.creme, gameObject, ColorKind.Random);
     }
 
     void OnDestroy()
     {
-        if (kind != ItemKind.Dummy)
+        if (counted)
         {
+            counted = false;
             The.gameLogic.TotalNoOfCreme--;
         }
     }

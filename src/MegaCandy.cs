@@ -15,11 +15,15 @@ public class MegaCandy : CandyObject
 
     protected override bool ComboWith(CandyObject other)
     {
-        return true;
+        return !(other is HarvestCandy);
     }
 
     public override bool ActvateOnSwap(CandyObject other)
     {
+        if (!ComboWith(other))
+        {
+            return false;
+        }
         int comboId = Consume(other);
         if (other is MegaCandy)
         {

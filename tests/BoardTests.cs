@@ -176,8 +176,8 @@ public class BoardTests
             Assert.Equal(1, logic.TotalNoOfCakes);
             logic.GetCell(2, 1).ActivateKiller();
         }
-        Run(.5f);
         Assert.Equal(0, logic.TotalNoOfCakes);
+        Assert.EndsWith(": 0", GameGui.instance.targetLabel.text);
     }
 
     [Fact]
@@ -240,7 +240,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void HarvestIsCollectedOnACollectorAndABombAtZeroMakesItsTargetImpossible()
+    public void HarvestIsCollectedOnlyOnACollectorAndABombAtZeroMakesItsTargetImpossible()
     {
         LevelConfig level = Level("g X b\nb y g\ny g b", "{\"WinCondition\":\"CollectTargetItems\",\"TargetCandies\":[{\"ItemKind\":\"Harvest\",\"Count\":1}]}");
         level.rows[2].cells[1].startItem = ItemKind.None;
@@ -249,6 +249,9 @@ public class BoardTests
         GameLogic logic = Play(level);
         Run(1);
         Assert.Equal(0, logic.winTargets[0].targetCandies[0].Count);
+        logic = Play(Level("M X b\nb y g\ny g b", "{\"WinCondition\":\"CollectTargetItems\",\"TargetCandies\":[{\"ItemKind\":\"Harvest\",\"Count\":1}]}"));
+        Assert.False(Swap(0, 0, 1, 0));
+        Assert.Equal(1, logic.winTargets[0].targetCandies[0].Count);
         level = Level("g Br b y\nb y g b\ny r r g\nr b g y", "{\"WinCondition\":\"DestroyTargetItems\",\"TargetCandies\":[{\"ItemKind\":\"BombDefused\",\"Count\":1}]}");
         level.rows[0].cells[1].lives = 1;
         logic = Play(level);
