@@ -47,6 +47,14 @@ public class CandyObject : MonoBehaviour
             colored.color = color;
         }
         candy.Init();
+        candy.Cell = cell;
+        foreach (Cell covered in candy.Covered())
+        {
+            if (covered.candy != null)
+            {
+                covered.candy.KillSilent(true);
+            }
+        }
         candy.SetCell(cell, null, position.Equals(cell.localPosition) ? MovementKind.None : MovementKind.Falldown);
         The.gameLogic.OnCreateCandy(candy);
         return candy;

@@ -166,7 +166,7 @@ public class Cell
         ColorKind color = startColor ?? ColorKind.Random;
         if (color == ColorKind.Random)
         {
-            color = kind == ItemKind.Harvest ? logic.GetRandomHarvestColor() : forceMaxSimpleColorIfNormal && kind == ItemKind.Normal ? GetColorWithoutMatch() : logic.GetRandomColor();
+            color = kind == ItemKind.Harvest ? logic.GetRandomHarvestColor() : forceMaxSimpleColorIfNormal ? GetColorWithoutMatch() : logic.GetRandomColor();
         }
         CandyObject created = CandyObject.Create(kind, color, this, GetTargetPosition(column + offsetX, row + offsetY));
         if (initialCellConfig != null && initialCellConfig.lives > 0)
