@@ -10,22 +10,23 @@ using Xunit;
 
 public class BoardTests
 {
-    const string ToLevel1 = "wait 1;click playButton;wait 2;click LevelFirstCampaign1;wait 2;click PlayButton;wait 1;show";
+    // Level 2 (jelly): one lucky swap can win level 1 (a score level) with its cascade, never level 2.
+    const string ToLevel2 = "wait 1;click playButton;wait 2;click LevelFirstCampaign2;wait 2;click PlayButton;wait 1;show";
 
     [Fact]
-    public void LevelOneFromTheMapBurnsRefillsAndScoresAMatchAndRefusesASwapThatDoesNotMatch()
+    public void ALevelFromTheMapBurnsRefillsAndScoresAMatchAndRefusesASwapThatDoesNotMatch()
     {
-        using (HostSession host = new HostSession(Prefs(p => { })))
+        using (HostSession host = new HostSession(Prefs(p => p.GetCampaignProgress(Campaign.FirstCampaign).UnlockLevel(2))))
         {
-            string screen = host.Do(ToLevel1);
-            Assert.Contains("movesLabel: 20", screen);
+            string screen = host.Do(ToLevel2);
+            Assert.Contains("movesLabel: 25", screen);
             string[][] board = ParseBoard(screen);
             screen = host.Do("swap " + string.Join(" ", FindSwap(board, false)) + ";wait 1;show");
-            Assert.Contains("movesLabel: 20", screen);
+            Assert.Contains("movesLabel: 25", screen);
             Assert.Equal(Flat(board), Flat(ParseBoard(screen)));
             Assert.Matches("(?m)^hint ", host.Do("wait 10;show"));
             screen = host.Do("swap " + string.Join(" ", FindSwap(board, true)) + ";wait 3;show");
-            Assert.Contains("movesLabel: 19", screen);
+            Assert.Contains("movesLabel: 24", screen);
             Assert.DoesNotMatch("(?m)^hint ", screen);
             Assert.DoesNotContain("scoreLabel: 0\n", screen.Replace("\r", ""));
             Assert.NotEqual(Flat(board), Flat(ParseBoard(screen)));
@@ -36,9 +37,13 @@ public class BoardTests
     [Fact]
     public void OutOfMovesTheOwnedAddMovesIsOfferedAndClosingItLosesTheLevel()
     {
-        using (HostSession host = new HostSession(Prefs(p => p.Boosters[SpellKind.AddMoves] = 1)))
+        using (HostSession host = new HostSession(Prefs(p =>
         {
-            string screen = host.Do(ToLevel1);
+            p.GetCampaignProgress(Campaign.FirstCampaign).UnlockLevel(2);
+            p.Boosters[SpellKind.AddMoves] = 1;
+        })))
+        {
+            string screen = host.Do(ToLevel2);
             screen = host.Do("key F11 alt;swap " + string.Join(" ", FindSwap(ParseBoard(screen), true)) + ";wait 4;show");
             Assert.Contains("popup SpellPopup", screen);
             Assert.Contains("SpellName: Extra moves", screen);
@@ -59,7 +64,7 @@ public class BoardTests
             Array.ForEach(boosters, b => p.Boosters[b] = 1);
         })))
         {
-            host.Do(ToLevel1.Replace("Campaign1", "Campaign2"));
+            host.Do(ToLevel2);
             string screen = host.Do("click BoosterAddMoves;wait 1;click BoosterKiller;swap 0 0 0 1;wait 3;click BoosterMega;wait 1;show");
             Assert.Contains("movesLabel: 35", screen);
             Assert.Contains("Meg", string.Join(" ", Flat(ParseBoard(screen))));
@@ -266,7 +271,10 @@ public class BoardTests
     {
         GameLogic logic = Play(Level("r g b y\nb y r g\nr g b y\nb y r g"));
         List<CandyObject> candies = logic.visibleCells.Select(c => c.candy).ToList();
-        Run(5);
+        for (int frame = 0; frame < 30 * 20 && logic.hint.Count == 0; frame++)
+        {
+            Engine.RunFrame();
+        }
         Assert.False(logic.gameEnded);
         Assert.Equal(candies.Where(c => !c.killed).Count(), logic.visibleCells.Count(c => candies.Contains(c.candy)));
         Assert.NotEmpty(logic.hint);
