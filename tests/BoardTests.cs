@@ -68,7 +68,12 @@ public class BoardTests
             string screen = host.Do("click BoosterAddMoves;wait 1;click BoosterKiller;swap 0 0 0 1;wait 3;click BoosterMega;wait 1;show");
             Assert.Contains("movesLabel: 35", screen);
             Assert.Contains("Meg", string.Join(" ", Flat(ParseBoard(screen))));
-            screen = host.Do("click BoosterShuffle;wait 6;click BoosterJoker;wait 4;show");
+            string log = host.Do("click BoosterShuffle;wait 6");
+            for (int second = 0; second < 20 && !log.Contains("ShuffleCoroutine-"); second++)
+            {
+                log += host.Do("wait 1");
+            }
+            screen = host.Do("click BoosterJoker;wait 4;show");
             foreach (SpellKind booster in boosters)
             {
                 Assert.Contains("Booster" + booster + "/count: 0", screen);
