@@ -7,6 +7,7 @@ public class CakeCandy : CandyObject
     {
         lives = 4;
         The.gameLogic.TotalNoOfCakes++;
+        GameGui.instance.Sync();
     }
 
     protected override IEnumerable<Cell> Covered()

@@ -16,6 +16,7 @@ public class Cell
     public bool wallHorizontal;
     public int checkpoint;
     public bool IsGenerator;
+    bool askedToFill;
 
     public Cell(int x, int y)
     {
@@ -124,22 +125,35 @@ public class Cell
         {
             return true;
         }
+        if (askedToFill)
+        {
+            // cells that wait on each other (facing gravity): nothing fills them
+            return false;
+        }
         int dx, dy;
         cellConfig.gravity.GetOffset(out dx, out dy);
         Cell below = this;
-        for (Cell above = The.gameLogic.GetCell(column - dx, row - dy); above != null && !IsWallBetween(above, below, dx, dy); above = The.gameLogic.GetCell(above.column - dx, above.row - dy))
+        askedToFill = true;
+        try
         {
-            below = above;
-            if (above.IsAvailable())
+            for (Cell above = The.gameLogic.GetCell(column - dx, row - dy); above != null && !IsWallBetween(above, below, dx, dy); above = The.gameLogic.GetCell(above.column - dx, above.row - dy))
             {
-                return above.candy != null ? above.candy.CanMove() : above.WillBeFilled();
+                below = above;
+                if (above.IsAvailable())
+                {
+                    return above.candy != null ? above.candy.CanMove() : above.WillBeFilled();
+                }
+                if (!above.cellConfig.isPassable)
+                {
+                    return false;
+                }
             }
-            if (!above.cellConfig.isPassable)
-            {
-                return false;
-            }
+            return false;
         }
-        return false;
+        finally
+        {
+            askedToFill = false;
+        }
     }
 
     public void FillCandy(int offsetX = 0, int offsetY = 0, ItemKind startItem = ItemKind.Normal, ColorKind? startColor = null,
@@ -168,7 +182,15 @@ public class Cell
         {
             color = kind == ItemKind.Harvest ? logic.GetRandomHarvestColor() : forceMaxSimpleColorIfNormal ? GetColorWithoutMatch() : logic.GetRandomColor();
         }
-        CandyObject created = CandyObject.Create(kind, color, this, GetTargetPosition(column + offsetX, row + offsetY));
+        Cell anchor = this;
+        int width, height;
+        CandyHelper.GetCandyDimensions(kind, out width, out height);
+        if (width > 1 && initialCellConfig == null)
+        {
+            // a generated cake lies wholly on the board and off its side columns, whose cells beside and under it nothing else could fill
+            anchor = logic.GetCell(Mathf.Max(0, Mathf.Min(Mathf.Max(column, 1), The.level.numberOfColumns - width - 1)), Mathf.Min(row, The.level.numberOfRows - height));
+        }
+        CandyObject created = CandyObject.Create(kind, color, anchor, GetTargetPosition(anchor.column + offsetX, anchor.row + offsetY));
         if (initialCellConfig != null && initialCellConfig.lives > 0)
         {
             created.lives = initialCellConfig.lives;

@@ -9,6 +9,7 @@ public class CremeCandy : CandyObject
         if (counted)
         {
             The.gameLogic.TotalNoOfCreme++;
+            GameGui.instance.Sync();
         }
     }
 

@@ -191,6 +191,38 @@ public class BoardTests
     }
 
     [Fact]
+    public void AGeneratedCakeLiesOnFourCellsOffTheSideAndIsCountedAtOnce()
+    {
+        GameLogic logic = Play(Level("r g b y g\ng b y r b\nK . r g y\n. . g b r",
+            "{\"WinCondition\":\"DestroyAllCakeCandy\",\"ItemGenerator\":[{\"ItemKind\":\"Cake\",\"Count\":1}]}"));
+        logic.GetCell(4, 3).ActivateKiller();
+        for (int frame = 0; frame < 90 && logic.TotalNoOfCakes == 1; frame++)
+        {
+            Engine.RunFrame();
+        }
+        CandyObject cake = logic.GetCell(2, 0).candy;
+        Assert.IsType<CakeCandy>(cake);
+        Assert.All(new[] { logic.GetCell(3, 0), logic.GetCell(2, 1), logic.GetCell(3, 1) }, c => Assert.Same(cake, c.candy));
+        Assert.EndsWith(": 2", GameGui.instance.targetLabel.text);
+    }
+
+    [Fact]
+    public void CellsThatFacingGravityLeavesEmptyStayEmpty()
+    {
+        LevelConfig level = Level("g b r y g\nb . . . b\ny g b y r");
+        foreach (Row row in level.rows)
+        {
+            for (int x = 0; x < 5; x++)
+            {
+                row.cells[x].gravity = x < 3 ? GravityDirection.Left : GravityDirection.Right;
+            }
+        }
+        GameLogic logic = Play(level);
+        Run(2);
+        Assert.Contains(logic.visibleCells, c => c.candy == null);
+    }
+
+    [Fact]
     public void ClearingTheLastJellyWinsTheLevel()
     {
         LevelConfig level = Level("g b r y g\nb r y g b\ny g r r b\nr b g y g\ng y b g y", "{\"WinCondition\":\"DestroyAllJelly\",\"MoveLimit\":5}");
@@ -450,7 +482,7 @@ public class BoardTests
         }
     }
 
-    static string Prefs(Action<ProgressAbstract> setup)
+    internal static string Prefs(Action<ProgressAbstract> setup)
     {
         ProgressAbstract progress = Progress.CreateDefaultSave();
         setup(progress);
