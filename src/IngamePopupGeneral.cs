@@ -17,6 +17,11 @@ public abstract class IngamePopupGeneral : MonoBehaviour
         return shownPopups.Count > 0;
     }
 
+    public static IngamePopupGeneral LastShown()
+    {
+        return PopupsShown() ? shownPopups[shownPopups.Count - 1] : null;
+    }
+
     public GameObject GetPopupParent()
     {
         Transform parent = transform.parent;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Core;
 
 public static class ProgressLogic
@@ -140,7 +141,9 @@ public static class ProgressLogic
     public static LevelConfigAbstract GetNextUnlockedLevel()
     {
         CampaignLevelIndex index = GetMaxUnlockedLevelAndCampaign();
-        return The.campaigns.GetLevel(index.campaign, index.levelIndex);
+        // past the last campaign's end (a level added to an earlier campaign): the first level still to play
+        return The.campaigns.GetLevel(index.campaign, index.levelIndex)
+            ?? The.campaigns.GetAllLevels().FirstOrDefault(l => GetLevelProgress(l.levelParameters.campaign, l.levelParameters.index).state == LevelStatus.Unlocked);
     }
 
     public static bool IsCampaignCompleted(Campaign campaign)

@@ -72,6 +72,10 @@ public class ScenesLogic
         if (ProgressLogic.IsGameCompleted())
         {
             CompletedGamePopup.ShowPopup();
+            if (IsGameScene())
+            {
+                IngamePopupGeneral.LastShown().onClose = LoadWorldMapScene;
+            }
             return;
         }
         LoadLevel(ProgressLogic.GetNextUnlockedLevel());

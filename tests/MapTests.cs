@@ -77,6 +77,33 @@ public class MapTests
         }
     }
 
+    [Fact]
+    public void PlayAfterTheLastCampaignStartsTheLevelLeftAndClosingTheCompletedGamePopupLeadsToTheMap()
+    {
+        string prefs = BoardTests.Prefs(p => // as a level update leaves it: a level added to the first campaign after both were done
+        {
+            foreach (Campaign campaign in new[] { Campaign.FirstCampaign, Campaign.SecondCampaign })
+            {
+                for (int i = campaign == Campaign.FirstCampaign ? 3 : 10; i > 0; i--)
+                {
+                    p.GetCampaignProgress(campaign).GetLevelProgress(i).state = LevelStatus.Completed;
+                }
+                p.GetCampaignProgress(campaign).UnlockLevel(campaign == Campaign.FirstCampaign ? 4 : 10);
+            }
+        });
+        string output = HostRun.Play("wait 1;click playButton;wait 2;click PlayButton;wait 2;show;click PlayButton;wait 1;key F11;wait 15;" +
+            "click WinLevelPopup(Clone)/NextButton;wait 2;show;click CompletedGamePopup(Clone)/CloseButton;wait 2;show", prefs);
+        string[] s = Screens(output);
+        Assert.StartsWith("2", s[1]);
+        Assert.Contains("popup MissionPopup", s[1]);
+        Assert.Contains("popup CompletedGamePopup", s[2]);
+        Assert.StartsWith("3", s[3]);
+        Assert.DoesNotContain("popup", s[3]);
+        Assert.Contains("campaignMapLevelListener/levelLabel: 14", s[3]);
+        Assert.Contains("Campaign completed: FirstCampaign", output);
+        Assert.DoesNotContain("[error]", output);
+    }
+
     static void FreshProgress()
     {
         Environment.SetEnvironmentVariable("UNITY_PREFS_DIR", HostRun.NewPrefsDir());
