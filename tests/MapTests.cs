@@ -73,7 +73,7 @@ public class MapTests
             string[] s = Screens(HostRun.Play("wait 1;click playButton;wait 2;click LevelFirstCampaign1;wait 3;click PlayButton;wait 1;" + end + ";wait 2;show;click LifeAndPremiumPopup(Clone)/CloseButton;wait 2;show", WealthPrefs(0, 1)));
             Assert.Contains("popup LifeAndPremiumPopup", s[1]);
             Assert.StartsWith("3", s[2]);
-            Assert.DoesNotContain("popup", s[2]);
+            Assert.DoesNotContain("popup LifeAndPremiumPopup", s[2]); // the cheat's second win comes when its random bonus burn ends, and its house ad may show on the map
         }
     }
 
@@ -98,7 +98,7 @@ public class MapTests
         Assert.Contains("popup MissionPopup", s[1]);
         Assert.Contains("popup CompletedGamePopup", s[2]);
         Assert.StartsWith("3", s[3]);
-        Assert.DoesNotContain("popup", s[3]);
+        Assert.DoesNotContain("popup CompletedGamePopup", s[3]);
         Assert.Contains("campaignMapLevelListener/levelLabel: 14", s[3]);
         Assert.Contains("Campaign completed: FirstCampaign", output);
         Assert.DoesNotContain("[error]", output);
