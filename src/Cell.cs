@@ -133,27 +133,26 @@ public class Cell
         int dx, dy;
         cellConfig.gravity.GetOffset(out dx, out dy);
         Cell below = this;
-        askedToFill = true;
-        try
+        for (Cell above = The.gameLogic.GetCell(column - dx, row - dy); above != null && !IsWallBetween(above, below, dx, dy); above = The.gameLogic.GetCell(above.column - dx, above.row - dy))
         {
-            for (Cell above = The.gameLogic.GetCell(column - dx, row - dy); above != null && !IsWallBetween(above, below, dx, dy); above = The.gameLogic.GetCell(above.column - dx, above.row - dy))
+            below = above;
+            if (above.IsAvailable())
             {
-                below = above;
-                if (above.IsAvailable())
+                if (above.candy != null)
                 {
-                    return above.candy != null ? above.candy.CanMove() : above.WillBeFilled();
+                    return above.candy.CanMove();
                 }
-                if (!above.cellConfig.isPassable)
-                {
-                    return false;
-                }
+                askedToFill = true;
+                bool filled = above.WillBeFilled();
+                askedToFill = false;
+                return filled;
             }
-            return false;
+            if (!above.cellConfig.isPassable)
+            {
+                return false;
+            }
         }
-        finally
-        {
-            askedToFill = false;
-        }
+        return false;
     }
 
     public void FillCandy(int offsetX = 0, int offsetY = 0, ItemKind startItem = ItemKind.Normal, ColorKind? startColor = null,
