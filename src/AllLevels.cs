@@ -25,10 +25,10 @@ public class AllLevels : MonoBehaviour
   public IEnumerable<LevelConfigAbstract> GetLevels() {
     if (IsMigrated()) {
       foreach (var level in levelParameters) {
-        if (level.levelConfig != null) {
+        if (level != null && level.levelConfig != null) {
           level.levelConfig.SetLevelParameters(level);
         }
-        yield return level.levelConfig;
+        yield return level == null ? null : level.levelConfig;
       }
     } else {
       foreach (var level in Levels) {
@@ -294,6 +294,9 @@ public class AllLevels : MonoBehaviour
     Dictionary<int, List<int>> cachedLevels
       = new Dictionary<int, List<int>>();
     foreach (var level in GetLevels()) {
+      if (level == null) {
+        continue;
+      }
       if (!cachedLevels.ContainsKey(level.version)) {
         cachedLevels[level.version] = new List<int>();
       }
@@ -304,6 +307,7 @@ public class AllLevels : MonoBehaviour
       LevelConfigPatchRequest.CreateRequest(
         GlobalSetup.gameId, cachedLevels, currentPatch),
       (req) => {
+        patchDownloadStarted = false;
         try {
           LevelConfigPatchResponse response
             = WWWRequestEncoder.DecodeResponse(
@@ -339,8 +343,8 @@ public class AllLevels : MonoBehaviour
           Prefs.Save();
           ClearLevels();
           FillLevels();
-        } catch (Exception) {
-
+        } catch (Exception exception) {
+          Debug.LogError(exception);
         }
       });
   }
@@ -429,7 +433,7 @@ public class AllLevels : MonoBehaviour
       GetLevelStorageKey(campaign, index, UpdateKind.Patch));
     if (!string.IsNullOrEmpty(patchStringJson)) {
       var patch = LevelConfigPatch.Deserialize(patchStringJson);
-      if (patch.patchVersion > oldLevel.patchVersion) {
+      if (newLevel != null && patch.patchVersion > newLevel.patchVersion) {
         newLevel.ApplyPatch(patch);
       }
     }
@@ -469,10 +473,12 @@ public class AllLevels : MonoBehaviour
         ++i;
         if (level == null) {
           Debug.LogError("Level is null at position: " + i);
+          continue;
         }
         if (level.levelConfig == null) {
           Debug.LogError("levelConfig is null for level " + level.indexTotal
             + " at position: " + i);
+          continue;
         }
 
         level.levelConfig.SetLevelParameters(level);
@@ -481,7 +487,8 @@ public class AllLevels : MonoBehaviour
 
     if (IsMigrated()) {
       levelParameters.Sort(
-        (x, y) => CompareIndexes(x.levelConfig, y.levelConfig));
+        (x, y) => CompareIndexes(x == null ? null : x.levelConfig,
+          y == null ? null : y.levelConfig));
     } else {
       Levels.Sort(
         CompareIndexes);

@@ -53,7 +53,11 @@ public class CandyMovementSettings : MonoBehaviour
         if (movementObject == null)
             return null;
 
-        if (uiMovementTargetParent == null) return null;
+        if (uiMovementTargetParent == null)
+        {
+            GameObject.Destroy(movementObject.gameObject);
+            return null;
+        }
 
         movementObject.transform.parent = uiMovementTargetParent.transform;
         movementObject.gameObject.layer = uiMovementTargetParent.gameObject.layer;

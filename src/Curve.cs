@@ -19,6 +19,7 @@ public class qfloat: lfloat, IEnumerable<Curve>
         a = lf.a;
         b = lf.b;
         c = lf.c;
+        curves = new List<Curve>(lf.curves);
     }
 
     public qfloat(float _a, float _b, float _c = 0)

@@ -151,13 +151,14 @@ public abstract class EditorGui : MonoBehaviour
 
     static LevelConfigAbstract ReadLevel()
     {
-        TextAsset saved = Resources.Load(LevelFile, typeof(TextAsset)) as TextAsset;
-        if (saved == null)
+        // The file that save() writes, read as it is now: an imported resource would hold the level of the last import.
+        string saved = Path.Combine(Application.dataPath, "Resources", LevelFile + ".json");
+        if (!File.Exists(saved))
         {
             return null;
         }
         LevelConfigAbstract result;
-        The.setup.DeserializeLevelConfig(saved.text, new GameObject("Level"), out result);
+        The.setup.DeserializeLevelConfig(File.ReadAllText(saved), new GameObject("Level"), out result);
         return result;
     }
 

@@ -634,7 +634,7 @@ public class EditorGuiCod : EditorGui
                 }
                 else
                 {
-                    if (cell.teleport == null && Event.current.button == 0)
+                    if (cell.teleport == null)
                     {
                         cell.teleport = new TeleportConfig();
                     }

@@ -285,7 +285,7 @@ public class Integration : MonoBehaviour
 		{
 			string text2 = value.ToString();
 			UnityEngine.Debug.Log("Event:" + text2);
-			SpecialEvent specialEvent = (SpecialEvent)JsonObject.Deserialize(value.ToString());
+			SpecialEvent specialEvent = JsonObject.Deserialize<SpecialEvent>(value.ToString());
 			events.Add(specialEvent);
 			ApplySpecialEvent(specialEvent);
 		}

@@ -218,7 +218,7 @@ public abstract class LevelConfigAbstract : MonoBehaviour
     {
         string name = transform.name;
 
-        while (char.IsDigit(name.Last()))
+        while (name.Length > 0 && char.IsDigit(name.Last()))
         {
             name = name.Remove(name.Length - 1, 1);
         }

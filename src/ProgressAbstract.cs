@@ -121,7 +121,7 @@ public abstract class ProgressAbstract
 	public bool CanInvite(string uid)
 	{
 		FriendInvitation friendInvitation;
-		bool already = The.progress.InvitedFriends.TryGetValue(uid, out friendInvitation);
+		bool already = InvitedFriends.TryGetValue(uid, out friendInvitation);
 		if(!already)
 			return true;
 		

@@ -48,7 +48,7 @@ public static class WWWRequestEncoder
     static T Decode<T>(JToken json, Func<string, T> deserialize)
     {
         string text = json.ToString(Formatting.None);
-        return deserialize != null ? deserialize(text) : (T)JsonObject.Deserialize(text);
+        return deserialize != null ? deserialize(text) : JsonObject.Deserialize<T>(text);
     }
 
     public static T DecodeResponse<T>(WWWRequest request, Func<string, T> deserialize)

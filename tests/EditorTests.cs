@@ -157,6 +157,19 @@ public class EditorTests : IDisposable
     }
 
     [Fact]
+    public void AnyClickInTeleportModeEnablesACellsTeleportAndARightClickOnItDisablesIt()
+    {
+        NewEditor(true);
+        editor.Mode = LevelEditorMode.Teleport;
+        Engine.QueueGuiClickAt(105, 75, 1);
+        Engine.RunFrame();
+        Assert.True(editor.level2.GetCell(1, 0).TeleportEnabled());
+        Engine.QueueGuiClickAt(105, 75, 1);
+        Engine.RunFrame();
+        Assert.False(editor.level2.GetCell(1, 0).TeleportEnabled());
+    }
+
+    [Fact]
     public void ThePaletteKeepsEachBrushWithItsKindWhenArtIsMissing()
     {
         NewEditor();

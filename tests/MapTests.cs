@@ -207,6 +207,18 @@ public class MapTests
     }
 
     [Fact]
+    public void LevelsSortAroundAnEmptyEntryAndALevelWithoutItsConfig()
+    {
+        AllLevels.InitializeLevels();
+        System.Collections.Generic.List<LevelParameters> shipped = AllLevels.instance.levelParameters;
+        AllLevels levels = new GameObject("levels").AddComponent<AllLevels>();
+        levels.levelParameters = new System.Collections.Generic.List<LevelParameters> { null, shipped[1], new LevelParameters { indexTotal = 3 }, shipped[0] };
+        levels.SortLevels();
+        Assert.Equal(new[] { shipped[0].levelConfig, shipped[1].levelConfig, null, null }, levels.GetLevels());
+        UnityEngine.Object.Destroy(levels.gameObject);
+    }
+
+    [Fact]
     public void TheMapScrollsOnlyAlongItsDirectionAndStaysInsideTheMap()
     {
         if (Camera.main == null)

@@ -167,14 +167,24 @@ public class OnlineTests
         JObject update = JObject.Parse(AllLevels.instance.GetLevel(0).Serialize());
         update["TargetScore"] = 900;
         update["version"] = 1700000005;
+        JObject added = (JObject)update.DeepClone();
+        added["levelParameters"]["index"] = 5;
+        string prefs = HostRun.NewPrefsDir();
         string log = HostRun.WithServer(server =>
         {
             server.levels.Add(update.ToString());
+            server.levels.Add(added.ToString());
             server.patches.Add(new JObject { ["campaign"] = "FirstCampaign", ["level"] = 1, ["moves"] = 7, ["time"] = 0, ["patchVersion"] = 3 });
-            string played = PlayAs(NewId("patch"), Map + ";click LevelFirstCampaign1;wait 3;show");
+            server.patches.Add(new JObject { ["campaign"] = "FirstCampaign", ["level"] = 5, ["moves"] = 9, ["time"] = 0, ["patchVersion"] = 3 });
+            string played = PlayAs(NewId("patch"), Map + ";click LevelFirstCampaign1;wait 3;show", prefs);
             Assert.Contains(server.statistics, hit => (string)hit["kind"] == "LevelStart" && (int)hit["data"]["level"] == 1);
             return played;
         });
+        // A level that only the cache holds (FirstCampaign 5) takes its patch too, and the next start still reaches the map.
+        Assert.Contains("Patched level FirstCampaign-5", log);
+        string again = HostRun.WithServer(server => PlayAs(NewId("patch"), Map + ";show", prefs));
+        Assert.DoesNotContain("[error]", again);
+        Assert.Contains("scene 3", again);
         Assert.Contains("Updated FirstCampaign/1 Cod01 1700000005", log);
         Assert.Contains("Patched level FirstCampaign-1 | Moves: 20 -> 7", log);
         Assert.Contains("Patch: 0 -> 3", log);
@@ -183,12 +193,14 @@ public class OnlineTests
     }
 
     [Fact]
-    public void JsonObjectMakesTheTypeItsUnderscoreTNames()
+    public void JsonObjectMakesTheEventTypeItsUnderscoreTNamesAndNoOther()
     {
-        Assert.IsType<ChallengeEvent>(JsonObject.Deserialize("{\"_t\":\"ChallengeEvent\",\"id\":4,\"eventType\":\"ITEM_BONUS\"}"));
-        VideoAdEvent ad = (VideoAdEvent)JsonObject.Deserialize("{\"_t\":\"VideoAdEvent\",\"id\":3,\"eventType\":\"VIDEO_AD\",\"place\":\"WorldMapAndShop\",\"rewardType\":\"RUBIES\",\"rewardAmount\":5,\"adType\":\"UnityAds\",\"filter\":\"every\"}");
+        Assert.IsType<ChallengeEvent>(JsonObject.Deserialize<SpecialEvent>("{\"_t\":\"ChallengeEvent\",\"id\":4,\"eventType\":\"ITEM_BONUS\"}"));
+        VideoAdEvent ad = (VideoAdEvent)JsonObject.Deserialize<SpecialEvent>("{\"_t\":\"VideoAdEvent\",\"id\":3,\"eventType\":\"VIDEO_AD\",\"place\":\"WorldMapAndShop\",\"rewardType\":\"RUBIES\",\"rewardAmount\":5,\"adType\":\"UnityAds\",\"filter\":\"every\"}");
         Assert.Equal((3, SpecialEventType.VIDEO_AD, "WorldMapAndShop", RewardType.RUBIES, 5), (ad.id, ad.eventType, ad.place, ad.rewardType, ad.rewardAmount));
-        Assert.ThrowsAny<TypeLoadException>(() => JsonObject.Deserialize("{\"_t\":\"NoSuchEvent\"}"));
+        Assert.ThrowsAny<TypeLoadException>(() => JsonObject.Deserialize<SpecialEvent>("{\"_t\":\"NoSuchEvent\"}"));
+        Assert.Throws<Newtonsoft.Json.JsonSerializationException>(() => JsonObject.Deserialize<SpecialEvent>("{\"_t\":\"CustomPrice\"}"));
+        Assert.ThrowsAny<TypeLoadException>(() => JsonObject.Deserialize<SpecialEvent>("{\"_t\":\"System.Uri\"}"));
     }
 
     [Fact]

@@ -26,6 +26,7 @@ public class RulesTests
         Assert.Equal(10f + 2 * 3 + 0.5f * 9 + 100 + 10 + 1000, value.GetValue(4, DifficultyLevel.Hard), 2);
         Assert.Equal(10f + 2 * 6 + 0.5f * 36, value.GetValue(7), 2);
         Assert.Equal(40, value.GetIntValue(7));
+        Assert.Equal(value.GetValue(4, DifficultyLevel.Hard), new qfloat(value).GetValue(4, DifficultyLevel.Hard));
         Assert.Equal(0, lfloat.GetIntValue(null, 7));
     }
 
