@@ -71,7 +71,7 @@ internal class AdMobMediationInterstitial : AbstractAdsProvider
             return false;
         }
 
-        return true;
+        return ad.IsLoaded();
     }
 
     public override bool IsShowing()

@@ -307,6 +307,9 @@ public class UnityAdManager : MonoBehaviour
             yield break;
         }
         AbstractAdsProvider provider = adsProviders[place.ToString()];
+        RealTimer timeout = new RealTimer(5f);
+        while (!provider.IsReady(place) && !timeout.IsEnded())
+            yield return null;
         if (!provider.IsReady(place))
         {
             onFinished(false);

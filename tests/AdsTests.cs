@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -166,6 +167,21 @@ public class AdsTests
 
         Assert.Equal(new[] { false, true, false, true }, new[] { Show(VideoAdsPlace.WinLevelAuto), Show(VideoAdsPlace.WinLevelAuto), Show(VideoAdsPlace.WinLevelAuto), Show(VideoAdsPlace.WinLevelAuto) });
         Assert.False(Show(VideoAdsPlace.LoseLevelAuto));
+    }
+
+    [Fact]
+    public void AnAdStillLoadingIsNotReadyAndAVideoAskedForMeanwhileShowsOnceLoaded()
+    {
+        FreshPlayer(false);
+        Restart(Event(VideoAdsPlace.WinLevelAuto, AdType.AdMobMediationInterstitial), Event(VideoAdsPlace.BeforeLose, AdType.UnityAds));
+        Assert.False(Show(VideoAdsPlace.WinLevelAuto));
+        bool? finished = null;
+        UnityAdManager.ShowAdWhenReady(VideoAdsPlace.BeforeLose, success => finished = success);
+        Engine.RunFrame();
+        Assert.Null(finished);
+        Advertisement.testFill = true;
+        Engine.RunFrame();
+        Assert.True(finished);
     }
 
     [Fact]
