@@ -113,13 +113,26 @@ class AdmobAdsProvider : AbstractAdsProvider
         };
         rewardBasedVideo.OnAdRewarded += OnRewardBasedVideoOnOnAdRewarded;
         this.rewardBasedVideo.OnAdFailedToLoad += OnRewardBasedVideoOnOnAdFailedToLoad;
+        rewardBasedVideo.OnAdClosed += OnRewardBasedVideoOnOnAdClosed;
         rewardBasedVideo.Show();
+    }
+
+    private void OnRewardBasedVideoOnOnAdClosed(object sender, EventArgs args)
+    {
+        rewardBasedVideo.OnAdRewarded -= OnRewardBasedVideoOnOnAdRewarded;
+        rewardBasedVideo.OnAdFailedToLoad -= OnRewardBasedVideoOnOnAdFailedToLoad;
+        rewardBasedVideo.OnAdClosed -= OnRewardBasedVideoOnOnAdClosed;
+
+        LoadAdRequest();
+        if (onFinishedCallback != null)
+            onFinishedCallback(false);
     }
 
     private void OnRewardBasedVideoOnOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         rewardBasedVideo.OnAdRewarded -= OnRewardBasedVideoOnOnAdRewarded;
         rewardBasedVideo.OnAdFailedToLoad -= OnRewardBasedVideoOnOnAdFailedToLoad;
+        rewardBasedVideo.OnAdClosed -= OnRewardBasedVideoOnOnAdClosed;
 
         LoadAdRequest();
         if (onFinishedCallback != null)
@@ -130,6 +143,7 @@ class AdmobAdsProvider : AbstractAdsProvider
     {
         rewardBasedVideo.OnAdRewarded -= OnRewardBasedVideoOnOnAdRewarded;
         rewardBasedVideo.OnAdFailedToLoad -= OnRewardBasedVideoOnOnAdFailedToLoad;
+        rewardBasedVideo.OnAdClosed -= OnRewardBasedVideoOnOnAdClosed;
         LoadAdRequest();
 
         if (onFinishedCallback != null)

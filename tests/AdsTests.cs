@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using GoogleMobileAds.Api;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -182,6 +183,27 @@ public class AdsTests
         Advertisement.testFill = true;
         Engine.RunFrame();
         Assert.True(finished);
+    }
+
+    [Fact]
+    public void AnAdMobVideoClosedEarlyFinishesUnrewardedAndTheNextOneRewardsOnce()
+    {
+        FreshPlayer(false);
+        RewardBasedVideoAd.testFill = RewardBasedVideoAd.testClosedEarly = true;
+        try
+        {
+            Restart(Event(VideoAdsPlace.BeforeLose, AdType.AdMobAds));
+            List<bool> finished = new List<bool>();
+            UnityAdManager.ShowAd(VideoAdsPlace.BeforeLose, finished.Add);
+            RewardBasedVideoAd.testClosedEarly = false;
+            UnityAdManager.TryPreloadAd(new List<VideoAdsPlace> { VideoAdsPlace.BeforeLose });
+            UnityAdManager.ShowAd(VideoAdsPlace.BeforeLose, finished.Add);
+            Assert.Equal(new[] { false, true }, finished);
+        }
+        finally
+        {
+            RewardBasedVideoAd.testFill = RewardBasedVideoAd.testClosedEarly = false;
+        }
     }
 
     [Fact]

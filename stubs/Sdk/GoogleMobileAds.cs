@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): never fills unless a test sets testFill (for the host: rewarded videos fill when ADS_TEST_FILL=1).
+// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): never fills unless a test sets testFill (for the host: rewarded videos fill when ADS_TEST_FILL=1); a shown rewarded video rewards, then closes (closes unrewarded when a test sets testClosedEarly).
 using System;
 using System.Collections.Generic;
 
@@ -92,11 +92,13 @@ namespace GoogleMobileAds.Api
     public class RewardBasedVideoAd
     {
         public static bool testFill = Environment.GetEnvironmentVariable("ADS_TEST_FILL") == "1";
+        public static bool testClosedEarly;
         public static readonly RewardBasedVideoAd Instance = new RewardBasedVideoAd();
         public RewardHandlers OnAdRewarded = new RewardHandlers();
         bool loaded;
 
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdClosed;
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
@@ -117,7 +119,14 @@ namespace GoogleMobileAds.Api
             if (loaded)
             {
                 loaded = false;
-                OnAdRewarded.Invoke(this);
+                if (!testClosedEarly)
+                {
+                    OnAdRewarded.Invoke(this);
+                }
+                if (OnAdClosed != null)
+                {
+                    OnAdClosed(this, EventArgs.Empty);
+                }
             }
         }
     }
