@@ -79,7 +79,7 @@ public class BuyScreenNew : IngamePopup {
                 if (showNr >= maxCount) continue;
                 if (availableIndexes != null && availableIndexes.Count > 0)
                 {
-                    if(availableIndexes[showNr] != i)
+                    if(showNr >= availableIndexes.Count || availableIndexes[showNr] != i)
                         continue;
                 }
                 AddButton(currentItemType, showNr, maxCount, i, lowestRatio, offer);

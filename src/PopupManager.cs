@@ -234,7 +234,7 @@ public class PopupManager : MonoBehaviour
 		else if (The.config.HasFlag(Flag.VIP_ENABLED))
 		{
 			if (!Wealth.IsLivesFull(true) && LifeAndPremiumPopup.PopupExists())
-				LifeAndPremiumPopup.ShowPopup();
+				LifeAndPremiumPopup.ShowPopup(onClose);
 			else if (ZenmerexHelper.ShowAdsNow() && PremiumPopup.PopupExists())
 				PremiumPopup.ShowPopup(onClose);
 			else if (VipPopup.PopupExists())
@@ -284,13 +284,13 @@ public class PopupManager : MonoBehaviour
         if (ZenmerexHelper.ShowAdsNow())
         {
 	        if (PremiumPopup.PopupExists())
-	            PremiumPopup.ShowPopup();
+	            PremiumPopup.ShowPopup(onClose);
 	        else if (NoAdsPopup.PopupExists())
-	            NoAdsPopup.ShowPopup();
+	            NoAdsPopup.ShowPopup(onClose);
             else
             {
             	Debug.Log("No NoAdsPopup, calling purchase directly");
-                OpenShop(ShopFocusType.Ruby);
+                OpenShop(ShopFocusType.Ruby, onClose);
             }
         }
         else

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
@@ -155,9 +157,9 @@ public class ShopTests
         Assert.Equal("[life]", RewardHelper.GetFontIcon(RewardType.UNLIMITED_LIVES));
     }
 
-    static string OpenShop(ShopFocusType focus)
+    static string OpenShop(ShopFocusType focus, Action onClose = null)
     {
-        PopupManager.OpenShop(focus);
+        PopupManager.OpenShop(focus, onClose);
         IngamePopupGeneral popup = Object.FindObjectOfType(typeof(IngamePopupGeneral)) as IngamePopupGeneral;
         if (popup == null)
         {
@@ -169,7 +171,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void EveryShopFocusOpensItsPopup()
+    public void EveryShopFocusOpensItsPopupWhoseCloseCallsBackAndTheRubyShopShowsItsListedPacks()
     {
         Fresh(0);
         if (!Engine.Scenes.ContainsKey(1))
@@ -180,14 +182,23 @@ public class ShopTests
         Engine.RunFrame();
         Payments.CreatePaymentService(new GameObject("payments"));
         Assert.Equal("BuyScreenNew", OpenShop(ShopFocusType.Ruby));
+        BuyScreenNew shop = (BuyScreenNew)PopupManager.GetPopup(typeof(BuyScreenNew));
+        shop.availableIndexes = new List<int> { 2, 4 };
+        PopupManager.OpenShop(ShopFocusType.Ruby);
+        Assert.Equal("Rubies2 Rubies4", string.Join(" ", Object.FindObjectsOfType<BuyScreenButton>().Select(b => b.name)));
+        ((BuyScreenNew)Object.FindObjectOfType(typeof(BuyScreenNew))).Close();
+        shop.availableIndexes = null;
+        Engine.RunFrame();
         Assert.Equal("BuyGoldBigScreenNew", OpenShop(ShopFocusType.Gold));
         Assert.Equal("SmallItemPopup", OpenShop(ShopFocusType.Life));
         Assert.Equal("PremiumPopup", OpenShop(ShopFocusType.PremiumAccount));
         Assert.Equal("PremiumPopup", OpenShop(ShopFocusType.PremiumAccountSell));
-        Assert.Equal("PremiumPopup", OpenShop(ShopFocusType.RemoveAds));
+        int closed = 0;
+        Assert.Equal("PremiumPopup", OpenShop(ShopFocusType.RemoveAds, () => closed++));
         Wealth.Consume(WealthType.LIVES, 1, TransactionType.SpendLife);
         Assert.Equal("LifeAndPremiumPopup", OpenShop(ShopFocusType.Life));
-        Assert.Equal("LifeAndPremiumPopup", OpenShop(ShopFocusType.PremiumAccount));
+        Assert.Equal("LifeAndPremiumPopup", OpenShop(ShopFocusType.PremiumAccount, () => closed++));
+        Assert.Equal(2, closed);
         Wealth.AddPurchase(false, true);
         Assert.Null(OpenShop(ShopFocusType.RemoveAds));
         Assert.Equal("VipPopup", OpenShop(ShopFocusType.PremiumAccountSell));
