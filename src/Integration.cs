@@ -29,6 +29,7 @@ public class Integration : MonoBehaviour
 	{
 		initialized = false;
 		Auth.currentAuth = null;
+		customPrices.Clear();
 		if (instance != null)
 		{
 			UnityEngine.Object.Destroy(instance.gameObject);
@@ -323,20 +324,21 @@ public class Integration : MonoBehaviour
 		}
 		else
 		{
-			if (!www.text.Contains("softwareVersion"))
+			if (!www.text.Contains("softwareVersion\">"))
 			{
 				yield break;
 			}
 			int num = www.text.IndexOf("softwareVersion\">") + 17;
 			int num2 = www.text.IndexOf("<", num);
-			string latestVersion = www.text.Substring(num, num2 - num).Replace(" ", string.Empty);
+			string latestVersion = num2 < 0 ? string.Empty : www.text.Substring(num, num2 - num).Replace(" ", string.Empty);
 			if (string.IsNullOrEmpty(latestVersion))
 			{
 				UnityEngine.Debug.LogWarning("No version extracted");
 				yield break;
 			}
 			string currentVersion = The.config.Version;
-			int num3 = latestVersion.CompareTo(currentVersion);
+			System.Version latest, current;
+			int num3 = System.Version.TryParse(latestVersion, out latest) && System.Version.TryParse(currentVersion, out current) ? latest.CompareTo(current) : latestVersion.CompareTo(currentVersion);
 			if (num3 == 0)
 			{
 				UnityEngine.Debug.Log("You have latest version: " + latestVersion);
