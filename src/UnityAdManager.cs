@@ -374,7 +374,7 @@ public class UnityAdManager : MonoBehaviour
 
         int timeLeft;
 
-        if (!CheckLimit(place, cfg, false))
+        if (!CheckLimitPerDay(place, cfg))
         {
             timeLeft = GetMidnight(place) - Utils.GetUnixTime();
         }
