@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using GoogleMobileAds.Api;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -166,6 +168,42 @@ public class AdsTests
 
         Assert.Equal(new[] { false, true, false, true }, new[] { Show(VideoAdsPlace.WinLevelAuto), Show(VideoAdsPlace.WinLevelAuto), Show(VideoAdsPlace.WinLevelAuto), Show(VideoAdsPlace.WinLevelAuto) });
         Assert.False(Show(VideoAdsPlace.LoseLevelAuto));
+    }
+
+    [Fact]
+    public void AnAdStillLoadingIsNotReadyAndAVideoAskedForMeanwhileShowsOnceLoaded()
+    {
+        FreshPlayer(false);
+        Restart(Event(VideoAdsPlace.WinLevelAuto, AdType.AdMobMediationInterstitial), Event(VideoAdsPlace.BeforeLose, AdType.UnityAds));
+        Assert.False(Show(VideoAdsPlace.WinLevelAuto));
+        bool? finished = null;
+        UnityAdManager.ShowAdWhenReady(VideoAdsPlace.BeforeLose, success => finished = success);
+        Engine.RunFrame();
+        Assert.Null(finished);
+        Advertisement.testFill = true;
+        Engine.RunFrame();
+        Assert.True(finished);
+    }
+
+    [Fact]
+    public void AnAdMobVideoClosedEarlyFinishesUnrewardedAndTheNextOneRewardsOnce()
+    {
+        FreshPlayer(false);
+        RewardBasedVideoAd.testFill = RewardBasedVideoAd.testClosedEarly = true;
+        try
+        {
+            Restart(Event(VideoAdsPlace.BeforeLose, AdType.AdMobAds));
+            List<bool> finished = new List<bool>();
+            UnityAdManager.ShowAd(VideoAdsPlace.BeforeLose, finished.Add);
+            RewardBasedVideoAd.testClosedEarly = false;
+            UnityAdManager.TryPreloadAd(new List<VideoAdsPlace> { VideoAdsPlace.BeforeLose });
+            UnityAdManager.ShowAd(VideoAdsPlace.BeforeLose, finished.Add);
+            Assert.Equal(new[] { false, true }, finished);
+        }
+        finally
+        {
+            RewardBasedVideoAd.testFill = RewardBasedVideoAd.testClosedEarly = false;
+        }
     }
 
     [Fact]
