@@ -161,7 +161,6 @@ public class Background : MonoBehaviour
       Vector3 mousePos = Input.mousePosition - new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
       Debug.Log(mousePos);
       cameraAbsPosition = cam.ScreenToWorldPoint(mousePos);
-      cameraAbsPosition = mousePos;
     }
 
     localCameraKoef = 0;
