@@ -399,7 +399,7 @@ public class WorldMapLogic :MonoBehaviour
 
 	private static CampaignLevelIndex GetFriendLastKnownPosition(FriendInfo thisFriendInfo)
 	{
-		var maxCampaign = The.campaigns.GetMaxCampaignFromList(new List<Campaign>(friendsPositions.Keys));
+		var maxCampaign = The.campaigns.GetMaxCampaignFromList(friendsPositions.Keys.Where(c => friendsPositions[c].ContainsKey(thisFriendInfo.uid)).ToList());
 
 		if (friendsPositions.ContainsKey(maxCampaign) && friendsPositions[maxCampaign].ContainsKey(thisFriendInfo.uid))
 		{
@@ -461,9 +461,9 @@ public class WorldMapLogic :MonoBehaviour
 
 		var currentLevel = GetFriendLastKnownPosition(friendInfo);
 		LevelButtonNew currentButton = null;
+		SetFriendLastKnownPosition(friendInfo, levelIndex);
 		if (currentLevel != null)
 		{
-			SetFriendLastKnownPosition(friendInfo, levelIndex);
 			currentButton = GetLevelButton(currentLevel);
 		}
 

@@ -161,6 +161,37 @@ public class OnlineTests
     }
 
     [Fact]
+    public void AFriendWhoWonALevelMovesOnTheMapWhenTheFriendsComeAgainThoughAnotherStandsInALaterCampaign()
+    {
+        string bob = NewId("bob"), ann = NewId("ann");
+        string log = HostRun.WithServer(server =>
+        {
+            string bobSession = Login(server, bob), annSession = Login(server, ann);
+            Func<string, int, JObject> win = (sid, level) => new JObject { ["_t"] = "LevelWinRequest", ["sid"] = sid, ["campaign"] = "FirstCampaign", ["level"] = level.ToString(), ["score"] = 900, ["stars"] = 1 };
+            for (int level = 1; level <= 4; level++)
+            {
+                Call(server, win(annSession, level)); // Ann stands on SecondCampaign/1
+            }
+            Call(server, win(bobSession, 1));
+            Call(server, new JArray(new JObject { ["_t"] = "SyncFriendsRequest", ["sid"] = Login(server, "TEST_MASTER") }, new JObject { ["_t"] = "SyncFriend", ["uid"] = bob, ["name"] = "Bob" }, new JObject { ["_t"] = "SyncFriend", ["uid"] = ann, ["name"] = "Ann" }));
+            GameServer.Server.Handler info = server.handlers["FriendInfoRequest"];
+            server.handlers["FriendInfoRequest"] = r =>
+            {
+                JToken answer = info(r);
+                if ((string)r["uid"] == bob)
+                {
+                    Call(server, win(bobSession, 2)); // Bob wins level 2 once his progress is sent
+                }
+                return answer;
+            };
+            return PlayAs("TEST_MASTER", Map + ";key F10;wait 4", HostRun.CheatsPrefs()); // F10 signs in again, so the friends come again
+        });
+        Assert.Contains("Setting friend Bob to button", log);
+        Assert.Contains("Add Friend To Level:FirstCampaign/3 -> Bob", log);
+        Assert.Contains("Moving friend Bob from button Old to button New", log);
+    }
+
+    [Fact]
     public void ALevelUpdateAndAPatchOnTheServerChangeThatLevelWhoseStartIsReported()
     {
         AllLevels.InitializeLevels();
