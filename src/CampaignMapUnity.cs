@@ -55,7 +55,7 @@ public class CampaignMapUnity : MonoBehaviour
 
     void OnMouseUp()
     {
-        dragging = false;
+        // The drag ends in Update, which sees the release (over the map or a friend's face) and clicks on a tap.
     }
 
     void Update()

@@ -160,6 +160,39 @@ public class OnlineTests
         Assert.Contains("text: " + me + " sent you a life.", received);
     }
 
+    sealed class TappedFace : FriendButtonUnity
+    {
+        public int taps;
+
+        public override void OnMouseDownCustom()
+        {
+            taps++;
+        }
+    }
+
+    [Fact]
+    public void APressAndReleaseOnTheMapOverAFriendsFaceClicksThatFace()
+    {
+        GameObject camera = new GameObject("Main Camera") { tag = "MainCamera" };
+        camera.AddComponent<Camera>();
+        GameObject map = new GameObject("map");
+        map.AddComponent<CampaignMapUnity>();
+        TappedFace face = new GameObject("face").AddComponent<TappedFace>();
+        face.PhotoTexture = face.gameObject.AddComponent<MeshRenderer>();
+        Vector3 at = Camera.main.WorldToScreenPoint(face.transform.position);
+        Engine.SetMouse(at, true);
+        Engine.Send(map, "OnMouseDown");
+        Engine.RunFrame();
+        Engine.SetMouse(at, false);
+        Engine.Send(map, "OnMouseUp");
+        Engine.RunFrame();
+        UnityEngine.Object.Destroy(camera);
+        UnityEngine.Object.Destroy(map);
+        UnityEngine.Object.Destroy(face.gameObject);
+        Engine.RunFrame();
+        Assert.Equal(1, face.taps);
+    }
+
     [Fact]
     public void AFriendWhoWonALevelMovesOnTheMapWhenTheFriendsComeAgainThoughAnotherStandsInALaterCampaign()
     {
