@@ -100,7 +100,7 @@ public class AutoFocusButton : MonoBehaviour
             EventDelegate.Execute(currentUIButton.onClick);
           }
           UIEventListener eventListener = autoFocusButton.GetComponent<UIEventListener>();
-          if (eventListener != null)
+          if (eventListener != null && eventListener.onClick != null)
           {
             eventListener.onClick(autoFocusButton);
           }

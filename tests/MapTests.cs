@@ -232,4 +232,33 @@ public class MapTests
         Assert.Equal(halfWidth / 50f, map.GetScreenSizePercent().x, 3);
         Assert.Equal(0.5f, map.GetScreenSizePercent().y, 3);
     }
+
+    [Fact]
+    public void InBotModeTheAutofocusedButtonIsClickedWithoutAnExceptionThoughItsListenerOnlyHovers()
+    {
+        GameObject button = new GameObject("button");
+        int clicks = 0;
+        EventDelegate.Set(button.AddComponent<UIButton>().onClick, () => clicks++);
+        UIEventListener.Get(button).onHover = (go, state) => { };
+        StringWriter log = new StringWriter();
+        TextWriter stdout = Console.Out;
+        Console.SetOut(log);
+        GlobalSetup.bot = true;
+        try
+        {
+            AutoFocusButton.Set(button);
+            for (int i = 0; i < 45; i++)
+            {
+                Engine.RunFrame(); // half a second before the tween, half a second of it
+            }
+        }
+        finally
+        {
+            GlobalSetup.bot = false;
+            Console.SetOut(stdout);
+            UnityEngine.Object.Destroy(button);
+        }
+        Assert.Equal(1, clicks);
+        Assert.DoesNotContain("at AutoFocusButton", log.ToString()); // no exception from its finished tween
+    }
 }
