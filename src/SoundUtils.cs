@@ -19,9 +19,7 @@ public static class SoundUtils
             Object.DontDestroyOnLoad(go);
             source = go.AddComponent<AudioSource>();
         }
-        source.clip = clip;
-        source.volume = volume;
-        source.Play();
+        source.PlayOneShot(clip, volume);
     }
 
     public static void PlaySoundLoop(AudioSource audioSource, AudioClip clip, float volume)

@@ -159,6 +159,11 @@ namespace UnityEngine
         {
             playing = false;
         }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+            // Unity mixes the clip over what the source plays; there is no sound to mix here.
+        }
     }
 
     public class LensFlare : Behaviour
