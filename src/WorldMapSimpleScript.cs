@@ -114,7 +114,7 @@ public class WorldMapSimpleScript : MonoBehaviour
 		}
 		else
 		{
-			campaignName.text = Localization.Get("Campaign" + (int)campaign + "Name") + " " + page + "/" + pages;
+			campaignName.text = Localization.Get("Campaign" + (int)campaign + "Name") + " " + (page + 1) + "/" + (pages + 1);
 		}
 
 		for (int i = 0; i < perPage; ++i)
