@@ -72,7 +72,7 @@ public class FriendButtonUnity : MonoBehaviour
     }
     public void OnMouseEnter()
     {
-        if (IngamePopupGeneral.PopupsShown())
+        if (IngamePopupGeneral.PopupsShown() || lifeButton == null)
         {
             return;
         }
@@ -82,7 +82,7 @@ public class FriendButtonUnity : MonoBehaviour
 
     public void OnMouseExit()
     {
-        if (IngamePopupGeneral.PopupsShown())
+        if (IngamePopupGeneral.PopupsShown() || lifeButton == null)
         {
             return;
         }
