@@ -22,6 +22,7 @@ public class FriendProfilePopup : IngamePopup
     {
         nameLabel.text = friendInfo.GetFullName();
         starsLabel.text = string.Format(Localization.Get("CollectedStars"), friendInfo.GetTotalStars());
+        levelLabel.text = string.Empty;
         List<FriendInfo> to = new List<FriendInfo> { friendInfo };
         bool other = Friends.GetMyInfo() != friendInfo;
         UIUtils.SetEnabled(sendButton, other && friendInfo.CanGiftBeReceived());
