@@ -10,7 +10,7 @@ public static class Music
 
     public static void Play(MusicTrackKind track, bool rememberPrevious)
     {
-        if (rememberPrevious)
+        if (rememberPrevious && current != track)
         {
             previous = current;
         }
