@@ -38,7 +38,14 @@ public static class Program
             }
             if (w.Length > 0 && !w[0].StartsWith("#"))
             {
-                Command(w, line.Trim().Substring(w[0].Length).Trim());
+                try
+                {
+                    Command(w, line.Trim().Substring(w[0].Length).Trim());
+                }
+                catch (Exception e) when (e is FormatException || e is OverflowException || e is IndexOutOfRangeException)
+                {
+                    Console.WriteLine("bad command: " + line.Trim() + ": " + e.Message);
+                }
             }
         }
         Engine.Quit();
