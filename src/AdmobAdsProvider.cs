@@ -117,15 +117,10 @@ class AdmobAdsProvider : AbstractAdsProvider
         rewardBasedVideo.Show();
     }
 
+    // Closed before the reward: it ends unrewarded, as a video that failed to load does.
     private void OnRewardBasedVideoOnOnAdClosed(object sender, EventArgs args)
     {
-        rewardBasedVideo.OnAdRewarded -= OnRewardBasedVideoOnOnAdRewarded;
-        rewardBasedVideo.OnAdFailedToLoad -= OnRewardBasedVideoOnOnAdFailedToLoad;
-        rewardBasedVideo.OnAdClosed -= OnRewardBasedVideoOnOnAdClosed;
-
-        LoadAdRequest();
-        if (onFinishedCallback != null)
-            onFinishedCallback(false);
+        OnRewardBasedVideoOnOnAdFailedToLoad(sender, null);
     }
 
     private void OnRewardBasedVideoOnOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
