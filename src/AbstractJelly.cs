@@ -1,4 +1,4 @@
-// Board: the base of the jelly layers that lie under candies.
+// The base of the jelly layers that lie under candies.
 public abstract class AbstractJelly : CellContent
 {
 }

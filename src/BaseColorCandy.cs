@@ -1,4 +1,4 @@
-// Board: a candy that has a colour.
+// A candy that has a colour.
 public class BaseColorCandy : CandyObject
 {
     public ColorKind color;

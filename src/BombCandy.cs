@@ -1,4 +1,4 @@
-// Board: a coloured bomb counting down its lives each move; matched it is defused, at zero it explodes around itself.
+// A coloured bomb counting down its lives each move; matched it is defused, at zero it explodes around itself.
 public class BombCandy : ColorCandy
 {
     public TextLabel text;

@@ -1,4 +1,4 @@
-// Board: a coloured candy that gives extra time, extra moves or a booster when it burns.
+// A coloured candy that gives extra time, extra moves or a booster when it burns.
 using System.Linq;
 
 public class BonusCandy : ColorCandy

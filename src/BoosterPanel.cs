@@ -1,4 +1,4 @@
-// Board: the panel of booster buttons in a level.
+// The panel of booster buttons in a level.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Board: a 2x2 cake that loses a life for each match or explosion next to it.
+// A 2x2 cake that loses a life for each match or explosion next to it.
 using System.Collections.Generic;
 
 public class CakeCandy : CandyObject

@@ -1,4 +1,4 @@
-// Board: a copy of a candy flying to its target counter in the GUI.
+// A copy of a candy flying to its target counter in the GUI.
 using System.Collections;
 using UnityEngine;
 

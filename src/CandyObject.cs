@@ -1,4 +1,4 @@
-// Board: a candy or other item standing in a cell; the base of every candy kind.
+// A candy or other item standing in a cell; the base of every candy kind.
 using System;
 using System.Collections;
 using System.Collections.Generic;

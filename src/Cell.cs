@@ -1,4 +1,4 @@
-// Board: one cell of the board, with its config, candy, content and walls.
+// One cell of the board, with its config, candy, content and walls.
 using UnityEngine;
 
 public class Cell

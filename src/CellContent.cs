@@ -1,4 +1,4 @@
-// Board: what lies in a cell under the candy (jelly, moving jelly).
+// What lies in a cell under the candy (jelly, moving jelly).
 using System;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Board: the changeling mark on a candy, which changes the candy after a move.
+// The changeling mark on a candy, which changes the candy after a move.
 using UnityEngine;
 
 public class Changeling : MonoBehaviour

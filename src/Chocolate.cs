@@ -1,4 +1,4 @@
-// Board: chocolate, which spreads onto a neighbour cell when none was destroyed in a move.
+// Chocolate, which spreads onto a neighbour cell when none was destroyed in a move.
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,4 +1,4 @@
-// Board: a chocolate source that cannot be destroyed; it spreads chocolate like chocolate does.
+// A chocolate source that cannot be destroyed; it spreads chocolate like chocolate does.
 public class ChocolateGenerator : Chocolate
 {
     protected override void Init()

@@ -1,4 +1,4 @@
-// Board: a coloured candy counted in the collected colour statistics.
+// A coloured candy counted in the collected colour statistics.
 public class ColorCandy : BaseColorCandy
 {
 }

@@ -1,4 +1,4 @@
-// Board: the corner pieces drawn around the available cells of the board.
+// The corner pieces drawn around the available cells of the board.
 using System;
 using UnityEngine;
 

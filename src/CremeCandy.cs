@@ -1,4 +1,4 @@
-// Board: creme of one to four layers, or a dummy block of one; a match or explosion next to it takes a layer.
+// Creme of one to four layers, or a dummy block of one; a match or explosion next to it takes a layer.
 public class CremeCandy : CandyObject
 {
     bool counted;

@@ -1,4 +1,4 @@
-// Board: the wrapped candy made from an L or T match; it burns the cells around it.
+// The wrapped candy made from an L or T match; it burns the cells around it.
 public class FantikCandy : ColorCandy
 {
     public override bool CanExplode()

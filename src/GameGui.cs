@@ -1,4 +1,4 @@
-// Board: the level's GUI (targets, moves or time, score, combo).
+// The level's GUI (targets, moves or time, score, combo).
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Board: the parts of the partial GameLogic that the first commit lacks: the scroll state of tall and water levels, burned cells.
+// The rest of the partial GameLogic: the scroll state of tall and water levels, burned cells.
 using UnityEngine;
 
 public partial class GameLogic

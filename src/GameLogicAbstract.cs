@@ -1,4 +1,4 @@
-// Board: the base of GameLogic, the state of the level being played (moves, time, score, pause, boosters).
+// The base of GameLogic, the state of the level being played (moves, time, score, pause, boosters).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Board: the prefabs the board instantiates (corners, gates, particles, changeling).
+// The prefabs the board instantiates (corners, gates, particles, changeling).
 using System;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Board: gold that falls like a candy but does not match; a match or explosion next to it takes it for a big score.
+// Gold that falls like a candy but does not match; a match or explosion next to it takes it for a big score.
 public class GoldCandy : CandyObject
 {
     public override void BurnCoroutine(bool addScore, bool instant, int comboId)

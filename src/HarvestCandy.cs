@@ -1,4 +1,4 @@
-// Board: an ingredient that does not match; it is collected when it reaches a collector cell.
+// An ingredient that does not match; it is collected when it reaches a collector cell.
 public class HarvestCandy : BaseColorCandy
 {
     protected override bool Matches(ColorKind matchColor)

@@ -1,4 +1,4 @@
-// Board: queries on an ItemKind used as extension methods.
+// Queries on an ItemKind used as extension methods.
 public static class ItemKindExtensions
 {
     public static bool HasColor(this ItemKind itemKind)

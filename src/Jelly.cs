@@ -1,4 +1,4 @@
-// Board: jelly of one to four layers under a candy; each candy burned on it takes a layer.
+// Jelly of one to four layers under a candy; each candy burned on it takes a layer.
 using UnityEngine;
 
 public class Jelly : AbstractJelly

@@ -1,4 +1,4 @@
-// Board: the joker the Joker booster puts on the board; it matches candies of any colour.
+// The joker the Joker booster puts on the board; it matches candies of any colour.
 public class JokerCandy : CandyObject
 {
     protected override bool Matches(ColorKind color)

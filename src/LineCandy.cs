@@ -1,4 +1,4 @@
-// Board: the striped candy made from four in a line; it burns its row or column.
+// The striped candy made from four in a line; it burns its row or column.
 using UnityEngine;
 
 public class LineCandy : ColorCandy

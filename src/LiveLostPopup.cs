@@ -1,4 +1,4 @@
-// Board: the popup shown when a level is lost (a life lost, retry).
+// The popup shown when a level is lost (a life lost, retry).
 using System;
 
 public class LiveLostPopup : IngamePopup

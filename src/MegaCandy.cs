@@ -1,4 +1,4 @@
-// Board: the colour bomb made from five in a line; swapped with a candy it burns every candy of that colour.
+// The colour bomb made from five in a line; swapped with a candy it burns every candy of that colour.
 using System.Linq;
 
 public class MegaCandy : CandyObject

@@ -1,4 +1,4 @@
-// Board: the popup telling the mission of a level before it starts.
+// The popup telling the mission of a level before it starts.
 using System;
 
 public class MissionPopup : IngamePopup

@@ -1,4 +1,4 @@
-// Board: the plain coloured candy.
+// The plain coloured candy.
 public class NormalCandy : ColorCandy
 {
     public override bool ReplaceOnShuffle()

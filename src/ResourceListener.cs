@@ -1,4 +1,4 @@
-// Map: the player's rubies and lives on the map and in the game, refreshed by GuiBase.UpdateResourceListeners.
+// The player's rubies and lives on the map and in the game, refreshed by GuiBase.UpdateResourceListeners.
 using UnityEngine;
 
 public class ResourceListener : MonoBehaviour

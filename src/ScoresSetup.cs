@@ -1,4 +1,4 @@
-// Board: the scores given for board events and the actions of a scoring streak.
+// The scores given for board events and the actions of a scoring streak.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Board: the sounds of particular candy kinds and colours.
+// The sounds of particular candy kinds and colours.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Board: the sound effects of a level.
+// The sound effects of a level.
 using UnityEngine;
 
 public class SoundFxManager : MonoBehaviour

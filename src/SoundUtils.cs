@@ -1,4 +1,4 @@
-// Board: playing sound effects and loops.
+// Playing sound effects and loops.
 using System.Collections;
 using UnityEngine;
 

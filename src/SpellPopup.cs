@@ -1,4 +1,4 @@
-// Board: the popup to use or buy a booster.
+// The popup to use or buy a booster.
 using System;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Board: a number shown on a board object (lives of a moving jelly or a bomb).
+// A number shown on a board object (lives of a moving jelly or a bomb).
 using UnityEngine;
 
 public class TextLabel : MonoBehaviour

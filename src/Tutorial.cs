@@ -1,4 +1,4 @@
-// Board: the tutorial steps of a level (fades, finger, booster tutorial).
+// The tutorial steps of a level (fades, finger, booster tutorial).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

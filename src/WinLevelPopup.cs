@@ -1,4 +1,4 @@
-// Board: the popup shown when a level is won (stars, score, next).
+// The popup shown when a level is won (stars, score, next).
 using System;
 
 public class WinLevelPopup : IngamePopup

@@ -1,4 +1,4 @@
-// Board (issue 4): the jobs played through the host, then the rules they rest on, played in-process on small boards.
+// The board played through the host as a player plays it, then the rules it rests on, played in-process on small boards.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
