@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class EditorGuiCod : EditorGui
 {
-    internal LevelConfig level2;
+    internal LevelConfig levelConfig;
     private CellConfig lastCell;
     protected CellKind currentJellyMode;
     protected int selectedJellyMode;
@@ -145,11 +145,11 @@ public class EditorGuiCod : EditorGui
 
         if (ServerLevels.admin)
         {
-            var candiesWithColor2 = new List<ItemKind>()
+            var adminCandiesWithColor = new List<ItemKind>()
             {
             };
 
-            foreach (var candy in candiesWithColor2)
+            foreach (var candy in adminCandiesWithColor)
             {
                 foreach (var color in Enum.GetValues(typeof(ColorKind)))
                 {
@@ -264,16 +264,16 @@ public class EditorGuiCod : EditorGui
         var candy = currentBrushCandy;
 
         colorKinds = new List<ColorKind>();
-        List<GUIContent> testList = new List<GUIContent>();
+        List<GUIContent> colorList = new List<GUIContent>();
         if (currentBrush == BrushKind.Candy && CandyHelper.HasColor(candy) && candy != ItemKind.Harvest)
         {
             foreach (var color in Enum.GetValues(typeof(ColorKind)))
             {
-                AddColor(testList, prefabs.GetPrefab(candy, (ColorKind)color, false), candy, (ColorKind)color, true);
+                AddColor(colorList, prefabs.GetPrefab(candy, (ColorKind)color, false), candy, (ColorKind)color, true);
             }
         }
 
-        colors = testList.ToArray();
+        colors = colorList.ToArray();
 
     }
 
@@ -469,12 +469,12 @@ public class EditorGuiCod : EditorGui
 
     protected override void EditOptionCustom()
     {
-        IntField("EditorNumberOfRows", ref level2.numberOfRows, x => Mathf.Clamp(x, 1, 9), true);
-        IntField("EditorNumberOfColumns", ref level2.numberOfColumns, x => Mathf.Clamp(x, 1, 9), true);
-        IntField("EditorNumberOfColors", ref level2.numberOfColours, LimitNumberOfColors, true);
+        IntField("EditorNumberOfRows", ref levelConfig.numberOfRows, x => Mathf.Clamp(x, 1, 9), true);
+        IntField("EditorNumberOfColumns", ref levelConfig.numberOfColumns, x => Mathf.Clamp(x, 1, 9), true);
+        IntField("EditorNumberOfColors", ref levelConfig.numberOfColours, LimitNumberOfColors, true);
 
-        FloatField("EditorAddTimeForEveryMove", ref level2.addTimeForEveryMove);
-        FloatField("EditorChocolateSpawnDelay", ref level2.ChocolateSpawnDelay);
+        FloatField("EditorAddTimeForEveryMove", ref levelConfig.addTimeForEveryMove);
+        FloatField("EditorChocolateSpawnDelay", ref levelConfig.ChocolateSpawnDelay);
     }
 
     protected override bool HasColor(ItemKind itemKind)
@@ -489,9 +489,9 @@ public class EditorGuiCod : EditorGui
 
     protected override void DrawTutorialHeader()
     {
-        if (level2.tutorial == null)
+        if (levelConfig.tutorial == null)
         {
-            level2.tutorial = new List<TutorialStep>();
+            levelConfig.tutorial = new List<TutorialStep>();
         }
 
         GUILayout.BeginHorizontal();
@@ -515,21 +515,21 @@ public class EditorGuiCod : EditorGui
                 }
                 tutorialStep.rows.Add(tutorialRow);
             }
-            level2.tutorial.Add(tutorialStep);
+            levelConfig.tutorial.Add(tutorialStep);
         }
 
         if (GUILayout.Button("-"))
         {
-            if (level2.tutorial.Count > 0)
+            if (levelConfig.tutorial.Count > 0)
             {
-                level2.tutorial.RemoveAt(level2.tutorial.Count - 1);
+                levelConfig.tutorial.RemoveAt(levelConfig.tutorial.Count - 1);
             }
         }
 
-        if (tutorialNames == null || tutorialNames.Length != level2.tutorial.Count)
+        if (tutorialNames == null || tutorialNames.Length != levelConfig.tutorial.Count)
         {
-            tutorialNames = new string[level2.tutorial.Count];
-            for (int i = 0; i < level2.tutorial.Count; ++i)
+            tutorialNames = new string[levelConfig.tutorial.Count];
+            for (int i = 0; i < levelConfig.tutorial.Count; ++i)
             {
                 tutorialNames[i] = string.Format("{0}", i + 1);
             }
@@ -542,8 +542,8 @@ public class EditorGuiCod : EditorGui
     //Options
     protected override void EditOptionsPostCustom()
     {
-        EditItemCount("TargetCandies", level2.TargetCandies);
-        EditItemGenerator("ItemGenerator", level2.ItemGenerator);
+        EditItemCount("TargetCandies", levelConfig.TargetCandies);
+        EditItemGenerator("ItemGenerator", levelConfig.ItemGenerator);
     }
 
     public override List<ItemKind> GetAllowedItemKindsForTarget()
@@ -564,11 +564,11 @@ public class EditorGuiCod : EditorGui
 
     private void DrawTeleportOut(int cellSize)
     {
-        for (int j = 0; j < level2.numberOfRows; j++)
+        for (int j = 0; j < levelConfig.numberOfRows; j++)
         {
-            for (int i = 0; i < level2.numberOfColumns; i++)
+            for (int i = 0; i < levelConfig.numberOfColumns; i++)
             {
-                var cell = level2.GetCell(i, j);
+                var cell = levelConfig.GetCell(i, j);
                 if (cell.TeleportEnabled())
                 {
                     int left = cell.teleport.column * cellSize + 10;
@@ -701,7 +701,7 @@ public class EditorGuiCod : EditorGui
 
     protected override void EditCells(Vector2 rectSize, int headerSize)
     {
-        int cellSize = (int)Mathf.RoundToInt(70f * cellScale);
+        int cellSize = Mathf.RoundToInt(70f * cellScale);
         var brushCount = 7;
 
         int paletteWidth = (int)(cellSize * (brushCount + 0.25f));
@@ -711,16 +711,16 @@ public class EditorGuiCod : EditorGui
             case LevelEditorMode.Palette:
                 DrawPalette(cellSize, paletteWidth, brushCount, rectSize);
                 scrollPosition = GUI.BeginScrollView(new Rect(0, headerSize, rectSize.x - paletteWidth, rectSize.y - headerSize),
-                    scrollPosition, new Rect(0, 0, MaxNumberOfColumns * cellSize, (level2.numberOfRows + 0.5f) * cellSize));
+                    scrollPosition, new Rect(0, 0, MaxNumberOfColumns * cellSize, (levelConfig.numberOfRows + 0.5f) * cellSize));
                 break;
             case LevelEditorMode.Checkpoint:
                 DrawCheckpointPallete(cellSize, paletteWidth, brushCount, rectSize);
                 scrollPosition = GUI.BeginScrollView(new Rect(0, headerSize, rectSize.x - paletteWidth, rectSize.y - headerSize),
-                    scrollPosition, new Rect(0, 0, MaxNumberOfColumns * cellSize, (level2.numberOfRows + 0.5f) * cellSize));
+                    scrollPosition, new Rect(0, 0, MaxNumberOfColumns * cellSize, (levelConfig.numberOfRows + 0.5f) * cellSize));
                 break;
             default:
                 scrollPosition = GUI.BeginScrollView(new Rect(0, headerSize, rectSize.x, rectSize.y - headerSize),
-                    scrollPosition, new Rect(0, 0, (MaxNumberOfColumns + 1.5f) * cellSize + 10f + paletteWidth, level2.numberOfRows * cellSize));
+                    scrollPosition, new Rect(0, 0, (MaxNumberOfColumns + 1.5f) * cellSize + 10f + paletteWidth, levelConfig.numberOfRows * cellSize));
                 break;
         }
 
@@ -741,7 +741,7 @@ public class EditorGuiCod : EditorGui
 
         errorCount = 0;
 
-        for (int y = 0; y < level2.numberOfRows; ++y)
+        for (int y = 0; y < levelConfig.numberOfRows; ++y)
         {
             int columns = GetNumberOfColumnsForRow(y);
             if (currentMode == LevelEditorMode.Shift)
@@ -750,7 +750,7 @@ public class EditorGuiCod : EditorGui
             }
             for (int x = 0; x < columns; ++x)
             {
-                CellConfig cell = level2.GetCell(x, y);
+                CellConfig cell = levelConfig.GetCell(x, y);
 
                 int left = x * cellSize;
                 int top = y * cellSize;
@@ -904,7 +904,7 @@ public class EditorGuiCod : EditorGui
                         SpecialEditor(originalColor, left, top, cellSize, cell, x, y);
                         break;
                     case LevelEditorMode.Test:
-                        TestEditor(originalColor, left, top, cellSize, level2.GetTestCell(x, y), x, y);
+                        TestEditor(originalColor, left, top, cellSize, levelConfig.GetTestCell(x, y), x, y);
                         break;
                     case LevelEditorMode.Lives:
                         GUI.backgroundColor = originalColor;
@@ -940,9 +940,9 @@ public class EditorGuiCod : EditorGui
 
         if (currentMode == LevelEditorMode.Shift)
         {
-            for (int i = 0; i < level2.numberOfColumns; ++i)
+            for (int i = 0; i < levelConfig.numberOfColumns; ++i)
             {
-                ColumnButtons(level2.numberOfRows, cellSize, i);
+                ColumnButtons(levelConfig.numberOfRows, cellSize, i);
             }
         }
 
@@ -994,22 +994,22 @@ public class EditorGuiCod : EditorGui
 
         if (GUILayout.Button("Row+"))
         {
-            level2.AddRow(level2.numberOfRows);
+            levelConfig.AddRow(levelConfig.numberOfRows);
             save();
         }
         if (GUILayout.Button("Row-"))
         {
-            level2.RemoveRow(level2.numberOfRows - 1);
+            levelConfig.RemoveRow(levelConfig.numberOfRows - 1);
             save();
         }
         if (GUILayout.Button("Col+"))
         {
-            AddColumn(level2.numberOfColumns);
+            AddColumn(levelConfig.numberOfColumns);
             save();
         }
         if (GUILayout.Button("Col-"))
         {
-            RemoveColumn(level2.numberOfColumns - 1);
+            RemoveColumn(levelConfig.numberOfColumns - 1);
             save();
         }
     }
@@ -1018,12 +1018,12 @@ public class EditorGuiCod : EditorGui
     {
         GUI.backgroundColor = originalColor;
 
-        if (tutorialStep < level2.tutorial.Count &&
-            level2.tutorial[tutorialStep].rows.Count > y &&
-            level2.tutorial[tutorialStep].rows[y].cells.Count > x)
+        if (tutorialStep < levelConfig.tutorial.Count &&
+            levelConfig.tutorial[tutorialStep].rows.Count > y &&
+            levelConfig.tutorial[tutorialStep].rows[y].cells.Count > x)
         {
             Rect rect;
-            TutorialCell tutorialCell = level2.tutorial[tutorialStep].rows[y].cells[x];
+            TutorialCell tutorialCell = levelConfig.tutorial[tutorialStep].rows[y].cells[x];
 
             if (cell.isAvalable)
             {
@@ -1073,15 +1073,15 @@ public class EditorGuiCod : EditorGui
         return Mathf.Clamp(x, 4, 6);
     }
 
-    public override void OnLevelChanged(LevelConfigAbstract level1)
+    public override void OnLevelChanged(LevelConfigAbstract newLevel)
     {
-        base.OnLevelChanged(level1);
-        level2 = level1 as LevelConfig;
+        base.OnLevelChanged(newLevel);
+        levelConfig = newLevel as LevelConfig;
     }
 
     protected override int GetNumberOfColumnsForRow(int row)
     {
-        return level2.numberOfColumns;
+        return levelConfig.numberOfColumns;
     }
 
     protected override bool FixedHeight()
@@ -1093,7 +1093,7 @@ public class EditorGuiCod : EditorGui
     {
         get
         {
-            return level2.numberOfColumns;
+            return levelConfig.numberOfColumns;
         }
     }
 
@@ -1116,19 +1116,19 @@ public class EditorGuiCod : EditorGui
     {
         if (GUI.Button(new Rect(columnCount * cellSize, (y + 0.25f) * cellSize, 32f, 32f), "x"))
         {
-            level2.RemoveRow(y);
+            levelConfig.RemoveRow(y);
             save();
         }
 
         if (GUI.Button(new Rect(columnCount * cellSize, (y - 0.25f) * cellSize, 32f, 32f), "+"))
         {
-            level2.AddRow(y);
+            levelConfig.AddRow(y);
             save();
         }
 
         if (GUI.Button(new Rect((columnCount + 0.5f) * cellSize, (y + 0.25f) * cellSize, 32f, 32f), "R"))
         {
-            RandomizeRow(y, level2.numberOfColours);
+            RandomizeRow(y, levelConfig.numberOfColours);
             save();
         }
 
@@ -1185,12 +1185,12 @@ public class EditorGuiCod : EditorGui
             r.cells.RemoveAt(x);
         }
 
-        foreach (var r in level2.test.rows)
+        foreach (var r in levelConfig.test.rows)
         {
             r.cells.RemoveAt(x);
         }
 
-        foreach (TutorialStep tutorialStep in level2.tutorial)
+        foreach (TutorialStep tutorialStep in levelConfig.tutorial)
         {
             foreach (TutorialRow r in tutorialStep.rows)
             {
@@ -1207,11 +1207,11 @@ public class EditorGuiCod : EditorGui
             r.cells.Insert(x, LevelConfigBoard.GetDefaultCell());
         }
 
-        foreach (var r in level2.test.rows)
+        foreach (var r in levelConfig.test.rows)
         {
             r.cells.Insert(x, new TestCell());
         }
-        foreach (TutorialStep tutorialStep in level2.tutorial)
+        foreach (TutorialStep tutorialStep in levelConfig.tutorial)
         {
             foreach (TutorialRow r in tutorialStep.rows)
             {

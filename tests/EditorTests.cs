@@ -121,7 +121,7 @@ public class EditorTests : IDisposable
     public void BrushesPaintTheEditedLevelsCells()
     {
         NewEditor();
-        LevelConfig level = editor.level2;
+        LevelConfig level = editor.levelConfig;
 
         editor.Paint(0, 0, BrushKind.Wall);
         editor.Paint(1, 0, BrushKind.Wall);
@@ -163,10 +163,10 @@ public class EditorTests : IDisposable
         editor.Mode = LevelEditorMode.Teleport;
         Engine.QueueGuiClickAt(105, 75, 1);
         Engine.RunFrame();
-        Assert.True(editor.level2.GetCell(1, 0).TeleportEnabled());
+        Assert.True(editor.levelConfig.GetCell(1, 0).TeleportEnabled());
         Engine.QueueGuiClickAt(105, 75, 1);
         Engine.RunFrame();
-        Assert.False(editor.level2.GetCell(1, 0).TeleportEnabled());
+        Assert.False(editor.levelConfig.GetCell(1, 0).TeleportEnabled());
     }
 
     [Fact]
@@ -185,7 +185,7 @@ public class EditorTests : IDisposable
     public void RowAndColumnChangesReachTheEditedLevel()
     {
         NewEditor(true);
-        LevelConfig level = editor.level2;
+        LevelConfig level = editor.levelConfig;
         CellConfig first = level.GetCell(0, 0);
 
         editor.AddColumn(0);
@@ -223,9 +223,9 @@ public class EditorTests : IDisposable
     {
         NewEditor(true);
         string path = Path.Combine(Application.dataPath, "Resources", "EditorLevel.json");
-        LevelConfig level = editor.level2;
+        LevelConfig level = editor.levelConfig;
         Click("Load");
-        Assert.Same(level, editor.level2);
+        Assert.Same(level, editor.levelConfig);
 
         level.WinCondition = WinCondition.CollectTargetItems;
         level.TargetCandies.Add(new ItemCount { ItemKind = ItemKind.Harvest, Color = ColorKind.Blue1, Count = 7 });
@@ -236,13 +236,13 @@ public class EditorTests : IDisposable
         string saved = File.ReadAllText(path);
 
         Click("New");
-        Assert.NotSame(level, editor.level2);
+        Assert.NotSame(level, editor.levelConfig);
         Click("Load");
-        Assert.NotSame(level, editor.level2);
-        Assert.Equal(saved, editor.level2.Serialize());
+        Assert.NotSame(level, editor.levelConfig);
+        Assert.Equal(saved, editor.levelConfig.Serialize());
 
         editor.AddColumn(0);
-        Assert.Equal(10, editor.level2.numberOfColumns);
+        Assert.Equal(10, editor.levelConfig.numberOfColumns);
         Assert.Equal(9, level.numberOfColumns);
     }
 }
