@@ -17,7 +17,7 @@ internal class WaterAnimation : MonoBehaviour
 
 	private void Update()
 	{
-		int frame = (int)(Time.time * (float)this.animationSpeed);
+		int frame = (int)(Time.time * this.animationSpeed);
 		this.meshRenderer.material.SetTexture("Texture1", this.textureFrames1[frame % this.textureFrames1.Length]);
 		this.meshRenderer.material.SetTexture("Texture2", this.textureFrames2[frame % this.textureFrames2.Length]);
 	}

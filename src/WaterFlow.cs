@@ -19,7 +19,7 @@ public abstract class WaterFlow : MonoBehaviour
 
 	private float[,] flow;
 
-	private float[,] flow2;
+	private float[,] nextFlow;
 
 	private bool[,] fullFilled;
 
@@ -45,17 +45,17 @@ public abstract class WaterFlow : MonoBehaviour
 
 	protected abstract void OnFilledBigCell(int i, int j);
 
-	public virtual void ManualStart(int width1, int height1, int beforex1, int beforey1, int afterx1, int aftery1, Func<int, int, bool> isAvailableCallback)
+	public virtual void ManualStart(int columns, int rows, int addXBefore, int addYBefore, int addXAfter, int addYAfter, Func<int, int, bool> isAvailableCallback)
 	{
-		this.beforex = beforex1;
-		this.beforey = beforey1;
-		this.width = this.beforex + width1 + afterx1;
-		this.height = this.beforey + height1 + aftery1;
-		this.widthScaled = this.width * 6;
-		this.heightScaled = this.height * 6;
+		this.beforex = addXBefore;
+		this.beforey = addYBefore;
+		this.width = this.beforex + columns + addXAfter;
+		this.height = this.beforey + rows + addYAfter;
+		this.widthScaled = this.width * scale;
+		this.heightScaled = this.height * scale;
 		this.isAvailable = isAvailableCallback;
 		this.flow = new float[this.heightScaled, this.widthScaled];
-		this.flow2 = new float[this.heightScaled, this.widthScaled];
+		this.nextFlow = new float[this.heightScaled, this.widthScaled];
 		this.fullFilled = new bool[this.height, this.width];
 		this.front = new bool[this.height, this.width];
 		this.maxYfilled = -2147482648;
@@ -88,7 +88,7 @@ public abstract class WaterFlow : MonoBehaviour
 		default:
 			throw new ArgumentOutOfRangeException("side");
 		}
-		this.flow[y * 6 + offsetY, x * 6 + offsetX] = 1f;
+		this.flow[y * scale + offsetY, x * scale + offsetX] = 1f;
 		this.front[y, x] = true;
 	}
 
@@ -111,18 +111,18 @@ public abstract class WaterFlow : MonoBehaviour
 					{
 						bool allFilled = true;
 						bool changed = false;
-						for (int k = 0; k < 6; k++)
+						for (int k = 0; k < scale; k++)
 						{
-							for (int l = 0; l < 6; l++)
+							for (int l = 0; l < scale; l++)
 							{
-								int px = i * 6 + k;
-								int py = j * 6 + l;
-								float speed = (float)(Math.Abs(Mathf.Sin((float)px * 0.2f + (float)py * 0.3f + Time.time)) + 0.35) * 10.5f * Time.deltaTime;
+								int px = i * scale + k;
+								int py = j * scale + l;
+								float speed = (float)(Math.Abs(Mathf.Sin(px * 0.2f + py * 0.3f + Time.time)) + 0.35) * floodScale * Time.deltaTime;
 								float value = this.flow[py, px];
 								if (px > 0)
 								{
 									float left = this.flow[py, px - 1];
-									if (left >= 0.01f)
+									if (left >= sourceLimit)
 									{
 										value += left * speed;
 									}
@@ -130,7 +130,7 @@ public abstract class WaterFlow : MonoBehaviour
 								if (py > 0)
 								{
 									float up = this.flow[py - 1, px];
-									if (up >= 0.01f)
+									if (up >= sourceLimit)
 									{
 										value += up * speed;
 									}
@@ -138,7 +138,7 @@ public abstract class WaterFlow : MonoBehaviour
 								if (px + 1 < this.widthScaled)
 								{
 									float right = this.flow[py, px + 1];
-									if (right >= 0.01f)
+									if (right >= sourceLimit)
 									{
 										value += right * speed;
 									}
@@ -146,18 +146,18 @@ public abstract class WaterFlow : MonoBehaviour
 								if (py + 1 < this.heightScaled)
 								{
 									float down = this.flow[py + 1, px];
-									if (down > 0.01f)
+									if (down > sourceLimit)
 									{
 										value += down * speed;
 									}
 								}
 								value = Mathf.Clamp01(value);
-								if (this.flow2[py, px] + 0.0001f < value)
+								if (this.nextFlow[py, px] + 0.0001f < value)
 								{
 									changed = true;
 									this.isReady = false;
-									float previous = this.flow2[py, px];
-									this.flow2[py, px] = value;
+									float previous = this.nextFlow[py, px];
+									this.nextFlow[py, px] = value;
 									float fullLevel = 0.9999f;
 									if (previous < fullLevel && value >= fullLevel)
 									{
@@ -208,7 +208,7 @@ public abstract class WaterFlow : MonoBehaviour
 		{
 			for (int n = 0; n < this.heightScaled; n++)
 			{
-				this.flow[n, m] = this.flow2[n, m];
+				this.flow[n, m] = this.nextFlow[n, m];
 			}
 		}
 		if (this.audioSource == null)

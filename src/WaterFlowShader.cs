@@ -13,16 +13,16 @@ public class WaterFlowShader : WaterFlow
 
 	private bool textureChanged;
 
-	public override void ManualStart(int width1, int height1, int beforex1, int beforey1, int afterx1, int aftery1, Func<int, int, bool> isAvailableCallback)
+	public override void ManualStart(int columns, int rows, int addXBefore, int addYBefore, int addXAfter, int addYAfter, Func<int, int, bool> isAvailableCallback)
 	{
-		base.ManualStart(width1, height1, beforex1, beforey1, afterx1, aftery1, isAvailableCallback);
+		base.ManualStart(columns, rows, addXBefore, addYBefore, addXAfter, addYAfter, isAvailableCallback);
 		this.texture = new Texture2D(this.widthScaled, this.heightScaled);
 		this.texture.wrapMode = TextureWrapMode.Clamp;
-		GameObject gameObject = The.gameLogic.AddChild(this.planePrefab, Cell.GetTargetPosition((float)width1 / 2f - 0.5f, (float)height1 / 2f - 0.5f));
-		gameObject.transform.localScale = new Vector3((float)this.width, (float)(-this.height) * Cell.height);
-		this.meshRenderer = gameObject.GetComponent<MeshRenderer>();
+		GameObject plane = The.gameLogic.AddChild(this.planePrefab, Cell.GetTargetPosition(columns / 2f - 0.5f, rows / 2f - 0.5f));
+		plane.transform.localScale = new Vector3(this.width, -this.height * Cell.height);
+		this.meshRenderer = plane.GetComponent<MeshRenderer>();
 		this.meshRenderer.material.mainTexture = this.texture;
-		this.meshRenderer.material.SetVector("Scale", new Vector4((float)this.width, (float)this.height, 0f, 0f));
+		this.meshRenderer.material.SetVector("Scale", new Vector4(this.width, this.height, 0f, 0f));
 		for (int i = 0; i < this.widthScaled; i++)
 		{
 			for (int j = 0; j < this.heightScaled; j++)
