@@ -7,9 +7,8 @@ public class BuySpellList : MonoBehaviour
 
     public void Init(Action onBought)
     {
-        foreach (SpellKind spellKind in The.rubySetup.GetBoosters())
+        foreach (SpellKind kind in The.rubySetup.GetBoosters())
         {
-            SpellKind kind = spellKind;
             int price = The.rubySetup.GetBoosterPrice(kind);
             int count = The.rubySetup.GetBoosterCount(kind);
             PriceButton button = NGUITools.AddChild(gameObject, buttonPrefab.gameObject).GetComponent<PriceButton>();

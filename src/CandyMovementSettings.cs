@@ -49,7 +49,7 @@ public class CandyMovementSettings : MonoBehaviour
             return null;
         }
 
-        var movementObject = GameObject.Instantiate(prefabMovementObject) as CandyMovementObject;
+        var movementObject = GameObject.Instantiate(prefabMovementObject);
         if (movementObject == null)
             return null;
 

@@ -6,9 +6,9 @@ public abstract class CellContent : MonoBehaviour
 {
     internal Cell cell;
 
-    public virtual void ManualStart(Cell cell1)
+    public virtual void ManualStart(Cell cell)
     {
-        cell = cell1;
+        this.cell = cell;
     }
 
     public abstract bool CanMove();

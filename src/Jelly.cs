@@ -5,10 +5,10 @@ public class Jelly : AbstractJelly
 {
     int layers;
 
-    public override void ManualStart(Cell cell1)
+    public override void ManualStart(Cell cell)
     {
-        base.ManualStart(cell1);
-        layers = (int)cell1.cellConfig.cellKind;
+        base.ManualStart(cell);
+        layers = (int)cell.cellConfig.cellKind;
         The.gameLogic.TotalNoOfJellies++;
     }
 

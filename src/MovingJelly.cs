@@ -11,11 +11,11 @@ public class MovingJelly : CellContent
 
 	private static List<Cell> dirtyCells = new List<Cell>();
 
-	public override void ManualStart(Cell cell1)
+	public override void ManualStart(Cell cell)
 	{
-		base.ManualStart(cell1);
+		base.ManualStart(cell);
 		The.gameLogic.TotalNoOfMovingJellies++;
-		this.leftLives = cell1.cellConfig.lives;
+		this.leftLives = cell.cellConfig.lives;
 		this.UpdateLivesText();
 	}
 
@@ -153,15 +153,15 @@ public class MovingJelly : CellContent
 		return true;
 	}
 
-	private void Move(Cell cell1)
+	private void Move(Cell target)
 	{
 		this.cell.movingJelly = null;
-		cell1.movingJelly = this;
-		this.cell = cell1;
-		base.StartCoroutine(this.MoveAnimation(cell1, cell1.localPosition - base.transform.localPosition));
+		target.movingJelly = this;
+		this.cell = target;
+		base.StartCoroutine(this.MoveAnimation(target, target.localPosition - base.transform.localPosition));
 	}
 
-	private IEnumerator MoveAnimation(Cell cell1, Vector3 direction)
+	private IEnumerator MoveAnimation(Cell target, Vector3 direction)
 	{
 		float targetPath = direction.magnitude;
 		direction = direction.normalized;
@@ -177,11 +177,11 @@ public class MovingJelly : CellContent
 			this.transform.localPosition += direction * currentPath;
 			yield return null;
 		}
-		if (cell1 == null)
+		if (target == null)
 		{
 			yield break;
 		}
-		this.transform.localPosition = cell1.localPosition;
+		this.transform.localPosition = target.localPosition;
 		yield break;
 	}
 

@@ -106,8 +106,7 @@ public class Tutorial : MonoBehaviour
 
     public void CheckFinger(List<CandyObject> hint)
     {
-        bool show = IsActive() && hint.Count > 0;
-        if (show)
+        if (IsActive() && hint.Count > 0)
         {
             ShowFinger(hint[0].transform.localPosition);
         }
