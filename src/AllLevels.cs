@@ -176,25 +176,25 @@ public class AllLevels : MonoBehaviour
         continue;
       }
 
-      for (var litter = 1; litter <= levelCount; ++litter) {
-        LevelConfigAbstract uberLevel = null;
+      for (var levelIndex = 1; levelIndex <= levelCount; ++levelIndex) {
+        LevelConfigAbstract levelConfig = null;
         if(bucket != null) {
-          bucket.TryGetValue(litter, out uberLevel);
+          bucket.TryGetValue(levelIndex, out levelConfig);
         }
 
         LevelConfigAbstract levelOverride = GetLevelOverride(
-          currentCampaignEnum, litter, uberLevel);
+          currentCampaignEnum, levelIndex, levelConfig);
         if(levelOverride != null) {
-          uberLevel = levelOverride;
+          levelConfig = levelOverride;
         }
 
-        if (uberLevel != null) {
+        if (levelConfig != null) {
           The.campaigns.Set(
-            uberLevel.levelParameters.campaign, uberLevel.levelParameters.index,
-            uberLevel);
+            levelConfig.levelParameters.campaign, levelConfig.levelParameters.index,
+            levelConfig);
         } else {
           Debug.LogError(string.Format(
-            "No level {0}for campaign {1}", litter, currentCampaignEnum));
+            "No level {0}for campaign {1}", levelIndex, currentCampaignEnum));
         }
       }
 

@@ -491,14 +491,12 @@ public static class GlobalLogic
     {
         if (The.config.HasFlag(Flag.DynamicDifficulty) && The.gameKind == GameKind.Campaign)
         {
-            LevelConfigAbstract levelConfig = level;
-
-            float failInterval = levelConfig.levelParameters.dynamicDifficultyFailInterval;
-            int timesFailed = ProgressLogic.GetLevelProgress(levelConfig.levelParameters.campaign, levelConfig.levelParameters.index).TimesFailed;
+            float failInterval = level.levelParameters.dynamicDifficultyFailInterval;
+            int timesFailed = ProgressLogic.GetLevelProgress(level.levelParameters.campaign, level.levelParameters.index).TimesFailed;
 
             if (timesFailed >= failInterval)
             {
-                float bonus = levelConfig.levelParameters.dynamicDifficultyBonus;
+                float bonus = level.levelParameters.dynamicDifficultyBonus;
 
                 return (int)(limit * (1 + bonus * (int)Mathf.Min(timesFailed / failInterval, 3)));
             }
@@ -563,18 +561,18 @@ public static class GlobalLogic
     {
         GameObject go = new GameObject();
         UnityEngine.Object.DontDestroyOnLoad(go);
-        LevelConfigAbstract componentType;
-        LevelConfigAbstract result = The.setup.DeserializeLevelConfig(json, go, out componentType);
+        LevelConfigAbstract levelConfig;
+        LevelConfigAbstract component = The.setup.DeserializeLevelConfig(json, go, out levelConfig);
 
-        if (componentType == null)
+        if (levelConfig == null)
         {
             UnityEngine.Object.Destroy(go);
             return null;
         }
 
-        go.name = result.Name;
+        go.name = component.Name;
 
-        return componentType;
+        return levelConfig;
     }
 
     public static void EnableDeveloper()

@@ -240,12 +240,12 @@ public class Integration : MonoBehaviour
 		}
 		try
 		{
-			Hashtable hashtable = (Hashtable)JSON.JsonDecode(www.text);
-			ArrayList arrayList = (ArrayList)hashtable["s"];
-			if (arrayList.Count > 0)
+			Hashtable response = (Hashtable)JSON.JsonDecode(www.text);
+			ArrayList lobbies = (ArrayList)response["s"];
+			if (lobbies.Count > 0)
 			{
-				Hashtable hashtable2 = (Hashtable)arrayList[Mathf.Abs(Encryption.Sha1ToInt(GlobalSetup.deviceID)) % arrayList.Count];
-				The.config.lobbyServerAddress = (string)hashtable2["url"];
+				Hashtable lobby = (Hashtable)lobbies[Mathf.Abs(Encryption.Sha1ToInt(GlobalSetup.deviceID)) % lobbies.Count];
+				The.config.lobbyServerAddress = (string)lobby["url"];
 				UnityEngine.Debug.Log("Used lobby:" + The.config.lobbyServerAddress);
 			}
 		}
@@ -279,15 +279,11 @@ public class Integration : MonoBehaviour
 			});
 			return;
 		}
-		string text = "[{\"_t\":\"VideoAdEvent\",\"id\":0,\"gameId\":\"cla\",\"eventType\":\"VIDEO_AD\",\"startFrom\":1444309477000,\"startTo\":1491051885000,\"args\":\"\",\"place\":\"BeforeLose\",\"filter\":\"every\",\"rewardType\":\"BOOSTER\",\"rewardName\":\"AddMoves\",\"rewardAmount\":0,\"cooldownSeconds\":10,\"adType\":\"UnityAds\",\"data\":null,\"limitPerDay\":300,\"limitAtOnce\":1,\"showPeriod\":0},{\"_t\":\"VideoAdEvent\",\"id\":3,\"gameId\":\"cla\",\"eventType\":\"VIDEO_AD\",\"startFrom\":1444309477000,\"startTo\":1491051885000,\"args\":null,\"place\":\"WorldMapAndShop\",\"filter\":\"every\",\"rewardType\":\"RUBIES\",\"rewardName\":null,\"rewardAmount\":5,\"cooldownSeconds\":600,\"adType\":\"UnityAds\",\"data\":null,\"limitPerDay\":15,\"limitAtOnce\":0,\"showPeriod\":0},{\"_t\":\"VideoAdEvent\",\"id\":146,\"gameId\":\"cla\",\"eventType\":\"VIDEO_AD\",\"startFrom\":1444309477000,\"startTo\":2509051885000,\"args\":null,\"place\":\"WinLevelAuto\",\"filter\":\"every\",\"rewardType\":\"RUBIES\",\"rewardName\":null,\"rewardAmount\":0,\"cooldownSeconds\":0,\"adType\":\"AdMobInterstitial\",\"data\":null,\"limitPerDay\":0,\"limitAtOnce\":0,\"showPeriod\":2},{\"_t\":\"VideoAdEvent\",\"id\":147,\"gameId\":\"cla\",\"eventType\":\"VIDEO_AD\",\"startFrom\":1444309477000,\"startTo\":2509051885000,\"args\":null,\"place\":\"LoseLevelAuto\",\"filter\":\"every\",\"rewardType\":\"RUBIES\",\"rewardName\":null,\"rewardAmount\":0,\"cooldownSeconds\":0,\"adType\":\"AdMobInterstitial\",\"data\":null,\"limitPerDay\":0,\"limitAtOnce\":0,\"showPeriod\":2}]";
-		JSONArray jSONArray = JSONArray.Parse(text);
-		List<SpecialEvent> events = new List<SpecialEvent>();
-		foreach (JSONValue value in jSONArray)
+		string offlineEventsJson = "[{\"_t\":\"VideoAdEvent\",\"id\":0,\"gameId\":\"cla\",\"eventType\":\"VIDEO_AD\",\"startFrom\":1444309477000,\"startTo\":1491051885000,\"args\":\"\",\"place\":\"BeforeLose\",\"filter\":\"every\",\"rewardType\":\"BOOSTER\",\"rewardName\":\"AddMoves\",\"rewardAmount\":0,\"cooldownSeconds\":10,\"adType\":\"UnityAds\",\"data\":null,\"limitPerDay\":300,\"limitAtOnce\":1,\"showPeriod\":0},{\"_t\":\"VideoAdEvent\",\"id\":3,\"gameId\":\"cla\",\"eventType\":\"VIDEO_AD\",\"startFrom\":1444309477000,\"startTo\":1491051885000,\"args\":null,\"place\":\"WorldMapAndShop\",\"filter\":\"every\",\"rewardType\":\"RUBIES\",\"rewardName\":null,\"rewardAmount\":5,\"cooldownSeconds\":600,\"adType\":\"UnityAds\",\"data\":null,\"limitPerDay\":15,\"limitAtOnce\":0,\"showPeriod\":0},{\"_t\":\"VideoAdEvent\",\"id\":146,\"gameId\":\"cla\",\"eventType\":\"VIDEO_AD\",\"startFrom\":1444309477000,\"startTo\":2509051885000,\"args\":null,\"place\":\"WinLevelAuto\",\"filter\":\"every\",\"rewardType\":\"RUBIES\",\"rewardName\":null,\"rewardAmount\":0,\"cooldownSeconds\":0,\"adType\":\"AdMobInterstitial\",\"data\":null,\"limitPerDay\":0,\"limitAtOnce\":0,\"showPeriod\":2},{\"_t\":\"VideoAdEvent\",\"id\":147,\"gameId\":\"cla\",\"eventType\":\"VIDEO_AD\",\"startFrom\":1444309477000,\"startTo\":2509051885000,\"args\":null,\"place\":\"LoseLevelAuto\",\"filter\":\"every\",\"rewardType\":\"RUBIES\",\"rewardName\":null,\"rewardAmount\":0,\"cooldownSeconds\":0,\"adType\":\"AdMobInterstitial\",\"data\":null,\"limitPerDay\":0,\"limitAtOnce\":0,\"showPeriod\":2}]";
+		foreach (JSONValue value in JSONArray.Parse(offlineEventsJson))
 		{
-			string text2 = value.ToString();
-			UnityEngine.Debug.Log("Event:" + text2);
+			UnityEngine.Debug.Log("Event:" + value.ToString());
 			SpecialEvent specialEvent = JsonObject.Deserialize<SpecialEvent>(value.ToString());
-			events.Add(specialEvent);
 			ApplySpecialEvent(specialEvent);
 		}
 	}
@@ -328,9 +324,9 @@ public class Integration : MonoBehaviour
 			{
 				yield break;
 			}
-			int num = www.text.IndexOf("softwareVersion\">") + 17;
-			int num2 = www.text.IndexOf("<", num);
-			string latestVersion = num2 < 0 ? string.Empty : www.text.Substring(num, num2 - num).Replace(" ", string.Empty);
+			int versionStart = www.text.IndexOf("softwareVersion\">") + 17;
+			int versionEnd = www.text.IndexOf("<", versionStart);
+			string latestVersion = versionEnd < 0 ? string.Empty : www.text.Substring(versionStart, versionEnd - versionStart).Replace(" ", string.Empty);
 			if (string.IsNullOrEmpty(latestVersion))
 			{
 				UnityEngine.Debug.LogWarning("No version extracted");
@@ -338,12 +334,12 @@ public class Integration : MonoBehaviour
 			}
 			string currentVersion = The.config.Version;
 			System.Version latest, current;
-			int num3 = System.Version.TryParse(latestVersion, out latest) && System.Version.TryParse(currentVersion, out current) ? latest.CompareTo(current) : latestVersion.CompareTo(currentVersion);
-			if (num3 == 0)
+			int comparison = System.Version.TryParse(latestVersion, out latest) && System.Version.TryParse(currentVersion, out current) ? latest.CompareTo(current) : latestVersion.CompareTo(currentVersion);
+			if (comparison == 0)
 			{
 				UnityEngine.Debug.Log("You have latest version: " + latestVersion);
 			}
-			else if (num3 > 0)
+			else if (comparison > 0)
 			{
 				UnityEngine.Debug.LogWarning("You have " + currentVersion + ", where latest version is " + latestVersion);
 				SmallItemPopup.ShowPopup(IconsHelper.Get(Icons.Warning, IconSize.Normal), Localization.Get("UpdateAvailableTitle"), Localization.Get("UpdateAvailableBody"), Localization.Get("UpdateAvailableButton"), delegate
@@ -373,11 +369,8 @@ public class Integration : MonoBehaviour
 			SpecialSaleManager.SetConfig((SaleEvent)specialEvent);
 			break;
 		case SpecialEventType.VIDEO_AD:
-		{
-			VideoAdEvent ad = (VideoAdEvent)specialEvent;
-			UnityAdManager.SetConfig(specialEvent.place, ad);
+			UnityAdManager.SetConfig(specialEvent.place, (VideoAdEvent)specialEvent);
 			break;
-		}
 		default:
 			UnityEngine.Debug.LogWarning("Unknown event type: " + specialEvent.eventType);
 			break;
@@ -487,7 +480,7 @@ public class Integration : MonoBehaviour
 	public static void OnAuthorizationSuccessSaveReady()
 	{
 		instance.StopCoroutine("PingCoroutine");
-		((MonoBehaviour)instance).StartCoroutine("PingCoroutine");
+		instance.StartCoroutine("PingCoroutine");
 	}
 
 	public static void NotifyWhenLivesFull(bool onlyWhenEmpty)
@@ -699,8 +692,8 @@ public class Integration : MonoBehaviour
 				Server.ReportLevelWin(Campaign.FirstCampaign, j, 0, 0, UnityEngine.Random.Range(1000, 10000), 0, 0, 1, emptyBoosters);
 			}
 		}
-		AuthRequest ar2 = new AuthRequest("TEST_MASTER", "dua");
-		yield return StartCoroutine(The.paymentService.RequestAuthCoroutine(ar2));
+		AuthRequest masterAuthRequest = new AuthRequest("TEST_MASTER", "dua");
+		yield return StartCoroutine(The.paymentService.RequestAuthCoroutine(masterAuthRequest));
 		List<AbstractRequest> syncFriends = new List<AbstractRequest>();
 		for (int k = 0; k <= FriendIDs.Length - 1; k++)
 		{

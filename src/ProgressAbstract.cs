@@ -102,8 +102,7 @@ public abstract class ProgressAbstract
 	{
 		if (RewardStatus.ContainsKey(bonusKind))
 		{
-			RewardsStatus ret = RewardStatus[bonusKind];
-			return ret;
+			return RewardStatus[bonusKind];
 		}
 		
 		Debug.Log("No reward state for " + bonusKind);
@@ -125,8 +124,8 @@ public abstract class ProgressAbstract
 		if(!already)
 			return true;
 		
-		long num = DateTime.Now.Ticks - friendInvitation.invitedOn;
-		if (new TimeSpan(num).TotalDays > GlobalSetup.InviteOnceInDays)
+		long ticksSinceInvite = DateTime.Now.Ticks - friendInvitation.invitedOn;
+		if (new TimeSpan(ticksSinceInvite).TotalDays > GlobalSetup.InviteOnceInDays)
 			return true;
 		return false;
 	}
@@ -162,9 +161,9 @@ public abstract class ProgressAbstract
 			
 			foreach(KeyValuePair<Campaign ,CampaignProgress> cpitem in ProgressByCampaign)
 			{
-				var getlevelprodirect = new Dictionary<int, LevelProgress>(cpitem.Value.levelProgress);
+				var levelProgressCopy = new Dictionary<int, LevelProgress>(cpitem.Value.levelProgress);
 				
-				foreach(KeyValuePair<int, LevelProgress> lpitem in getlevelprodirect)
+				foreach(KeyValuePair<int, LevelProgress> lpitem in levelProgressCopy)
 				{
 					if(lpitem.Value.MaxScores > 0)
 					{
@@ -175,14 +174,14 @@ public abstract class ProgressAbstract
 							Campaign nextcampaign = The.campaignSetup.GetNextCampaign(cpitem.Key);
 							if(nextcampaign != Campaign.None)
 							{
-								CampaignProgress campaignprocheck = null;
-								if(!ProgressByCampaign.TryGetValue(nextcampaign, out campaignprocheck))
+								CampaignProgress nextCampaignProgress = null;
+								if(!ProgressByCampaign.TryGetValue(nextcampaign, out nextCampaignProgress))
 								{
-									campaignprocheck = new CampaignProgress();
-									ProgressByCampaign.Add(nextcampaign, campaignprocheck);
+									nextCampaignProgress = new CampaignProgress();
+									ProgressByCampaign.Add(nextcampaign, nextCampaignProgress);
 								}
 								
-								campaignprocheck.UnlockLevel(1);
+								nextCampaignProgress.UnlockLevel(1);
 							}
 						}
 						else if(ProgressLogic.GetRequirements(cpitem.Key, lpitem.Key + 1).IsEmpty())
@@ -234,10 +233,10 @@ public abstract class ProgressAbstract
 			
 			int maxCompletedLevel = 0;
 			var levelsForUnlock = new List<int>();
-			var getcampaginprodirect = new Dictionary<int, LevelProgress>(campaignProgress.Value.levelProgress);
+			var levelProgressCopy = new Dictionary<int, LevelProgress>(campaignProgress.Value.levelProgress);
 
 			
-			foreach (KeyValuePair<int, LevelProgress> levelProgress in getcampaginprodirect)
+			foreach (KeyValuePair<int, LevelProgress> levelProgress in levelProgressCopy)
 			{
 				if (levelProgress.Value.state == LevelStatus.Completed)
 				{

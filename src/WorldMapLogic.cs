@@ -112,7 +112,7 @@ public class WorldMapLogic :MonoBehaviour
 				if (OnPressPlay != null)
 				{
 					int levelIndex = The.levelAbstract == null ? 0 : The.levelAbstract.levelParameters.index;
-					var campaign = (Campaign) (The.levelAbstract == null ? 0 : (int) The.levelAbstract.levelParameters.campaign);
+					var campaign = The.levelAbstract == null ? Campaign.None : The.levelAbstract.levelParameters.campaign;
 
 					OnPressPlay(campaign, levelIndex);
 				}
@@ -210,7 +210,7 @@ public class WorldMapLogic :MonoBehaviour
 
 	public void SetCurrentCampaign(Campaign campaign)
 	{
-		if (campaign == 0)
+		if (campaign == Campaign.None)
 		{
 			// Now we should never goes here! Campaign will be init above!
 			campaign = ProgressLogic.GetMaxUnlockedCampaign(LevelType.Normal);
@@ -381,14 +381,14 @@ public class WorldMapLogic :MonoBehaviour
 
 	private void AddFriendToCampaigns(FriendInfo thisFriendInfo, Dictionary<Campaign, CampaignInfo> levels)
 	{
-		var maxCampaignInfo = The.campaigns.GetMaxCampaignFromListWithLevels(levels);
-		if (levels.ContainsKey(maxCampaignInfo))
+		var maxCampaign = The.campaigns.GetMaxCampaignFromListWithLevels(levels);
+		if (levels.ContainsKey(maxCampaign))
 		{
-			var levelInfo = levels[maxCampaignInfo];
-			if (levelInfo != null)
+			var campaignInfo = levels[maxCampaign];
+			if (campaignInfo != null)
 			{
 				AddFriendToLevel(thisFriendInfo,
-					CampaignLevelIndex.GetNextLevelConfig(maxCampaignInfo, levelInfo.lastLevel), false);
+					CampaignLevelIndex.GetNextLevelConfig(maxCampaign, campaignInfo.lastLevel), false);
 			}
 			else
 			{
