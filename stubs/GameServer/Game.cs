@@ -84,8 +84,7 @@ namespace GameServer
         {
             string uid = (string)request["uid"];
             User user;
-            bool known = users.TryGetValue(uid, out user);
-            if (!known)
+            if (!users.TryGetValue(uid, out user))
             {
                 users[uid] = user = new User { uid = uid, name = uid };
             }

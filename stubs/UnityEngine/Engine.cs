@@ -376,9 +376,9 @@ namespace UnityEngine
                     g.comps.ForEach(k => k.destroyed = true);
                     all.Remove(g);
                 }
-                if (go.transform.up != null)
+                if (go.transform.parentTransform != null)
                 {
-                    go.transform.up.kids.Remove(go.transform);
+                    go.transform.parentTransform.kids.Remove(go.transform);
                 }
             }
             else if (c != null && !(c is Transform))
@@ -441,7 +441,7 @@ namespace UnityEngine
         static GameObject Shell(GameObject src, Transform parent, Dictionary<object, object> map, List<Component> sources)
         {
             GameObject go = new GameObject(src.name) { tag = src.tag, layer = src.layer, active = parent != null && src.active };
-            go.transform.up = parent;
+            go.transform.parentTransform = parent;
             if (parent != null)
             {
                 parent.kids.Add(go.transform);

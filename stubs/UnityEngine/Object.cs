@@ -292,23 +292,23 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
-        internal Transform up;
+        internal Transform parentTransform;
         internal List<Transform> kids = new List<Transform>();
 
         public Transform parent
         {
-            get { return up; }
+            get { return parentTransform; }
             set { SetParent(value); }
         }
 
         public Transform root
         {
-            get { return up == null ? this : up.root; }
+            get { return parentTransform == null ? this : parentTransform.root; }
         }
 
         public void SetParent(Transform p, bool worldPositionStays = true)
         {
-            for (Transform t = p; t != null; t = t.up)
+            for (Transform t = p; t != null; t = t.parentTransform)
             {
                 if (t == this)
                 {
@@ -318,11 +318,11 @@ namespace UnityEngine
             bool was = gameObject.activeInHierarchy;
             Vector3 wp = position;
             Quaternion wr = rotation;
-            if (up != null)
+            if (parentTransform != null)
             {
-                up.kids.Remove(this);
+                parentTransform.kids.Remove(this);
             }
-            up = p;
+            parentTransform = p;
             if (p != null)
             {
                 p.kids.Add(this);
@@ -337,25 +337,25 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return up == null ? localPosition : up.TransformPoint(localPosition); }
-            set { localPosition = up == null ? value : up.InverseTransformPoint(value); }
+            get { return parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition); }
+            set { localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { return up == null ? localRotation : up.rotation * localRotation; }
-            set { localRotation = up == null ? value : Quaternion.Inverse(up.rotation) * value; }
+            get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
+            set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 v = localPosition + localRotation * Vector3.Scale(localScale, p);
-            return up == null ? v : up.TransformPoint(v);
+            return parentTransform == null ? v : parentTransform.TransformPoint(v);
         }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
-            Vector3 v = Quaternion.Inverse(localRotation) * ((up == null ? p : up.InverseTransformPoint(p)) - localPosition);
+            Vector3 v = Quaternion.Inverse(localRotation) * ((parentTransform == null ? p : parentTransform.InverseTransformPoint(p)) - localPosition);
             return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
         }
 
