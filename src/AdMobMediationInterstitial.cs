@@ -13,7 +13,7 @@ internal class AdMobMediationInterstitial : AbstractAdsProvider
     public override void InitInternal(VideoAdEvent anEventConfig, string place)
     {
         base.InitInternal(anEventConfig, place);
-        if (The.config.featureList.Contains("Android: Vungle"))
+        if (The.config.featureList.Contains(Features.Android.Vungle))
         {
             if (!string.IsNullOrEmpty( The.config.admobMediation.VungleAppId))
                 Vungle.init( The.config.admobMediation.VungleAppId, The.config.admobMediation.VungleAppId, The.config.admobMediation.VungleAppId);
@@ -21,7 +21,7 @@ internal class AdMobMediationInterstitial : AbstractAdsProvider
                 Debug.LogWarning("Mediation: VungleAppId is not set up correctly");
         }
 
-        if (The.config.featureList.Contains("Android: Admob Adapters"))
+        if (The.config.featureList.Contains(Features.Android.AdMobAdapters))
         {
             if (!string.IsNullOrEmpty( The.config.admobMediation.AdColonyAppId)
                 && !string.IsNullOrEmpty( The.config.admobMediation.AdColonyZoneId))

@@ -29,7 +29,7 @@ class AdmobAdsProvider : AbstractAdsProvider
 
         rewardBasedVideo = RewardBasedVideoAd.Instance;
 
-        if (The.config.featureList.Contains("Android: Vungle"))
+        if (The.config.featureList.Contains(Features.Android.Vungle))
         {
             if (!string.IsNullOrEmpty(The.config.admobMediation.VungleAppId))
                 Vungle.init(The.config.admobMediation.VungleAppId, The.config.admobMediation.VungleAppId, The.config.admobMediation.VungleAppId);
@@ -37,7 +37,7 @@ class AdmobAdsProvider : AbstractAdsProvider
                 Debug.LogWarning("Mediation: VungleAppId is not set up correctly");
         }
 
-        if (The.config.featureList.Contains("Android: Applovin"))
+        if (The.config.featureList.Contains(Features.Android.ApplovinSdk))
         {
             if (!string.IsNullOrEmpty(The.config.admobMediation.applovinId))
                 AppLovin.InitializeSdk();
@@ -45,7 +45,7 @@ class AdmobAdsProvider : AbstractAdsProvider
                 Debug.LogWarning("Mediation: applovinId is not set up correctly");
         }
 
-        if (The.config.featureList.Contains("Android: Admob Adapters"))
+        if (The.config.featureList.Contains(Features.Android.AdMobAdapters))
         {
             if (!string.IsNullOrEmpty(The.config.admobMediation.AdColonyAppId)
                 && !string.IsNullOrEmpty(The.config.admobMediation.AdColonyZoneId))
@@ -84,7 +84,7 @@ class AdmobAdsProvider : AbstractAdsProvider
 
     public override void OnApplicationPause(bool pause)
     {
-        if (The.config.featureList.Contains("Android: Vungle"))
+        if (The.config.featureList.Contains(Features.Android.Vungle))
         {
             if (pause)
                 Vungle.onPause();
@@ -95,8 +95,7 @@ class AdmobAdsProvider : AbstractAdsProvider
 
     public override bool IsReady(VideoAdsPlace place)
     {
-        bool readyAdmob = rewardBasedVideo.IsLoaded();
-        return readyAdmob;
+        return rewardBasedVideo.IsLoaded();
     }
 
     public override bool IsShowing()

@@ -36,11 +36,11 @@ public class BuyScreenNew : IngamePopup {
     public int additionalBonus2Id;
 
     public static void ShowPopup(TabType tabType = TabType.Ruby, System.Action onClose = null) {
-        var ruby = PrefabLibrary.GetPreloadedPopup(typeof(BuyScreenNew)) as BuyScreenNew;
-        ruby.SetShopType(tabType);
-        ruby.PreparePaymentButtons();
-        ruby.StartAnimation();
-        ruby.onClose = onClose;
+        var popup = PrefabLibrary.GetPreloadedPopup(typeof(BuyScreenNew)) as BuyScreenNew;
+        popup.SetShopType(tabType);
+        popup.PreparePaymentButtons();
+        popup.StartAnimation();
+        popup.onClose = onClose;
     }
 
     private void SetShopType(TabType tabType) {
@@ -104,7 +104,7 @@ public class BuyScreenNew : IngamePopup {
         }
     }
 
-    void AddButton(PurchaseKind currentItemType, int ii, int maxCount, int purchaseIndex, float lowestRatio, OfferData offer = null) {
+    void AddButton(PurchaseKind currentItemType, int index, int maxCount, int purchaseIndex, float lowestRatio, OfferData offer = null) {
         var newBuyObject = NGUITools.AddChild(ButtonPrefab.transform.parent.gameObject, ButtonPrefab.gameObject);
         var buyScreenButton = newBuyObject.GetComponent<BuyScreenButton>();
         buyRubyButtonList.Add(buyScreenButton);
@@ -115,7 +115,7 @@ public class BuyScreenNew : IngamePopup {
         buyScreenButton.SetPopup(this);
         if (availableIndexes == null || availableIndexes.Count == 0) {
             if (Payments.GetItemBaseValue(currentItemType) == 100) {
-                popularId = ii;
+                popularId = index;
             }
         }
 
@@ -125,11 +125,11 @@ public class BuyScreenNew : IngamePopup {
             buyScreenButton.SetTransparent();
         }
 
-        buyScreenButton.Init(currentItemType, purchaseIndex, ii, lowestRatio, maxCount, popularId, additionalBadgeId, additionalBonus2Id, horizontalButtons);
+        buyScreenButton.Init(currentItemType, purchaseIndex, index, lowestRatio, maxCount, popularId, additionalBadgeId, additionalBonus2Id, horizontalButtons);
 
 
         if (grid == null) {
-            buyScreenButton.SetPosition(ii, maxCount, horizontalButtons, 0);
+            buyScreenButton.SetPosition(index, maxCount, horizontalButtons, 0);
         }
 
         buyScreenButton.SetAction(BuyRuby);

@@ -95,7 +95,7 @@ public class CampaignSelectionScreen : IngamePopup {
     public void NotifyScroll() {
 
         if (progressShow != null) {
-            progressShow.localPosition = new Vector3(- (float)200f * (progress.value - 0.5f), 0, 0);
+            progressShow.localPosition = new Vector3(- 200f * (progress.value - 0.5f), 0, 0);
         }
 
         ScaleNextPrevButtonsFloat();
@@ -116,8 +116,7 @@ public class CampaignSelectionScreen : IngamePopup {
             return 0;
         }
         float jump = 1f / (campaignButtonList.Count - 1);
-        var currentIndex = (int)System.Math.Round(progress.value / jump);
-        return currentIndex;
+        return (int)System.Math.Round(progress.value / jump);
     }
 
     float GetCurrentIndexFloat() {
@@ -125,9 +124,7 @@ public class CampaignSelectionScreen : IngamePopup {
             return 0;
         }
         float jump = 1f / (campaignButtonList.Count - 1);
-        float currentIndex = progress.value / jump;
-        
-        return currentIndex;
+        return progress.value / jump;
     }
 
     public void ScaleNextPrevButtonsFloat() {
@@ -135,25 +132,25 @@ public class CampaignSelectionScreen : IngamePopup {
         var currentIndex = GetCurrentIndex();
 
         if(prevNextSizeChange) {
-            var first = GetCampaignButton(currentIndex - 1);
-            var second = GetCampaignButton(currentIndex + 1);
-            var third = GetCampaignButton(currentIndex);
+            var prevButton = GetCampaignButton(currentIndex - 1);
+            var nextButton = GetCampaignButton(currentIndex + 1);
+            var currentButton = GetCampaignButton(currentIndex);
 
             var diff = (GetCurrentIndexFloat() - currentIndex) * 2;
 
             var diffNorm = Mathf.Abs( (Mathf.Abs(diff) - 1 ) );
 
-            if (first != null) {
-                first.transform.localScale = Vector2.one * smallerScaleReal;
-                UIUtils.SetEnabled(first.transform, false);
+            if (prevButton != null) {
+                prevButton.transform.localScale = Vector2.one * smallerScaleReal;
+                UIUtils.SetEnabled(prevButton.transform, false);
             }
-            if (second != null) {
-                second.transform.localScale = Vector2.one * smallerScaleReal;
-                UIUtils.SetEnabled(second.transform, false);
+            if (nextButton != null) {
+                nextButton.transform.localScale = Vector2.one * smallerScaleReal;
+                UIUtils.SetEnabled(nextButton.transform, false);
             }
-            if (third != null) {
-                third.transform.localScale = Vector2.Lerp(Vector2.one * smallerScaleReal, Vector2.one * biggerScaleReal, diffNorm);
-                UIUtils.SetEnabled(third.transform, true);
+            if (currentButton != null) {
+                currentButton.transform.localScale = Vector2.Lerp(Vector2.one * smallerScaleReal, Vector2.one * biggerScaleReal, diffNorm);
+                UIUtils.SetEnabled(currentButton.transform, true);
             }
 
         }
@@ -203,7 +200,7 @@ public class CampaignSelectionScreen : IngamePopup {
         foreach (var button in campaignButtonList) {
             if (button.campaign == currentCampaign) {
                 if (progress != null) {
-                    float minValue = (float)index / (float)(campaignButtonList.Count - 1);
+                    float minValue = (float)index / (campaignButtonList.Count - 1);
                     progress.value = minValue;
                 }
                 SyncNextPrevButtons(index);

@@ -11,10 +11,10 @@ public class CompletedGamePopup : IngamePopup {
 
     public static void ShowPopup() {
         if (PopupExists()) {
-            var ruby = PrefabLibrary.GetPreloadedPopup(typeof(CompletedGamePopup)) as CompletedGamePopup;
-            ruby.StartAnimation();
-            if (ruby.moreGames != null) {
-                AutoFocusButton.Set(ruby.moreGames.gameObject);
+            var popup = PrefabLibrary.GetPreloadedPopup(typeof(CompletedGamePopup)) as CompletedGamePopup;
+            popup.StartAnimation();
+            if (popup.moreGames != null) {
+                AutoFocusButton.Set(popup.moreGames.gameObject);
             }
         } else {
             ConfirmPopup.ShowPopup(

@@ -46,12 +46,12 @@ public class PopupManager : MonoBehaviour
 			return preloadedPopup;
 		}
 		
-		IngamePopupGeneral popupType = GetPopup(type);
-		if (popupType == null) return null;
-		var newParent = popupType.GetPopupParent();
-		Debug.Log(popupType.name);
+		IngamePopupGeneral popupPrefab = GetPopup(type);
+		if (popupPrefab == null) return null;
+		var newParent = popupPrefab.GetPopupParent();
+		Debug.Log(popupPrefab.name);
 		Debug.Log(newParent.name);
-		IngamePopupGeneral popup = NGUITools.AddChild(newParent, popupType.gameObject).GetComponent<IngamePopupGeneral>();
+		IngamePopupGeneral popup = NGUITools.AddChild(newParent, popupPrefab.gameObject).GetComponent<IngamePopupGeneral>();
 		popup.gameObject.SetActive(false);
 		return popup;
 	}
@@ -100,12 +100,12 @@ public class PopupManager : MonoBehaviour
 			return;
 		}
 		Clear();
-		foreach (IngamePopupGeneral or in ingamePopups)
+		foreach (IngamePopupGeneral popup in ingamePopups)
 		{
-			if (or == null) continue;
-			if (!popups.ContainsKey(or.GetType()))
-				popups[or.GetType()] = new List<IngamePopupGeneral>(); 
-			popups[or.GetType()].Add(or);
+			if (popup == null) continue;
+			if (!popups.ContainsKey(popup.GetType()))
+				popups[popup.GetType()] = new List<IngamePopupGeneral>(); 
+			popups[popup.GetType()].Add(popup);
 		}
 	}
 	
@@ -309,7 +309,7 @@ public class PopupManager : MonoBehaviour
         {
             case ShopFocusType.Ruby:
                 
-                // If the BuyScreenNew popup exists then open BuyScreenNew with the focus as ShopKind.Ruby
+                // If the BuyScreenNew popup exists then open BuyScreenNew with the focus as TabType.Ruby
                 if (ShopPopupExists(TabType.Ruby))
                     BuyScreenNew.ShowPopup(TabType.Ruby, onClose);
                 else // Else open the other ruby screen popups

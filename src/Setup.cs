@@ -76,7 +76,7 @@ public abstract class Setup
         get
         {
             yield return StatisticsKind.PHP;
-            if (The.config.featureList.Contains("Android: Firebase Plugin"))
+            if (The.config.featureList.Contains(Features.Android.FirebasePlugin))
             {
                 yield return StatisticsKind.Firebase;
             }

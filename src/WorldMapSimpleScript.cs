@@ -30,11 +30,10 @@ public class WorldMapSimpleScript : MonoBehaviour
 		NGUITools.SetActiveSelf(levelButtonPrefab.gameObject, false);
 	}
 
-	private int MaxPages(Campaign nextCampaign)
+	private int MaxPages(Campaign campaign)
 	{
-		int totalLevelCount = The.campaigns.GetLevelCount(nextCampaign);
-		int pages = (totalLevelCount - 1) / perPage;
-		return pages;
+		int totalLevelCount = The.campaigns.GetLevelCount(campaign);
+		return (totalLevelCount - 1) / perPage;
 	}
 
 	private void NextPage()
@@ -49,7 +48,7 @@ public class WorldMapSimpleScript : MonoBehaviour
 		if (nextPage > pages)
 		{
 			Campaign campaign = The.campaignSetup.GetNextCampaign(nextCampaign);
-			if (campaign != 0)
+			if (campaign != Campaign.None)
 			{
 				nextCampaign = campaign;
 				nextPage = 0;
@@ -70,23 +69,23 @@ public class WorldMapSimpleScript : MonoBehaviour
 
 	private void PrevPage()
 	{
-		int nextPage = currentPage - 1;
-		Campaign nextCampaign = currentCampaign;
-		if (nextPage < 0)
+		int targetPage = currentPage - 1;
+		Campaign targetCampaign = currentCampaign;
+		if (targetPage < 0)
 		{
-			Campaign campaign = The.campaignSetup.GetPrevCampaign(nextCampaign);
-			if (campaign != 0)
+			Campaign campaign = The.campaignSetup.GetPrevCampaign(targetCampaign);
+			if (campaign != Campaign.None)
 			{
-				nextCampaign = campaign;
-				nextPage = MaxPages(nextCampaign);
+				targetCampaign = campaign;
+				targetPage = MaxPages(targetCampaign);
 			}
 			else
 			{
-				nextPage = 0;
+				targetPage = 0;
 			}
 		}
 
-		SetCampaign(nextCampaign, nextPage);
+		SetCampaign(targetCampaign, targetPage);
 	}
 
 	public void SetCampaign(Campaign campaign)
