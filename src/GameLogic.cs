@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 
-using EnumItemKind = ItemKind;
-
 public partial class GameLogic : GameLogicAbstract
 {
     public Transform TopBorder;
@@ -2688,54 +2686,54 @@ public partial class GameLogic : GameLogicAbstract
         }
     }
 
-    public static string GetSprite(EnumItemKind startItem, ColorKind startColor = ColorKind.Random)
+    public static string GetSprite(ItemKind startItem, ColorKind startColor = ColorKind.Random)
     {
         switch (startItem)
         {
-            case EnumItemKind.BonusTurn:
+            case ItemKind.BonusTurn:
                 return "BonusMove" + startColor.ToString();
-            case EnumItemKind.BonusTime:
-            case EnumItemKind.BonusBooster:
+            case ItemKind.BonusTime:
+            case ItemKind.BonusBooster:
                 return startItem.ToString() + startColor.ToString();
-            case EnumItemKind.Bomb:
-            case EnumItemKind.BombDefused:
-                return EnumItemKind.Bomb.ToString() + startColor.ToString();
-            case EnumItemKind.NormalWithChangeling:
-                return EnumItemKind.AnyChangeling.ToString();
-            case EnumItemKind.AnyChangeling:
+            case ItemKind.Bomb:
+            case ItemKind.BombDefused:
+                return ItemKind.Bomb.ToString() + startColor.ToString();
+            case ItemKind.NormalWithChangeling:
+                return ItemKind.AnyChangeling.ToString();
+            case ItemKind.AnyChangeling:
                 return startItem.ToString();
-            case EnumItemKind.None:
+            case ItemKind.None:
                 return string.Empty;
-            case EnumItemKind.Normal:
+            case ItemKind.Normal:
                 return startItem.ToString() + startColor.ToString();
-            case EnumItemKind.Mega:
+            case ItemKind.Mega:
                 return startItem.ToString();
-            case EnumItemKind.Dummy:
-            case EnumItemKind.Creme1:
-            case EnumItemKind.Creme2:
-            case EnumItemKind.Creme3:
-            case EnumItemKind.Creme4:
-            case EnumItemKind.ChocolateGenerator:
+            case ItemKind.Dummy:
+            case ItemKind.Creme1:
+            case ItemKind.Creme2:
+            case ItemKind.Creme3:
+            case ItemKind.Creme4:
+            case ItemKind.ChocolateGenerator:
                 return startItem.ToString();
-            case EnumItemKind.Fantik:
+            case ItemKind.Fantik:
                 return startItem.ToString() + startColor.ToString();
-            case EnumItemKind.Joker:
+            case ItemKind.Joker:
                 return startItem.ToString();
-            case EnumItemKind.Harvest:
+            case ItemKind.Harvest:
                 return startItem.ToString() + startColor.ToString();
-            case EnumItemKind.LineCandy:
+            case ItemKind.LineCandy:
                 return ItemKind.LineHorizontal.ToString() + startColor.ToString();
-            case EnumItemKind.LineHorizontal:
+            case ItemKind.LineHorizontal:
                 return startItem.ToString() + startColor.ToString();
-            case EnumItemKind.LineVertical:
+            case ItemKind.LineVertical:
                 return startItem.ToString() + startColor.ToString();
-            case EnumItemKind.Cake:
+            case ItemKind.Cake:
                 return "CakeCandy";
-            case EnumItemKind.Score:
+            case ItemKind.Score:
                 return "Score";
-            case EnumItemKind.Jelly:
+            case ItemKind.Jelly:
                 return CellKind.Jelly3.ToString();
-            case EnumItemKind.Chocolate:
+            case ItemKind.Chocolate:
                 return "Chocolate";
             case ItemKind.MovingJelly:
                 return CellKind.MovingJelly.ToString();
@@ -2887,25 +2885,25 @@ public partial class GameLogic : GameLogicAbstract
                             continue;
                         }
                     }
-                    int outsitebound = 0;
+                    int itemsLeft = 0;
                     foreach (ItemGeneratorConfig generatorConfig in The.level.ItemGenerator)
                     {
                         if (Fit(generatorConfig, itemCount))
                         {
-                            outsitebound += generatorConfig.Count;
+                            itemsLeft += generatorConfig.Count;
                         }
                     }
                     foreach (Cell cell in cells)
                     {
                         if (cell.candy != null && cell.candy.CanFit(itemCount))
                         {
-                            ++outsitebound;
+                            ++itemsLeft;
                         }
                     }
-                    if (outsitebound < itemCount.Count)
+                    if (itemsLeft < itemCount.Count)
                     {
                         lostHarvestNeeded = itemCount.Count;
-                        lostHarvestLeft = outsitebound;
+                        lostHarvestLeft = itemsLeft;
                         lostHarvestKind = itemCount.ItemKind;
                         lostHarvestColor = itemCount.Color;
                         Debug.LogError("It is not possible reach target " + lostHarvestNeeded + "x" + lostHarvestKind + "/" + lostHarvestColor + ". Left only " + lostHarvestLeft);
@@ -3133,7 +3131,7 @@ public partial class GameLogic : GameLogicAbstract
     private int GetTopVisibleRow()
     {
         int topMost = int.MaxValue;
-        foreach (EnumItemKind follow in follows)
+        foreach (ItemKind follow in follows)
         {
             int fr = GetTopVisibleRowForFollow(follow);
             topMost = Math.Min(topMost, fr);
@@ -3195,12 +3193,12 @@ public partial class GameLogic : GameLogicAbstract
         return The.level.numberOfRows - MaxVerticalVisibleRows;
     }
 
-    private bool IsSpecialKind(EnumItemKind kind)
+    private bool IsSpecialKind(ItemKind kind)
     {
-        return kind == EnumItemKind.Creme1 || kind == EnumItemKind.Creme2
-            || kind == EnumItemKind.Creme3 || kind == EnumItemKind.Creme4
-            || kind == EnumItemKind.Harvest || kind == EnumItemKind.Bomb
-            || kind == EnumItemKind.Chocolate;
+        return kind == ItemKind.Creme1 || kind == ItemKind.Creme2
+            || kind == ItemKind.Creme3 || kind == ItemKind.Creme4
+            || kind == ItemKind.Harvest || kind == ItemKind.Bomb
+            || kind == ItemKind.Chocolate;
     }
 
     public IEnumerable<Cell> visibleCells
@@ -3233,9 +3231,9 @@ public partial class GameLogic : GameLogicAbstract
         return UnityEngine.Random.Range(min, max);
     }
 
-    public void SetFixedRandom(int randomSeed1)
+    public void SetFixedRandom(int randomSeed)
     {
         fixedRandomSeed = true;
-        fixedRandom = new System.Random(randomSeed1);
+        fixedRandom = new System.Random(randomSeed);
     }
 }
