@@ -248,6 +248,11 @@ public class MapTests
     [Fact]
     public void InBotModeTheAutofocusedButtonIsClickedWithoutAnExceptionThoughItsListenerOnlyHovers()
     {
+        foreach (AutoFocusButton left in UnityEngine.Object.FindObjectsOfType<AutoFocusButton>())
+        {
+            UnityEngine.Object.Destroy(left); // one in a scene an earlier test loaded would take the timeout that all autofocus buttons share
+        }
+        Engine.RunFrame();
         GameObject button = new GameObject("button");
         int clicks = 0;
         EventDelegate.Set(button.AddComponent<UIButton>().onClick, () => clicks++);
