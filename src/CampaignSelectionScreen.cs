@@ -95,7 +95,7 @@ public class CampaignSelectionScreen : IngamePopup {
     public void NotifyScroll() {
 
         if (progressShow != null) {
-            progressShow.localPosition = new Vector3(- 200f * (progress.value - 0.5f), 0, 0);
+            progressShow.localPosition = new Vector3(-200f * (progress.value - 0.5f), 0, 0);
         }
 
         ScaleNextPrevButtonsFloat();
